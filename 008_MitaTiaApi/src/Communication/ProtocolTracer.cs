@@ -1,0 +1,28 @@
+using System;
+
+namespace MitaTia.Api.Communication
+{
+    /// <summary>
+    /// Subclasses must implement Trace(TraceMessage); the overload that takes separate values wraps
+    /// a non-null byte buffer as binary RawData.
+    /// </summary>
+    public abstract class IProtocolTracer
+    {
+        internal abstract void Trace(TraceMessage message);
+        internal virtual void Trace(Int64 objectId, TraceMessage.MessageType type, TraceMessage.MessageDir dir, string machine, string service, string topic, string item, string format, Int32? result, byte[] data, bool? bNotLastPage)
+        {
+            Trace(new TraceMessage(objectId, type, dir, machine, service, topic, item, format, result, data == null ? null : new Data.RawData(data, Data.DataFormat.Binary), bNotLastPage));
+        }
+    }
+
+    /// <summary>
+    /// The default tracer, which writes each message to the application log.
+    /// </summary>
+    internal class ProtocolTraceToTrace : IProtocolTracer
+    {
+        internal override void Trace(TraceMessage message)
+        {
+            Application.MessageAppEx.LogProtocolMessage(message);
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System.Text;
+using System.Collections.Concurrent;
+
+namespace Beltafen.Desktop.Integration.Common
+{
+    class PipeStreamReader
+    {
+        /// <summary>
+        /// The largest number of bytes returned by one read; longer data is split across calls.
+        /// </summary>
+        const int MSG_SIZE = 1024;
+        System.IO.Pipes.PipeStream _pipeStream;
+
+        public PipeStreamReader(System.IO.Pipes.PipeStream stream)
+        {
+            _pipeStream = stream;
+        }
+
+        public bool IsConnected()
+        {
+            return _pipeStream.IsConnected;
+        }
+
+        /// <summary>
+        /// Returns null when zero bytes are read, which means the peer has closed its end.
+        /// </summary>
+        public string ReadMessage()
+        {
+            byte[] buffer = new byte[MSG_SIZE];
+            int nRead = _pipeStream.Read(buffer, 0, MSG_SIZE);
+            if (nRead <= 0)
+                return null;
+            else
+                return Encoding.UTF8.GetString(buffer, 0, nRead);
+        }
+    }
+}
