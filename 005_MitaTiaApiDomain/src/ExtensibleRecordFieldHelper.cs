@@ -5,8 +5,6 @@ using System.Linq.Expressions;
 using MitaTia.Api.Data;
 using MitaTia.Api.Application;
 using MitaTia.Api.Exceptions;
-using MitaTia.Api.DynamicObjects;
-using MitaTia.Api.QueryData;
 using System.Text;
 
 namespace MitaTia.Api.Domain

@@ -164,13 +164,13 @@ namespace MitaTia.Api.Domain
         /// Tells the Domain object to subscribe to specific security updates
         /// </summary>
         /// <param name="tql">The TQL string of the security to subscribe to</param>
-        /// <param name="request">True to REQUEST the initial data snapshot (Though, whether you get one or not is still up the server)</param>
-        /// <param name="advise">True to ADVISE for future live data updates</param>
-        public virtual void WantData(string tql, bool request, bool advise)
+        /// <param name="wantInitial">True to REQUEST the initial data snapshot (Though, whether you get one or not is still up the server)</param>
+        /// <param name="wantDead">True to ADVISE for future live data updates</param>
+        public virtual void WantData(string tql, bool wantInitial = true, bool wantDead = false)
         {
             // When not Live the item is only remembered for the next connect; when Live it is sent
             // now and not kept for reconnects.
-            WantData(tql, request, advise, _state != State.Live, _state == State.Live);
+            WantData(tql, wantInitial, wantDead, _state != State.Live, _state == State.Live);
         }
 
         public virtual void WantData(string tql, bool request, bool advise, bool wantOnConnect, bool wantNow)

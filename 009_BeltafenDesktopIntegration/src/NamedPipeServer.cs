@@ -128,17 +128,22 @@ namespace Beltafen.Desktop.Integration.Common
                 string name)
         {
             // Access is limited to the current user, so a client running as another account cannot
-            // open the pipe.
-            var security = new PipeSecurity();
-
-            SecurityIdentifier currentUser;
-            using (var identity = WindowsIdentity.GetCurrent())
+            // open the pipe. Mono supports neither the access rule nor the Windows identity, so
+            // there the pipe is created without them.
+            PipeSecurity security = null;
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
             {
-                currentUser = identity.User;
-            }
+                security = new PipeSecurity();
 
-            var rule = new PipeAccessRule(currentUser, PipeAccessRights.ReadWrite, System.Security.AccessControl.AccessControlType.Allow);
-            security.AddAccessRule(rule);
+                SecurityIdentifier currentUser;
+                using (var identity = WindowsIdentity.GetCurrent())
+                {
+                    currentUser = identity.User;
+                }
+
+                var rule = new PipeAccessRule(currentUser, PipeAccessRights.ReadWrite, System.Security.AccessControl.AccessControlType.Allow);
+                security.AddAccessRule(rule);
+            }
 
             // Allows one instance, so a second client cannot connect until this pipe is gone; byte
             // mode means message boundaries are not preserved.

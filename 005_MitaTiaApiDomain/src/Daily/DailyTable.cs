@@ -76,7 +76,7 @@ namespace MitaTia.Api.Domain.Daily
         /// <param name="stopDate">The stop (end) date from inclusive. Defaults to now.</param>
         /// <param name="daysBack">The number of days to search. Defaults to 60.</param>
         /// <param name="requestId">Optional request ID of choice.</param>
-        public string TqlForDailyBars(string symbol, BarInterval interval, DateTime? stopDate, int? daysBack, int? requestId)
+        public string TqlForDailyBars(string symbol, BarInterval interval, DateTime? stopDate, int? daysBack, int? requestId = null)
         {
             // A missing stop date means the current local time. Only its date part is used below.
             if (!stopDate.HasValue)

@@ -27,7 +27,7 @@ namespace MitaTia.Api.Domain.Intraday
 		/// For example, user wishing to request intraday bars ending at 12:00 p.m. would specify 12:00.</param>
 		/// <param name="requestId">(optional)</param>
 		/// <returns>TQL string</returns>
-		public string TqlForIntradayBars(string symbol, int barInterval, int daysBack, bool startAtMidnight, DateTime? date, TimeSpan? startTime, TimeSpan? stopTime, int? requestId)
+		public string TqlForIntradayBars(string symbol, int barInterval, int daysBack, bool startAtMidnight = false, DateTime? date = null, TimeSpan? startTime = null, TimeSpan? stopTime = null, int? requestId = null)
 		{
 			var tqlBuilder = new StringBuilder();
 			// The symbol is put inside single quotes with no escaping, so a symbol that itself

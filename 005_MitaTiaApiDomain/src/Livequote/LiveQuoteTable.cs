@@ -20,7 +20,7 @@ namespace MitaTia.Api.Domain.Livequote
             OnData.Raise(this, new DataEventArgs<LivequoteRecord>(block, isRequestData, item));
         }
 
-        public string TqlForBidAskTrade(string symbol, int? requestId, params string[] regionalExchangeIDs)
+        public string TqlForBidAskTrade(string symbol, int? requestId = null, params string[] regionalExchangeIDs)
         {
             return TqlForBidAskTrade(new[] { symbol }, requestId, regionalExchangeIDs);
         }

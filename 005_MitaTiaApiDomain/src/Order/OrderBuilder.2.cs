@@ -156,7 +156,9 @@ namespace MitaTia.Api.Domain.Order
       SELLPLUS = 6,
       CROSS = 7,
       CROSSSHORT = 8,
-      CROSSSHORTEXEMPT = 9
+      CROSSSHORTEXEMPT = 9,
+      // Other spellings of the members above.
+      Buy = BUY, Sell = SELL, ShortSell = SELLSHORT,
     }
 
     public enum AccountType
@@ -169,6 +171,8 @@ namespace MitaTia.Api.Domain.Order
       MarginLong = 2,
       MarginShort = 3,
       MarginAuto = 119,
+      // Other spellings: an account type left open (Null), type A and futures accounts take the default type.
+      Null = DEFAULT_ACCT_TYPE, A = Cash, Futures = DEFAULT_ACCT_TYPE,
     }
 
     public enum Expiration
@@ -180,7 +184,9 @@ namespace MitaTia.Api.Domain.Order
       OPG = 4,
       IOC = 5,
       FOK = 6,
-      NOW = 7
+      NOW = 7,
+      // Other spellings of the members above.
+      Day = DAY, GoodTillCancel = GTC,
     }
 
     public enum SecurityType
@@ -205,6 +211,8 @@ namespace MitaTia.Api.Domain.Order
       FOREX = 20,
       SYNTHETIC = 21,
       CHAIN = 22,
+      // Other spellings of the members above; a pair is a synthetic security.
+      EQUITY = STOCK, Equity = STOCK, Stock = STOCK, OPTION = STOCKOPT, Pair = SYNTHETIC,
     }
 
     public IOrderCache Cache
@@ -248,7 +256,8 @@ namespace MitaTia.Api.Domain.Order
       get { return _orderTag; }
     }
 
-    public void SetStagedOrder(bool claimIsRequired = false)
+    /// <param name="generateOrderTagForDisplay">Taken from callers of the older form; the order tag is always made when the builder is created.</param>
+    public void SetStagedOrder(bool claimIsRequired = false, bool generateOrderTagForDisplay = true)
     {
       Set("TYPE", FieldType.StringType, "UserSubmitStagedOrder");
       // Only records whether a claim is required. ORDER_FLAGS is written later, in PrepareRow.
@@ -790,7 +799,7 @@ namespace MitaTia.Api.Domain.Order
     }
 
 
-    public void SetMitaTiaPairParameters(PairType pairType, double? ratio = null, double? cash = null, double? spreadLimit = null,
+    public void SetMitaTiaPairParameters(PairType pairType, double? ratio = null, double? cash = null, double? spreadPoints = null,
                                           ClipType? clipType = null, double? clipLimit = null, int? numWaves = null,
                                           BenchmarkType? pairLeg1BenchmarkType = null, double? pairLeg1Benchmark = null,
                                           BenchmarkType? pairLeg2BenchmarkType = null, double? pairLeg2Benchmark = null,
@@ -803,9 +812,9 @@ namespace MitaTia.Api.Domain.Order
 
       Set("PAIR_SPREAD_TYPE", FieldType.IntegerType, (int)pairType);
 
-      if (spreadLimit != null)
+      if (spreadPoints != null)
       {
-        Set("PAIR_SPREAD", FieldType.RealType, (double)spreadLimit);
+        Set("PAIR_SPREAD", FieldType.RealType, (double)spreadPoints);
       }
 
       if (clipType != null)
@@ -924,7 +933,9 @@ namespace MitaTia.Api.Domain.Order
       PctDiscount = 3,
       Ratio = 4,
       RelReturn = 5,
-      Formula = 6
+      Formula = 6,
+      // Other spellings: a pair traded to a target premium, and one measured against benchmarks.
+      Target = DollarPrem, Benchmark = RelReturn,
     }
   }
 

@@ -1,13 +1,5 @@
 using MitaTia.Api;
-using MitaTia.Api.Collections;
-using MitaTia.Api.Connection;
-using MitaTia.Api.Connection.RealTime;
 using MitaTia.Api.Data;
-using MitaTia.Api.Linq;
-using MitaTia.Api.Order;
-using MitaTia.Api.Order.Linq;
-using MitaTia.Api.RecordCache;
-using MitaTia.Api.Reference;
 using System;
 using System.Collections.Generic;
 using System.Linq;

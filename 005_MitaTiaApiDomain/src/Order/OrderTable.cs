@@ -96,7 +96,7 @@ namespace MitaTia.Api.Domain.Order
                 {
                     _reqPending.Remove(e.Item);
                     QueueData(e, isRequestData: true);
-                    checkStartupResults();
+                    checkStartupResults(false);
                 }
             }
         }

@@ -269,7 +269,7 @@ namespace MitaTia.Api.Domain.Order
 			// wantNow is rejected unless the table is already Live. wantOnConnect alone is allowed
 			// in any state.
 			if (_state != MimedorTable.State.Live)
-				if (wantNow) throw new ToolkitException("You may only set wantNow=true when the table is already connected.");
+				if (wantNow) throw new MitaTia.Api.Exceptions.ToolkitException("You may only set wantNow=true when the table is already connected.");
 			
 			DataItem i = new DataItem(tql, request, advise);
 

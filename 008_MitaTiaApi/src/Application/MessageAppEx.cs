@@ -298,7 +298,7 @@ namespace MitaTia.Api.Application
             if (!_logMessages && OnData == null)
                 return;
             StringBuilder sb = new StringBuilder();
-            sb.AppendFormat( "[Message/{0}][Object/{1}][{2}]", m.m_dir == Direction.Receive ? "Receive" : "Send", m.m_objectId, m.m_type );
+            sb.AppendFormat( "[Message/{0}][Object/{1}][{2}]", m.m_dir == TraceMessage.MessageDir.Incoming ? "Receive" : "Send", m.m_objectId, m.m_type );
             if (m.m_machine != null) sb.AppendFormat( "  (machine={0})", m.m_machine );
             if (m.m_service != null) sb.AppendFormat( "  (service={0})", m.m_service );
             if (m.m_topic != null) sb.AppendFormat( "  (topic={0})", m.m_topic );

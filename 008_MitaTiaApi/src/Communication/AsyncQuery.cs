@@ -252,7 +252,7 @@ namespace MitaTia.Api.Communication
         /// </summary>
         /// <param name="item">item to request. ie: BATS.MSFT.LEVEL2.BIDS</param>
         /// <param name="format"></param>
-        public void Advise(string item, DataFormat format)
+        public void Advise(string item, DataFormat format = DataFormat.Binary)
         {
             Advise(item, DataFormatUtils.ToString(format));
         }
@@ -292,7 +292,7 @@ namespace MitaTia.Api.Communication
         /// </summary>
         /// <param name="item">item to cancel advise for. ie: BATS.MSFT.LEVEL2.BIDS</param>
         /// <param name="format"></param>
-        public void Unadvise(string item, DataFormat format)
+        public void Unadvise(string item, DataFormat format = DataFormat.Binary)
         {
             SendUnadvise(item, DataFormatUtils.ToString(format));
         }
@@ -324,7 +324,7 @@ namespace MitaTia.Api.Communication
         /// <param name="item">item to request. ie: BATS.MSFT.LEVEL2.BIDS</param>
         /// <param name="format"></param>
         /// <param name="usePaged"></param>
-        public void Request(string item, DataFormat format, bool usePaged = false)
+        public void Request(string item, DataFormat format = DataFormat.Binary, bool usePaged = false)
         {
             // This overload passes usePaged through. Paged replies arrive as several data
             // messages, and DataEventArgs carries the NotLastPage flag from each one.

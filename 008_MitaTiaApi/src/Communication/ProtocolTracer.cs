@@ -9,7 +9,7 @@ namespace MitaTia.Api.Communication
     public abstract class IProtocolTracer
     {
         internal abstract void Trace(TraceMessage message);
-        internal virtual void Trace(Int64 objectId, TraceMessage.MessageType type, TraceMessage.MessageDir dir, string machine, string service, string topic, string item, string format, Int32? result, byte[] data, bool? bNotLastPage)
+        internal virtual void Trace(Int64 objectId, TraceMessage.MessageType type, TraceMessage.MessageDir dir, string machine = null, string service = null, string topic = null, string item = null, string format = null, Int32? result = null, byte[] data = null, bool? bNotLastPage = null)
         {
             Trace(new TraceMessage(objectId, type, dir, machine, service, topic, item, format, result, data == null ? null : new Data.RawData(data, Data.DataFormat.Binary), bNotLastPage));
         }

@@ -10,5 +10,7 @@ namespace MitaTia.Api.Data
         /// </summary>
         Binary = 0,
         Unknown = 1,
+        // Another spelling of Binary.
+        Block = Binary,
     }
 }
