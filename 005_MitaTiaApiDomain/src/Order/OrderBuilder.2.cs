@@ -411,18 +411,18 @@ namespace MitaTia.Api.Domain.Order
         if (_cache != null)
         {
           List<XPermsAccountsRecord> xPermsAccts = _cache.GetXPermsAccountsRecords();
-          string[] values = new string[4] { bank, branch, customer, deposit };
+          // An empty or "*" part is a wild card like null.
+          string[] values = Array.ConvertAll(new string[4] { bank, branch, customer, deposit }, v => v == "" || v == "*" ? null : v);
 
           //
-          // This is used to locate "the first account that matches the pattern provided".
+          // This is used to locate "the first account that matches the pattern provided" in all four parts.
           //
-          for (int n = 4; n >= 0; n--)
           {
             foreach (XPermsAccountsRecord record in xPermsAccts)
             {
               string[] sa = new string[4] { record.Bank, record.Branch, record.Customer, record.Deposit };
 
-              if (Match(values, sa, n))
+              if (Match(values, sa, 4))
               {
                 Set("BANK", FieldType.StringType, record.Bank);
                 Set("BRANCH", FieldType.StringType, record.Branch);
@@ -437,8 +437,7 @@ namespace MitaTia.Api.Domain.Order
           }
         }
 
-        // Reached when there is no cache or no record matches, even at n = 0, which means the
-        // record list is empty.
+        // Reached when there is no cache or no record matches.
         throw new OrderBuilderException("no account found");
       }
     }
@@ -517,9 +516,17 @@ namespace MitaTia.Api.Domain.Order
       Set("VOLUME_TYPE", FieldType.StringType, "AsEntered");
     }
 
+    /// <summary>
+    /// The upper-case member name of an enum value; ToString may give one of its other spellings.
+    /// </summary>
+    private static string WireName<T>(T val)
+    {
+      return Array.Find(Enum.GetNames(typeof(T)), n => n == n.ToUpper() && Enum.Parse(typeof(T), n).Equals(val));
+    }
+
     public void SetBuySell(BuySell val)
     {
-      Set("BUYORSELL", FieldType.StringType, val.ToString());
+      Set("BUYORSELL", FieldType.StringType, WireName(val));
       _buyOrSellSet = true;
     }
 
@@ -600,7 +607,7 @@ namespace MitaTia.Api.Domain.Order
 
     public void SetExpiration(Expiration val)
     {
-      Set("GOOD_UNTIL", FieldType.StringType, val.ToString());
+      Set("GOOD_UNTIL", FieldType.StringType, WireName(val));
       _expirationSet = true;
 
       // Fill-or-kill forces an all-or-none volume type and counts as setting volume. PrepareRow
