@@ -6,7 +6,6 @@ using System.Timers;
 
 using Microsoft.Office.Interop.Excel;
 using MitaTia.Api.Application;
-using MitaTia.Api.Toolkit;
 
 namespace ApiProxy {
   [Guid("84D624A1-1836-4002-B8CF-F8A018D46879")]
@@ -249,7 +248,7 @@ namespace ApiProxy {
 
       if (_loginState == State.Ok) {
         if (_startedState == State.Ok || _startedState == State.Stopped) {
-          if (Rtd.DataCache.Instance.AnyStatusTopics) {
+          if (Rtd.DataCache.Started && Rtd.DataCache.Instance.AnyStatusTopics) {
             update = true; // found a status change, update changed status topics ...
           }
         }
@@ -378,7 +377,9 @@ namespace ApiProxy {
                   Rtd.DataCache.Instance.GetChangedTopics(todo);
             }
 
-            Rtd.DataCache.Instance.GetStatusTopics(todo);
+            if (Rtd.DataCache.Started) {
+              Rtd.DataCache.Instance.GetStatusTopics(todo);
+            }
 
             if (_newTopics.Count > 0) {
               todo.AddRange(_newTopics);
@@ -398,8 +399,7 @@ namespace ApiProxy {
             Log.Trace("Build topic refresh array[" + result[0, j] + "," + result[1, j] + "]...");
             j++;
           }
-          // Length counts both rows, so 3 topics give 6 here and not 3.
-          TopicCount = result.Length;
+          TopicCount = todo.Count;
 
 
           Log.Trace("RTD Server RefreshData: Finished (" + TopicCount + ") topics updated");
@@ -443,9 +443,9 @@ namespace ApiProxy {
       }
 
       switch (t.TopicType) {
-        case Rtd.Topic.TopicTypeT.SummaryAll:
-        case Rtd.Topic.TopicTypeT.SummarySubmit:
-        case Rtd.Topic.TopicTypeT.SummaryLive:
+        case Rtd.Topic.TopicTypeT.Ord2:
+        case Rtd.Topic.TopicTypeT.Pos2:
+        case Rtd.Topic.TopicTypeT.Dep2:
           return GetNewVal(t);
         default:
           return "bad topic";

@@ -3,7 +3,6 @@ using System.Text;
 using MitaTia.Api.Communication;
 using MitaTia.Api.Application;
 using MitaTia.Api.Data;
-using MitaTia.Api.FieldSets;
 using MitaTia.Api.Domain;
 
 namespace ApiProxy.Rtd

@@ -8,7 +8,6 @@ namespace Microsoft.Office.Interop.Excel
   /// Excel calls these by DispId, so the ids and signatures must stay as declared.
   /// </summary>
   [Guid("EC0E6191-DB51-11D3-8F3E-00C04F3651B8")]
-  [TypeIdentifier]
   [ComImport]
   public interface IRtdServer
   {

@@ -8,7 +8,6 @@ namespace Microsoft.Office.Interop.Excel
   /// Excel's RTD callback; Guid and DispId must match Excel's interface.
   /// </summary>
   [Guid("A43788C1-D91B-11D3-8F39-00C04F3651B8")]
-  [TypeIdentifier]
   [ComImport]
   public interface IRTDUpdateEvent
   {
