@@ -68,6 +68,8 @@ namespace MitaTiaApiQuickStart
             numQty2.Maximum = 400000000;
             numQty2.Increment = 100;
             numQty2.Value = dataSettings.default_volume2;
+            // price
+            cfgPriceNumeric.Value = (decimal)dataSettings.default_price;
             // currencies
             cfgComboCurrencies1.Items.AddRange(dataSettings.currencies.Distinct().ToArray());
             cfgComboCurrencies1.SelectedIndex = cfgComboCurrencies1.FindStringExact(dataSettings.default_currency1);
@@ -92,9 +94,11 @@ namespace MitaTiaApiQuickStart
             cfgCustodianCombo.SelectedIndex = cfgCustodianCombo.FindStringExact(dataSettings.default_custodian);
 
             // Buy/Sell Options include
-            foreach (MitaTia.Api.Domain.Order.OrderBuilder.BuySell value in Enum.GetValues(typeof(MitaTia.Api.Domain.Order.OrderBuilder.BuySell)))
+            foreach (string name in Enum.GetNames(typeof(MitaTia.Api.Domain.Order.OrderBuilder.BuySell)))
             {
-                dict_bst.Add(value.ToString(), (int)value);
+                // Only the upper-case names; the others are other spellings of the same sides.
+                if (name == name.ToUpper())
+                    dict_bst.Add(name, (int)Enum.Parse(typeof(MitaTia.Api.Domain.Order.OrderBuilder.BuySell), name));
             }
             // Adds an extra side beyond the BuySell enum; Add throws if its string equals an enum
             // name already present.
@@ -128,11 +132,12 @@ namespace MitaTiaApiQuickStart
             }
             else
             {
-                foreach (MitaTia.Api.Domain.Order.OrderBuilder.BuySell value in Enum.GetValues(typeof(MitaTia.Api.Domain.Order.OrderBuilder.BuySell)))
+                // The names listed in the box; ToString may give another spelling of a side.
+                foreach (KeyValuePair<string, int> side in dict_bst)
                 {
-                    if (selValue == (int)value)
+                    if (selValue == side.Value)
                     {
-                        selValueStr = value.ToString();
+                        selValueStr = side.Key;
                         break;
                     }
                 }

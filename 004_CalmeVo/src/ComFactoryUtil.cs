@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace CalmeVo
@@ -13,13 +15,30 @@ namespace CalmeVo
         private static dynamic _orderEntry;
         private static dynamic _rtutility;
 
-        public static object RTUtility
+        /// <summary>
+        /// Mono has no COM, and Type.GetTypeFromProgID throws there: the ProgID then names the class
+        /// that carries it, in this assembly (the RTUtility stand-in) or in ApiProxy.
+        /// </summary>
+        private static Type GetTypeFromProgID(string progId)
+        {
+            try
+            {
+                return Type.GetTypeFromProgID(progId);
+            }
+            catch (NotImplementedException)
+            {
+                return typeof(ComFactoryUtil).Assembly.GetTypes().Concat(typeof(ApiProxy.OrderRtd).Assembly.GetTypes())
+                    .FirstOrDefault(t => t.GetCustomAttributes(typeof(ProgIdAttribute), false).Any(a => ((ProgIdAttribute)a).Value == progId));
+            }
+        }
+
+        public static dynamic RTUtility
         {
             get
             {
                 if (_rtutility == null)
                 {
-                    var type = Type.GetTypeFromProgID("MitatiaRtd.RTUtility.1");
+                    var type = GetTypeFromProgID("MitatiaRtd.RTUtility.1");
                     // GetTypeFromProgID returns null for an unregistered ProgID. The null check
                     // leaves the field null, so the message box is shown.
                     if (type != null)
@@ -31,7 +50,7 @@ namespace CalmeVo
             }
         }
 
-        public static object OrderRtd
+        public static dynamic OrderRtd
         {
             get
             {
@@ -41,9 +60,9 @@ namespace CalmeVo
                     // A 64-bit process uses a different ProgID than a 32-bit one. The two servers
                     // must expose the same members, because callers use the result dynamically.
                     if (Environment.Is64BitProcess)
-                        type = Type.GetTypeFromProgID("ApiProxy.OrderRtd");
+                        type = GetTypeFromProgID("ApiProxy.OrderRtd");
                     else
-                        type = Type.GetTypeFromProgID("MIMEDOR.MitaTia.1");
+                        type = GetTypeFromProgID("MIMEDOR.MitaTia.1");
                     if (type != null)
                         _orderRtd = Activator.CreateInstance(type);
                     if (_orderRtd == null)
@@ -54,13 +73,13 @@ namespace CalmeVo
             }
         }
 
-        public static object OrderEntry
+        public static dynamic OrderEntry
         {
             get
             {
                 if (_orderEntry == null)
                 {
-                    var type = Type.GetTypeFromProgID("ApiProxy.OrderEntry");
+                    var type = GetTypeFromProgID("ApiProxy.OrderEntry");
                     if (type != null)
                         _orderEntry = Activator.CreateInstance(type);
                     if (_orderEntry == null)

@@ -277,10 +277,10 @@ namespace CalmeVo
                 "This worksheet's VBA code indicates the schema row starts at cell {0} " + 
                 "and the order data starts at cell {1}.  If the order entry grid has been relocated, " +
                 "then you can resolve this error by updating the VBA code.",
-                schemaRow[Type.Missing, Type.Missing, 
-                Microsoft.Office.Interop.Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing],
-                firstOrderRow[Type.Missing, Type.Missing, 
-                Microsoft.Office.Interop.Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing]
+                schemaRow.get_Address(Type.Missing, Type.Missing, 
+                Microsoft.Office.Interop.Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing),
+                firstOrderRow.get_Address(Type.Missing, Type.Missing, 
+                Microsoft.Office.Interop.Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing)
                );
 
 

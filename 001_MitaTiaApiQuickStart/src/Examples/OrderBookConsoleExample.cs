@@ -19,7 +19,7 @@ namespace MitaTiaApiQuickStart.Examples
             Stopwatch s = new Stopwatch();
             s.Start();
 
-            using (OrderBook book = new OrderBook())
+            using (MitaTia.Api.Domain.Order.OrderBook book = new MitaTia.Api.Domain.Order.OrderBook())
             {
                 this.WriteLine("START LOADING BOOK...");
                 book.PopulateOnlyLiveAndPending = false;
@@ -33,7 +33,7 @@ namespace MitaTiaApiQuickStart.Examples
                     return;
 
                 this.WriteLine("...DONE LOADING BOOK");
-                OrderBook.BookOrder[] orders = book.Orders;
+                MitaTia.Api.Domain.Order.OrderBook.BookOrder[] orders = book.Orders;
                 if (orders.Length == 0)
                 {
                     this.WriteLine("... NO ORDERS FOUND");

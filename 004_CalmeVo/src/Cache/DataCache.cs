@@ -174,7 +174,7 @@ namespace CalmeVo.Cache
     /// Every position topic type resolves to the per-account position book, creating it if needed;
     /// any other topic type throws.
     /// </summary>
-    ICacheBook GetBook(Cache.Topic t)
+    ICacheBook GetBook(Topic t)
     {
       switch (t.TopicType)
       {
@@ -197,12 +197,12 @@ namespace CalmeVo.Cache
       throw new NotImplementedException();
     }
 
-    internal void RegisterTopic(Cache.Topic topic)
+    internal void RegisterTopic(Topic topic)
     {
       var book = GetBook(topic);
       book.RegisterTopic(topic);
     }
-    internal void UnregisterTopic(Cache.Topic topic)
+    internal void UnregisterTopic(Topic topic)
     {
       var book = GetBook(topic);
       book.UnregisterTopic(topic);

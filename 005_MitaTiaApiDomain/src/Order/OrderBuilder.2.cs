@@ -519,7 +519,7 @@ namespace MitaTia.Api.Domain.Order
     /// <summary>
     /// The upper-case member name of an enum value; ToString may give one of its other spellings.
     /// </summary>
-    private static string WireName<T>(T val)
+    public static string WireName<T>(T val)
     {
       return Array.Find(Enum.GetNames(typeof(T)), n => n == n.ToUpper() && Enum.Parse(typeof(T), n).Equals(val));
     }

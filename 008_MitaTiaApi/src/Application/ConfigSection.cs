@@ -29,11 +29,12 @@ namespace MitaTia.Api.Application
         }
 
         /// <summary>
-        /// The folder holding the MitaTia binaries, without a trailing separator.
+        /// The folder holding the MitaTia binaries (where MitaTia.Api.dll was loaded from, also when
+        /// it runs from a shadow copy), without a trailing separator.
         /// </summary>
         public static string GetMimedorBinaryDir()
         {
-            return Path.GetDirectoryName(typeof(ConfigSection).Assembly.Location);
+            return Path.GetDirectoryName(new Uri(typeof(ConfigSection).Assembly.CodeBase).LocalPath);
         }
 
         public string GetValue(string key, string defaultValue)

@@ -345,7 +345,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
             leg1.Set("CUSTODIAN", FieldType.Str, _OMS_custodian1);
             leg1.Set("CURRENCY", FieldType.Str, _currency);
             leg1.Set("SPREAD_LEG_1_CURRENCY", FieldType.Str, _currency);
-            leg1.Set("SPREAD_LEG_1_SIDE", FieldType.Str, _buy_sell1.ToString());
+            leg1.Set("SPREAD_LEG_1_SIDE", FieldType.Str, OrderBuilder.WireName(_buy_sell1));
             leg1.Set("SPREAD_LEG_1_SYMBOL", FieldType.Str, _symbol1);
             leg1.Set("MIFID_IDM", FieldType.Str, _mifid_idm);
 
@@ -369,7 +369,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
             leg2.Set("CUSTODIAN", FieldType.Str, _OMS_custodian2);
             leg2.Set("CURRENCY", FieldType.Str, _currency);
             leg2.Set("SPREAD_LEG_2_CURRENCY", FieldType.Str, _currency);
-            leg2.Set("SPREAD_LEG_2_SIDE", FieldType.Str, _buy_sell2.ToString());
+            leg2.Set("SPREAD_LEG_2_SIDE", FieldType.Str, OrderBuilder.WireName(_buy_sell2));
             leg2.Set("SPREAD_LEG_2_SYMBOL", FieldType.Str, _symbol2);
             leg2.Set("MIFID_IDM", FieldType.Str, _mifid_idm);
 
@@ -391,8 +391,8 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
             pair.Set("SPREAD_CURRENCY", FieldType.Str, _currency);
             pair.Set("SPREAD_LEG_1_CURRENCY", FieldType.Str, _currency);
             pair.Set("SPREAD_LEG_2_CURRENCY", FieldType.Str, _currency);
-            pair.Set("SPREAD_LEG_1_SIDE", FieldType.Str, _buy_sell1.ToString());
-            pair.Set("SPREAD_LEG_2_SIDE", FieldType.Str, _buy_sell2.ToString());
+            pair.Set("SPREAD_LEG_1_SIDE", FieldType.Str, OrderBuilder.WireName(_buy_sell1));
+            pair.Set("SPREAD_LEG_2_SIDE", FieldType.Str, OrderBuilder.WireName(_buy_sell2));
             pair.Set("SPREAD_LEG_1_SYMBOL", FieldType.Str, _symbol1);
             pair.Set("SPREAD_LEG_2_SYMBOL", FieldType.Str, _symbol2);
 
