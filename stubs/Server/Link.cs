@@ -1,6 +1,7 @@
-// Stand-in server: one client process's connection. It reads the frames, opens a conversation for
-// each INITIATE through the first service that takes it (Program.Services), and hands every other
-// frame to the conversation it names.
+// Stand-in server: one client process's connection. It reads the frames, lets talipc routing take
+// its own (TalipcRouting.cs), opens a conversation for each other INITIATE through the first
+// service that takes it (Program.Services), and hands every other frame to the conversation it
+// names.
 
 using System;
 using System.Collections.Generic;
@@ -45,6 +46,7 @@ namespace StandIn
             catch (IOException)
             {
             }
+            TalipcRouting.Drop(this);
             foreach (Conversation c in _convs.Values.ToList())
                 c.OnTerminate();
             _client.Close();
@@ -53,6 +55,8 @@ namespace StandIn
         void Dispatch(Frame f)
         {
             Conversation c;
+            if (TalipcRouting.Receive(this, f))
+                return;
             if (f.Type == MsgType.Initiate)
             {
                 c = Program.Services.Select(open => open(f)).FirstOrDefault(x => x != null);

@@ -43,6 +43,7 @@ namespace StandIn
             int port = args.Length > 1 ? int.Parse(args[1]) : 0;
             if (args.Length > 2)
                 UpdateInterval = int.Parse(args[2]);
+            Services.Add(init => Orders.Open(data, init));
             Services.Add(init => MarketData.Open(data, init));
 
             var listener = new TcpListener(IPAddress.Loopback, port);

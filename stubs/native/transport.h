@@ -1,4 +1,5 @@
-/* Stand-in transport shared by the native stand-ins (the client-adapter library, libMimedorCA80.so).
+/* Stand-in transport shared by the native stand-ins (the client-adapter library, libMimedorCA80.so,
+ * and the talipc library, libtalipc64.so).
  * It carries conversation messages over loopback TCP to the stand-in server (stubs/Server), whose
  * address "host:port" the environment variable MITATIA_STANDIN names.
  *
@@ -14,7 +15,8 @@
 #include <stdint.h>
 
 enum {
-    MSG_INITIATE = 1,      /* s0 machine, s1 service, s2 topic, s3 perm blocks, s4 user, s5 domain, w0 connect type, data token */
+    MSG_INITIATE = 1,      /* s0 machine, s1 service, s2 topic, s3 perm blocks, s4 user, s5 domain, w0 connect type, data token,
+                              w1 talipc (1: a terminate is answered by one from the other side) */
     MSG_INITACK = 2,       /* w0 result (nonzero = accepted), s0 service, s1 topic */
     MSG_EXECACK = 3,       /* s0 command, w0 status (bit 0x8000 = ack, low bits = type) */
     MSG_OTHERACK = 4,      /* s0 item, w0 status */
@@ -27,8 +29,9 @@ enum {
     MSG_DATA = 11,         /* s0 item, s1 format, w0 response (1) or update (0), w1 not last page, data */
     MSG_ADVISEREQUEST = 12,/* s0 item, s1 format */
     MSG_INFO = 13,         /* s0 info item (e.g. "CONNECTION"), data: a MIMEDOR4 block */
-    MSG_REGISTER = 14,     /* s0 service, s1 topic: this link serves them */
-    MSG_DEREGISTER = 15    /* s0 service, s1 topic */
+    MSG_REGISTER = 14,     /* s0 service, s1 topic: this link serves them (the server routes their initiates here and
+                              answers with the same frame once it does) */
+    MSG_DEREGISTER = 15    /* s0 service, s1 topic (answered the same way) */
 };
 
 #define MSG_STRINGS 6

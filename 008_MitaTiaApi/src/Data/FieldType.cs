@@ -31,8 +31,8 @@ namespace MitaTia.Api.Data
         DateVec = 133,
         TimeVec = 134,
         // Other spellings of the members above, used across the parts.
-        Double = DoubleScalar, RealType = DoubleScalar, Float = DoubleScalar, FloatingNumber = DoubleScalar, Decimal = DoubleScalar,
-        Price = PriceScalar, Pr = PriceScalar, PriceType = PriceScalar, DecimalType = PriceScalar,
+        Double = DoubleScalar, RealType = DoubleScalar, Float = DoubleScalar, FloatingNumber = DoubleScalar, Decimal = DoubleScalar, Pr = DoubleScalar,
+        Price = PriceScalar, PriceType = PriceScalar, DecimalType = PriceScalar,
         Int = IntScalar, Integer = IntScalar, IntType = IntScalar, IntegerType = IntScalar, Integral = IntScalar, LONG = IntScalar, Character = IntScalar,
         Long = LongScalar,
         String = StringScalar, Str = StringScalar, STRING = StringScalar, StringType = StringScalar, Alpha = StringScalar, AlphaNumericString = StringScalar, Char = StringScalar,
