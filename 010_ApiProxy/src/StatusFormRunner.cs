@@ -14,6 +14,7 @@ namespace ApiProxy {
     readonly Thread _thread;
     StatusForm _form;
     readonly IEntryBook _book;
+    readonly ManualResetEvent _created = new ManualResetEvent(false);
 
     /// <summary>
     /// The form runs its own message loop on a dedicated thread so it does not block the caller.
@@ -41,15 +42,16 @@ namespace ApiProxy {
 
     public void ThreadProc() {
       _form = new StatusForm(_book);
+      _form.Load += (s, e) => _created.Set();
       System.Windows.Forms.Application.Run(_form);
     }
 
     /// <summary>
-    /// _form is set on the form thread, so it can still be null if Stop is called right after
-    /// creation.
+    /// Waits until the form thread has made the window, so the close reaches its message loop.
     /// </summary>
     public void Stop() {
       Log.Trace("StatusFormRunner.Stop: calling ReallyClose");
+      _created.WaitOne();
       _form.ReallyClose();
     }
   }

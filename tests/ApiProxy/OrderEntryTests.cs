@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Threading;
+using ApiProxy;
+using MitaTia.Api.ClientAdapter;
+using MitaTia.Api.Domain.Order;
+using Program.Tests.StandIn;
+using Xunit;
+
+namespace Program.Tests.ApiProxy
+{
+    public class OrderEntryTests
+    {
+        /// <summary>
+        /// An order entry whose MITATIA/ORDERENTRYSCRIPTING and MITATIAFOREXCEL/PERMIT permissions
+        /// are granted.
+        /// </summary>
+        class PermittedOrderEntry : OrderEntry
+        {
+            public readonly ManualResetEvent Checked = new ManualResetEvent(false);
+
+            protected override List<string> GetAppPerm(string app, string module)
+            {
+                if (app == "MITATIAFOREXCEL")
+                    Checked.Set();
+                return new List<string> { "YES" };
+            }
+        }
+
+        static string Take(BlockingCollection<OrderRecord> q)
+        {
+            OrderRecord r;
+            Assert.True(q.TryTake(out r, 10000));
+            return string.Join(" ", r.Type, r.CurrentStatus, r.DispName, r.Volume);
+        }
+
+        static void Until(Func<bool> done)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(10); !done(); Thread.Sleep(50))
+                Assert.True(DateTime.Now < end);
+        }
+
+        [Fact]
+        public void AnOrderIsSentChangedAndCancelledByItsTag()
+        {
+            TestPerms.GrantAll();
+            using (new StandInServer("apiproxy.dat"))
+            using (var app = new ClientAdapterToolkitApp())
+            using (var watch = new OrderCache(app))
+            {
+                // The test sees the server's order events over a connection of its own.
+                var events = new BlockingCollection<OrderRecord>();
+                var live = new ManualResetEvent(false);
+                watch.OnOrder += (s, e) =>
+                {
+                    if (!e.Response)
+                        foreach (OrderRecord r in e)
+                            events.Add(r);
+                };
+                watch.OnLive += (s, e) => live.Set();
+                watch.Start();
+                Assert.True(live.WaitOne(10000));
+
+                var oe = new PermittedOrderEntry();
+                try
+                {
+                    Assert.True(oe.Checked.WaitOne(5000));
+                    Until(() => oe.IsReady);
+                    string tag = oe.GetUniqueTag();
+
+                    // The symbol is looked up by its RIC code.
+                    Assert.True(oe.SendOrder(tag, "B1", "TEST", "C2", "D2", "DEMO", "IBM.N", "BUY", 100, 145.5, "DAY"));
+                    Assert.Equal("UserSubmitOrder PENDING IBM 100", Take(events));
+                    Assert.Equal("UserSubmitOrder LIVE IBM 100", Take(events));
+                    Until(() => oe.LookupId(tag) != "");
+
+                    Assert.True(oe.ChangeOrder(tag, "20401=50"));
+                    Assert.Equal("UserSubmitChange COMPLETED IBM 50", Take(events));
+                    Assert.Equal("UserSubmitOrder LIVE IBM 50", Take(events));
+
+                    Assert.True(oe.CancelOrder(tag));
+                    Assert.StartsWith("UserSubmitCancel COMPLETED", Take(events));
+                    Assert.Equal("UserSubmitOrder DELETED IBM 50", Take(events));
+                    Until(() => oe.LookupId(tag) == "");
+                }
+                finally
+                {
+                    oe.Disconnect(true);
+                }
+            }
+            TestPerms.Refuse();
+        }
+    }
+}
