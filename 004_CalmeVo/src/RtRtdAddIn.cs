@@ -97,11 +97,12 @@ namespace CalmeVo
             string msg = String.Format(fmt, arguments);
 
             // The host's main window becomes the owner so the message box stays in front of it;
-            // MainWindowHandle is zero when the process has no main window.
+            // MainWindowHandle is zero when the process has no main window, and the box then has
+            // no owner (Mono's message box fails on a zero owner handle).
             IntPtr hWnd = Process.GetCurrentProcess().MainWindowHandle;
             System.Windows.Forms.NativeWindow win32window = new System.Windows.Forms.NativeWindow();
             win32window.AssignHandle(hWnd);
-            System.Windows.Forms.MessageBox.Show(win32window, msg, Title, buttons, icon);
+            System.Windows.Forms.MessageBox.Show(hWnd == IntPtr.Zero ? null : win32window, msg, Title, buttons, icon);
             // The handle is released after the box closes so the NativeWindow leaves the host's
             // window alone.
             win32window.ReleaseHandle();

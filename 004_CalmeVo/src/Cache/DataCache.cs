@@ -172,7 +172,7 @@ namespace CalmeVo.Cache
 
     /// <summary>
     /// Every position topic type resolves to the per-account position book, creating it if needed;
-    /// any other topic type throws.
+    /// any other topic type has no book, and its cell shows its status text.
     /// </summary>
     ICacheBook GetBook(Topic t)
     {
@@ -194,18 +194,18 @@ namespace CalmeVo.Cache
         case Topic.TTopicType.Balance:
           return BalanceBook;
       }
-      throw new NotImplementedException();
+      return null;
     }
 
     internal void RegisterTopic(Topic topic)
     {
       var book = GetBook(topic);
-      book.RegisterTopic(topic);
+      book?.RegisterTopic(topic);
     }
     internal void UnregisterTopic(Topic topic)
     {
       var book = GetBook(topic);
-      book.UnregisterTopic(topic);
+      book?.UnregisterTopic(topic);
     }
 
     internal readonly FieldValues FieldValues = new FieldValues();
