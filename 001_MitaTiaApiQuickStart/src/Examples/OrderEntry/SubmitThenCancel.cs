@@ -23,6 +23,8 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
 		}
 
 		private State _state;
+		// The tag of the order this run submits; the book's other orders are only displayed.
+		private string _tag;
 		private readonly System.Threading.AutoResetEvent _event = new System.Threading.AutoResetEvent(false);
 
 		public SubmitThenCancel()
@@ -73,7 +75,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
 
 				// Only the submit record moves the state forward here; other record types are
 				// displayed and checked for fills and kills.
-				if (_state == State.OrderPending && orderRecord.Type == "UserSubmitOrder")
+				if (_state == State.OrderPending && orderRecord.Type == "UserSubmitOrder" && orderRecord.OrderTag == _tag)
 				{
 					if (orderRecord.CurrentStatus == "LIVE")
 					{
@@ -148,6 +150,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
 			// The good-from time is an hour ahead, which may keep the order from trading before
 			// the cancel arrives.
 			_builder.SetGoodFrom(System.DateTime.Now.AddMinutes(60.0));
+			_tag = _builder.OrderTag;
 			_cache.SubmitOrder(_builder);
 			// The state is set after SubmitOrder, so an update arriving before this line finds
 			// WaitingForConnect and is not acted on.

@@ -24,6 +24,8 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
 		}
 
 		private State _state;
+		// The tag of the order this run submits; the book's other orders are only displayed.
+		private string _tag;
 		private readonly System.Threading.AutoResetEvent _event = new System.Threading.AutoResetEvent(false);
 
 		public SubmitThenChangeThenCancel()
@@ -93,7 +95,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
 						_cache.SubmitCancel(cancel);
 					}
 				}
-				else if (_state == State.OrderPending && orderRecord.Type == "UserSubmitOrder")
+				else if (_state == State.OrderPending && orderRecord.Type == "UserSubmitOrder" && orderRecord.OrderTag == _tag)
 				{
 					if (orderRecord.CurrentStatus == "LIVE")
 					{
@@ -168,6 +170,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
 			// The good-from time is an hour ahead, which may keep the market order from filling
 			// before the change and cancel run.
 			_builder.SetGoodFrom(System.DateTime.Now.AddMinutes(60.0));
+			_tag = _builder.OrderTag;
 			_cache.SubmitOrder(_builder);
 			// The state is set after SubmitOrder, so an update arriving before this line finds
 			// ConnectionPending and is not acted on.
