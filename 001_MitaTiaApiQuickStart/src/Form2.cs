@@ -94,11 +94,10 @@ namespace MitaTiaApiQuickStart
             cfgCustodianCombo.SelectedIndex = cfgCustodianCombo.FindStringExact(dataSettings.default_custodian);
 
             // Buy/Sell Options include
-            foreach (string name in Enum.GetNames(typeof(MitaTia.Api.Domain.Order.OrderBuilder.BuySell)))
+            foreach (MitaTia.Api.Domain.Order.OrderBuilder.BuySell value in Enum.GetValues(typeof(MitaTia.Api.Domain.Order.OrderBuilder.BuySell)))
             {
-                // Only the upper-case names; the others are other spellings of the same sides.
-                if (name == name.ToUpper())
-                    dict_bst.Add(name, (int)Enum.Parse(typeof(MitaTia.Api.Domain.Order.OrderBuilder.BuySell), name));
+                // A side with other spellings is listed once, by its upper-case name.
+                dict_bst[MitaTia.Api.Domain.Order.OrderBuilder.WireName(value)] = (int)value;
             }
             // Adds an extra side beyond the BuySell enum; Add throws if its string equals an enum
             // name already present.
@@ -132,12 +131,11 @@ namespace MitaTiaApiQuickStart
             }
             else
             {
-                // The names listed in the box; ToString may give another spelling of a side.
-                foreach (KeyValuePair<string, int> side in dict_bst)
+                foreach (MitaTia.Api.Domain.Order.OrderBuilder.BuySell value in Enum.GetValues(typeof(MitaTia.Api.Domain.Order.OrderBuilder.BuySell)))
                 {
-                    if (selValue == side.Value)
+                    if (selValue == (int)value)
                     {
-                        selValueStr = side.Key;
+                        selValueStr = MitaTia.Api.Domain.Order.OrderBuilder.WireName(value);
                         break;
                     }
                 }

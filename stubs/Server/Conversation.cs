@@ -1,6 +1,10 @@
 // Stand-in server: the server side of one conversation. A service (MarketData, ...) derives from
 // it and answers what the client sends; whatever it does not serve is refused with a negative ack.
 
+using System.Collections.Generic;
+using System.Linq;
+using MitaTia.Api.Data;
+
 namespace StandIn
 {
     abstract class Conversation
@@ -59,6 +63,14 @@ namespace StandIn
             f.W[0] = (ushort)(response ? 1 : 0);
             f.W[1] = (ushort)(notLastPage ? 1 : 0);
             _link.Send(f);
+        }
+
+        /// <summary>
+        /// The rows as one binary data block.
+        /// </summary>
+        public static byte[] Block(IEnumerable<Row> rows)
+        {
+            return new DataBlock(rows.ToArray()).ConvertToBinary().GetBinaryData();
         }
 
         public void SendOtherAck(string item, ushort status) { _link.Send(new Frame(MsgType.OtherAck, _id, item) { W = { [0] = status } }); }

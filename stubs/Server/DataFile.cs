@@ -92,7 +92,7 @@ namespace StandIn
             return Tables.Any(t => Same(t.Service, service) && Same(t.Topic, topic));
         }
 
-        static bool Same(string a, string b)
+        public static bool Same(string a, string b)
         {
             return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
         }

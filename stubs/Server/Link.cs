@@ -66,7 +66,7 @@ namespace StandIn
                     _convs[f.Conv] = c;
                     // The client adapter's CONNECTION block: the server side is up (FID 9201).
                     var up = new Row(new Field(FieldInformation.GetFieldInformation(9201, true), FieldType.IntScalar, 1));
-                    Send(new Frame(MsgType.Info, f.Conv, "CONNECTION") { Data = new DataBlock(up).ConvertToBinary().GetBinaryData() });
+                    Send(new Frame(MsgType.Info, f.Conv, "CONNECTION") { Data = Conversation.Block(new[] { up }) });
                 }
                 Console.WriteLine("INITIATE {0}/{1} machine '{2}': {3}", f.S[1], f.S[2], f.S[0], c != null ? "accepted" : "no such service");
                 Send(new Frame(MsgType.InitAck, f.Conv, f.S[1], f.S[2]) { W = { [0] = (ushort)(c != null ? 1 : 0) } });

@@ -53,14 +53,21 @@ namespace StandIn
                 return;
             }
             List<Condition> where = Resolve(q);
-            Row[] rows = t.Rows.Where(r => Tql.Matches(r, t, where)).Select(q.Select).ToArray();
+            SendRows(item, format, paged, t.Rows.Where(r => Tql.Matches(r, t, where)).Select(q.Select).ToArray());
+        }
+
+        /// <summary>
+        /// Answers a request with the rows: one block, or pages of PageRows rows when paged.
+        /// </summary>
+        protected void SendRows(string item, string format, bool paged, Row[] rows)
+        {
             int size = paged ? PageRows : Math.Max(rows.Length, 1);
             int at = 0;
             do
             {
                 Row[] page = rows.Skip(at).Take(size).ToArray();
                 at += size;
-                SendData(item, format, true, at < rows.Length, new DataBlock(page).ConvertToBinary().GetBinaryData());
+                SendData(item, format, true, at < rows.Length, Block(page));
             } while (at < rows.Length);
         }
 
@@ -94,7 +101,7 @@ namespace StandIn
                     if (i < 0)
                         continue;
                     sent[i] = true;
-                    SendData(item, format, false, false, new DataBlock(q.Select(t.Updates[i])).ConvertToBinary().GetBinaryData());
+                    SendData(item, format, false, false, Block(new[] { q.Select(t.Updates[i]) }));
                 }
             }) { IsBackground = true }.Start();
         }

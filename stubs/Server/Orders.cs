@@ -33,7 +33,7 @@ namespace StandIn
     class Orders : MarketData
     {
         const string Gateway = "ACCOUNT_GATEWAY", OrderTopic = "ORDER", Book = "ORDERS";
-        const int PageRows = 50, StatusFid = 20683, ClaimRequired = 0x20000000;
+        const int StatusFid = 20683, ClaimRequired = 0x20000000;
 
         static readonly string[] Submits = { "UserSubmitOrder", "UserSubmitStagedOrder", "UserSubmitCompoundOrder" };
         static readonly string[] Handled = Submits.Concat(new[] { "UserSubmitChange", "UserSubmitCancel", "UserSubmitCancelAll", "UserClaimStagedOrder" }).ToArray();
@@ -71,7 +71,7 @@ namespace StandIn
 
         public static new Conversation Open(DataFile data, Frame init)
         {
-            if (!Same(init.S[1], Gateway) || !Same(init.S[2], OrderTopic))
+            if (!DataFile.Same(init.S[1], Gateway) || !DataFile.Same(init.S[2], OrderTopic))
                 return null;
             lock (Lock)
             {
@@ -90,12 +90,7 @@ namespace StandIn
                 return;
             }
             lock (Lock)
-            {
-                Row[] rows = _book.Rows.Where(r => Tql.Matches(r, _book, q.Where)).Select(q.Select).ToArray();
-                int size = paged ? PageRows : Math.Max(rows.Length, 1);
-                for (int at = 0; at == 0 || at < rows.Length; at += size)
-                    SendData(item, format, true, at + size < rows.Length, Block(rows.Skip(at).Take(size)));
-            }
+                SendRows(item, format, paged, _book.Rows.Where(r => Tql.Matches(r, _book, q.Where)).Select(q.Select).ToArray());
         }
 
         public override void OnAdvise(string item, string format)
@@ -212,7 +207,7 @@ namespace StandIn
         static Tql Query(string item)
         {
             Tql q = Tql.Parse(item);
-            return q != null && Same(q.Table, Book) ? q : null;
+            return q != null && DataFile.Same(q.Table, Book) ? q : null;
         }
 
         /// <summary>
@@ -287,14 +282,5 @@ namespace StandIn
             return Text(row, "CURRENT_STATUS");
         }
 
-        static byte[] Block(IEnumerable<Row> rows)
-        {
-            return new DataBlock(rows.ToArray()).ConvertToBinary().GetBinaryData();
-        }
-
-        static bool Same(string a, string b)
-        {
-            return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
-        }
     }
 }

@@ -74,17 +74,7 @@ static void on_msg(void *user, const msg_t *m) {
 }
 
 static int send_msg(adaptor_t *a, uint16_t type, const char *s0, const char *s1, uint16_t w0, const void *data, uint32_t len) {
-    if (!a || !a->link)
-        return 0;
-    msg_t m = {0};
-    m.type = type;
-    m.conv = 1;
-    m.w[0] = w0;
-    m.s[0] = s0;
-    m.s[1] = s1;
-    m.data = data;
-    m.len = data ? len : 0;
-    return link_send(a->link, &m);
+    return a && link_send_parts(a->link, type, 1, s0, s1, w0, 0, data, len);
 }
 
 EXPORT void *ApiCreateAdaptor(const char *user, const char *domain, const char *machine, const char *service, const char *topic,

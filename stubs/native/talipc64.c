@@ -140,20 +140,6 @@ static void forget(void *handle) {
     pthread_mutex_unlock(&s_lock);
 }
 
-static int send_on(link_t *l, uint16_t type, uint32_t id, const char *s0, const char *s1, uint16_t w0, uint16_t w1,
-                   const void *data, uint32_t len) {
-    msg_t m = {0};
-    m.type = type;
-    m.conv = id;
-    m.w[0] = w0;
-    m.w[1] = w1;
-    m.s[0] = s0;
-    m.s[1] = s1;
-    m.data = data;
-    m.len = data ? len : 0;
-    return l && link_send(l, &m);
-}
-
 /* Sends a frame of the conversation; 1 if sent. A conversation ended here sends nothing more. */
 static int32_t conv_send(void *handle, uint16_t type, const char *s0, const char *s1, uint16_t w0, uint16_t w1, const void *data,
                          uint32_t len) {
@@ -162,7 +148,7 @@ static int32_t conv_send(void *handle, uint16_t type, const char *s0, const char
     link_t *l = c && !c->ended_here ? c->ctx->link : NULL;
     uint32_t id = c ? c->id : 0;
     pthread_mutex_unlock(&s_lock);
-    return send_on(l, type, id, s0, s1, w0, w1, data, len);
+    return link_send_parts(l, type, id, s0, s1, w0, w1, data, len);
 }
 
 static void deliver(const procs_t *p, void *h, const msg_t *m) {
@@ -224,7 +210,7 @@ static void incoming(ctx_t *x, const msg_t *m) {
     int ok = h && x->procs.initiate && x->procs.initiate(x, &conv, m->s[0], m->s[1], m->s[2], NULL) == 1;
     if (!ok)
         forget(h);
-    send_on(l, MSG_INITACK, m->conv, m->s[1], m->s[2], ok, 0, NULL, 0);
+    link_send_parts(l, MSG_INITACK, m->conv, m->s[1], m->s[2], ok, 0, NULL, 0);
 }
 
 /* The link is lost: every conversation still open is ended by the other side. */
@@ -463,7 +449,7 @@ EXPORT int32_t TNTerminateEx(void *conv, uint16_t cause) {
             drop(c);
     }
     pthread_mutex_unlock(&s_lock);
-    return send_on(l, MSG_TERMINATE, id, NULL, NULL, cause, 0, NULL, 0);
+    return link_send_parts(l, MSG_TERMINATE, id, NULL, NULL, cause, 0, NULL, 0);
 }
 
 EXPORT int32_t TNTerminate(void *conv) { return TNTerminateEx(conv, 0); }
@@ -499,7 +485,7 @@ static int32_t registration(void *context, uint16_t type, const char *service, c
     link_t *l = type == MSG_REGISTER ? ctx_link(x) : x->link;
     int seen = x->answers;
     pthread_mutex_unlock(&s_lock);
-    if (!send_on(l, type, 0, service, topic, 0, 0, NULL, 0))
+    if (!link_send_parts(l, type, 0, service, topic, 0, 0, NULL, 0))
         return 0;
     if (t_in_callback == x)
         return 1;

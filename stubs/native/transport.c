@@ -142,6 +142,20 @@ link_t *link_open(link_handler handler, void *user) {
     return l;
 }
 
+int link_send_parts(link_t *l, uint16_t type, uint32_t conv, const char *s0, const char *s1, uint16_t w0, uint16_t w1,
+                    const void *data, uint32_t len) {
+    msg_t m = {0};
+    m.type = type;
+    m.conv = conv;
+    m.w[0] = w0;
+    m.w[1] = w1;
+    m.s[0] = s0;
+    m.s[1] = s1;
+    m.data = data;
+    m.len = data ? len : 0;
+    return l && link_send(l, &m);
+}
+
 int link_send(link_t *l, const msg_t *m) {
     uint32_t size = 12 + 4 * MSG_STRINGS + 4 + m->len;
     for (int i = 0; i < MSG_STRINGS; i++)

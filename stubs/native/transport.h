@@ -60,6 +60,10 @@ link_t *link_open(link_handler handler, void *user);
 /* Sends one frame; 1 on success, 0 on failure. Safe from any thread. */
 int link_send(link_t *link, const msg_t *m);
 
+/* Sends a frame of these parts, its other strings empty; 0 also when link is NULL. */
+int link_send_parts(link_t *link, uint16_t type, uint32_t conv, const char *s0, const char *s1, uint16_t w0, uint16_t w1,
+                    const void *data, uint32_t len);
+
 /* Closes the link: no handler call follows its return, except that, called from the handler
  * itself, the reader thread finishes the current call and then frees the link. */
 void link_close(link_t *link);

@@ -78,33 +78,34 @@ namespace MitaTia.Api.ClientAdapter.Native {
             return rc;
         }
 
-        public static int ApiStartup() { return Native.ApiStartup(); }
-
-        public static int ApiShutdown() { return Native.ApiShutdown(); }
-
-        public static int CASetYpermBlobSection(string service, string permBlocks) { return Native.CASetYpermBlobSection(service, permBlocks); }
-
-        public static int CASetTerminateFlag(int flag) { return Native.CASetTerminateFlag(flag); }
-
-        public static int ApiSetToken(IntPtr ca, string glx2Token) { return Native.ApiSetToken(ca, glx2Token); }
-
-        public static int ApiConnect(IntPtr ca) { return Native.ApiConnect(ca); }
-
-        public static int ApiRequest(IntPtr ca, string item, string format, ushort paged) { return Native.ApiRequest(ca, item, format, paged); }
-
-        public static int ApiAdvise(IntPtr ca, string item, string format) { return Native.ApiAdvise(ca, item, format); }
-
-        public static int ApiAdviseRequest(IntPtr ca, string item, string format) { return Native.ApiAdviseRequest(ca, item, format); }
-
-        public static int ApiUnadvise(IntPtr ca, string item, string format) { return Native.ApiUnadvise(ca, item, format); }
-
-        public static int ApiPoke(IntPtr ca, string item, string format, byte[] data, uint len) { return Native.ApiPoke(ca, item, format, data, len); }
-
-        public static int ApiExecute(IntPtr ca, string item) { return Native.ApiExecute(ca, item); }
-
-        public static int ApiTerminate(IntPtr ca, uint reason) { return Native.ApiTerminate(ca, reason); }
-
-        public static int ApiGetServerMachine(IntPtr ca, StringBuilder buf, uint capacity) { return Native.ApiGetServerMachine(ca, buf, capacity); }
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int ApiStartup();
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int ApiShutdown();
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern int CASetYpermBlobSection(string service, string permBlocks);
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int CASetTerminateFlag(int flag);
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern int ApiSetToken(IntPtr ca, string glx2Token);
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int ApiConnect(IntPtr ca);
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern int ApiRequest(IntPtr ca, string item, string format, ushort paged);
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern int ApiAdvise(IntPtr ca, string item, string format);
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern int ApiAdviseRequest(IntPtr ca, string item, string format);
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern int ApiUnadvise(IntPtr ca, string item, string format);
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern int ApiPoke(IntPtr ca, string item, string format, byte[] data, uint len);
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern int ApiExecute(IntPtr ca, string item);
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int ApiTerminate(IntPtr ca, uint reason);
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+        public static extern int ApiGetServerMachine(IntPtr ca, StringBuilder buf, uint capacity);
 
         private static class Native {
             [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
@@ -113,34 +114,6 @@ namespace MitaTia.Api.ClientAdapter.Native {
                                                          NOnResponse onResponse, NOnTerminate onTerminate, NOnConnectionInfo onConnectionInfo);
             [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
             public static extern int ApiFreeAdaptor(IntPtr ca);
-            [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
-            public static extern int ApiStartup();
-            [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
-            public static extern int ApiShutdown();
-            [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-            public static extern int CASetYpermBlobSection(string service, string permBlocks);
-            [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
-            public static extern int CASetTerminateFlag(int flag);
-            [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-            public static extern int ApiSetToken(IntPtr ca, string glx2Token);
-            [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
-            public static extern int ApiConnect(IntPtr ca);
-            [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-            public static extern int ApiRequest(IntPtr ca, string item, string format, ushort paged);
-            [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-            public static extern int ApiAdvise(IntPtr ca, string item, string format);
-            [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-            public static extern int ApiAdviseRequest(IntPtr ca, string item, string format);
-            [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-            public static extern int ApiUnadvise(IntPtr ca, string item, string format);
-            [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-            public static extern int ApiPoke(IntPtr ca, string item, string format, byte[] data, uint len);
-            [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-            public static extern int ApiExecute(IntPtr ca, string item);
-            [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
-            public static extern int ApiTerminate(IntPtr ca, uint reason);
-            [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-            public static extern int ApiGetServerMachine(IntPtr ca, StringBuilder buf, uint capacity);
         }
     }
 }
