@@ -6,6 +6,7 @@ using System.Timers;
 
 using Microsoft.Office.Interop.Excel;
 using MitaTia.Api.Application;
+using MitaTia.Api.Data;
 
 namespace ApiProxy {
   [Guid("84D624A1-1836-4002-B8CF-F8A018D46879")]
@@ -80,26 +81,130 @@ namespace ApiProxy {
       return 1;
     }
 
+    /// <summary>
+    /// Starts the feed whose order and trade events OnNewTradeEx reports once TradeUpdate is 1;
+    /// the type numbers are not told apart, every event is reported.
+    /// </summary>
     public void SetTradeEventTypes(int eType) {
+      EntryCache();
     }
 
+    /// <summary>
+    /// The accounts that have a balance, one a line.
+    /// </summary>
     public string GetAccounts() {
-      return "";
+      return string.Join("\n", EntryCache().NewBalanceBook.GetRecords().Keys);
     }
 
+    /// <summary>
+    /// One line "symbol,long,short" for each position of the account (of every symbol when sym
+    /// is empty).
+    /// </summary>
     public string GetPositions(string acct, string sym) {
-      return "";
+      return string.Join("\n", Records(EntryCache().NewPositionBook, acct, sym)
+        .Select(r => string.Join(",", r.FieldData(1003), r.FieldData(23140), r.FieldData(23141))));
     }
 
+    /// <summary>
+    /// One line "order id,symbol" for each order and trade; the type numbers are not told apart.
+    /// </summary>
     public string GetOrders(string acct, string sym, int tradeEventType, int statusType) {
-      return "";
+      return string.Join("\n", Records(EntryCache().NewOrderBook, acct, sym).Select(r => r.Key + "," + r.FieldData(1003)));
     }
 
     public void SetUseExtendedPositionEvent(int flag) {
+      _extendedPositionEvent = flag;
     }
 
     public string GetSplashUrl() {
       return "http://www.mitatia.com/prod/splash.asp?vers=0_0";
+    }
+
+    /// <summary>
+    /// With fid -1 every field of the order as "fid=value|fid=value", else that field's value.
+    /// The id "" names the last order that was rejected (deleted with a REASON).
+    /// </summary>
+    public string GetOrderFieldData(string id, int fid, int option) {
+      Rtd.DataCacheRecord rec;
+      if (id == "")
+        rec = _lastError;
+      else
+        EntryCache().NewOrderBook.GetRecords().TryGetValue(id, out rec);
+      return rec == null ? "" : rec.FieldData(fid);
+    }
+
+    public string GetPositionFieldData(string acct, string sym, int fid, int option) {
+      Rtd.DataCacheRecord rec;
+      return EntryCache().NewPositionBook.GetRecords().TryGetValue(acct + "-" + sym, out rec) ? rec.FieldData(fid) : "";
+    }
+
+    /// <summary>
+    /// The account's excess equity; 0 for an account without a balance.
+    /// </summary>
+    public double GetBalance(string acct) {
+      Rtd.DataCacheRecord rec;
+      return EntryCache().NewBalanceBook.GetRecords().TryGetValue(acct, out rec) ? Num(rec, _fidExcessEquity) : 0;
+    }
+
+    static readonly int _fidExcessEquity = FieldInformation.GetFieldInformation("EXCESS_EQ", true).ID;
+    bool _entryStarted;
+    int _extendedPositionEvent;
+    Rtd.DataCacheRecord _lastError;
+
+    /// <summary>
+    /// The entry-server members answer from the RTD data cache. The first call starts it as the
+    /// timer does, behind the same permission checks, hooks the update events and waits up to
+    /// 10 s for the first balances, positions and orders.
+    /// </summary>
+    Rtd.DataCache EntryCache() {
+      lock (_lock) {
+        if (!_entryStarted) {
+          if (!Rtd.DataCache.Started)
+            Rtd.DataCache.Start();
+          Rtd.DataCache cache = Rtd.DataCache.Instance;
+          cache.NewOrderBook.OnItemAdded += OnOrderRecord;
+          cache.NewPositionBook.OnItemAdded += OnPositionRecord;
+          cache.NewBalanceBook.OnItemAdded += OnBalanceRecord;
+          for (int i = 0; i < 100 && !cache.Loaded; i++)
+            System.Threading.Thread.Sleep(100);
+          _entryStarted = true;
+        }
+        return Rtd.DataCache.Instance;
+      }
+    }
+
+    /// <summary>
+    /// The book's records of the account (field 10) and symbol; an empty one matches all.
+    /// </summary>
+    static IEnumerable<Rtd.DataCacheRecord> Records(Rtd.DataCacheRecordBook book, string acct, string sym) {
+      return book.GetRecords().Values.Where(r => (acct == "" || r.FieldData(10) == acct) && (sym == "" || r.FieldData(1003) == sym));
+    }
+
+    static double Num(Rtd.DataCacheRecord rec, int fid) {
+      double d;
+      double.TryParse(rec.FieldData(fid), out d);
+      return d;
+    }
+
+    void OnOrderRecord(Rtd.DataCacheRecord rec) {
+      bool rejected = rec.FieldData(20683) == "DELETED" && rec.FieldData(20684) != "";
+      if (rejected)
+        _lastError = rec;
+      if (TradeUpdate != 1)
+        return;
+      OnNewTradeEx?.Invoke(rec.Key, rec.FieldData(20677), rec.FieldData(1003), (int)Num(rec, 20682), Num(rec, 8107), rec.FieldData(20683));
+      if (rejected)
+        OnNewTradeError?.Invoke(rec.FieldData(20692), rec.FieldData(20677), rec.FieldData(1003), (int)Num(rec, 20682));
+    }
+
+    void OnPositionRecord(Rtd.DataCacheRecord rec) {
+      if (PositionUpdate == 1 && _extendedPositionEvent == 1)
+        OnNewPositionEx?.Invoke(rec.FieldData(1003), Num(rec, 20797), Num(rec, 8107), rec.FieldData(10));
+    }
+
+    void OnBalanceRecord(Rtd.DataCacheRecord rec) {
+      if (BalanceUpdate == 1)
+        OnNewBalance?.Invoke(rec.Key, Num(rec, _fidExcessEquity));
     }
 
     #endregion

@@ -9,22 +9,20 @@ using Xunit;
 namespace Program.Tests.ApiProxy
 {
     /// <summary>
-    /// The RTD server driven as Excel drives it, over the stand-in server with apiproxy.dat. Its
-    /// data cache is one per process, so the tests share one server and one RTD server.
+    /// The RTD server driven as Excel drives it, over the shared order server. Its data cache is one
+    /// per process, so the tests share one RTD server.
     /// </summary>
+    [Collection("order server")]
     public class OrderRtdTests : IClassFixture<OrderRtdTests.Excel>
     {
         public class Excel : IRTDUpdateEvent, IDisposable
         {
-            readonly StandInServer _server;
             readonly OrderRtd _rtd = new OrderRtd();
             readonly AutoResetEvent _notified = new AutoResetEvent(false);
             readonly Dictionary<int, string> _values = new Dictionary<int, string>();
 
             public Excel()
             {
-                TestPerms.GrantAll();
-                _server = new StandInServer("apiproxy.dat");
                 _rtd.ServerStart(this);
             }
 
@@ -59,8 +57,6 @@ namespace Program.Tests.ApiProxy
             public void Dispose()
             {
                 _rtd.ServerTerminate();
-                _server.Dispose();
-                TestPerms.Refuse();
             }
         }
 

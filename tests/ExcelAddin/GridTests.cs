@@ -13,6 +13,7 @@ using Excel = Microsoft.Office.Interop.Excel;
 
 namespace Program.Tests.ExcelAddin
 {
+    [Collection("order server")]
     public class GridTests
     {
         /// <summary>
@@ -64,6 +65,7 @@ namespace Program.Tests.ExcelAddin
             orderEntry.SetValue(null, new AccountsOrderEntry());
             try
             {
+                // The add-in's cache starts from the order server, the collection's.
                 DataCache.Start();
                 var app = new Excel.Application();
                 var sh = (Excel.Worksheet)app.ActiveSheet;

@@ -1,13 +1,17 @@
 using System;
+using System.Collections.Concurrent;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using CalmeVo;
-using CalmeVo.Cache;
 using Microsoft.Office.Interop.Excel;
+using MitaTia.Api.ClientAdapter;
+using MitaTia.Api.Domain.Order;
 using Xunit;
 
 namespace Program.Tests.ExcelAddin
 {
+    [Collection("order server")]
     public class RtdServerTests
     {
         class Callback : IRTDUpdateEvent
@@ -21,13 +25,13 @@ namespace Program.Tests.ExcelAddin
         }
 
         /// <summary>
-        /// Fetches the values on each notification, as Excel does, until the first topic shows the
-        /// value awaited (or 10 s pass).
+        /// Fetches the values on each notification, as Excel does, until the topic shows the value
+        /// awaited (or 20 s pass).
         /// </summary>
-        static void Refresh(RT rt, Callback callback, string[] values, string awaited)
+        static void Refresh(RT rt, Callback callback, string[] values, int topic, string awaited)
         {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (values[0] != awaited && DateTime.Now < end && callback.Notified.WaitOne(end - DateTime.Now))
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (values[topic] != awaited && DateTime.Now < end && callback.Notified.WaitOne(end - DateTime.Now))
             {
                 int count = 0;
                 var data = (object[,])rt.RefreshData(ref count);
@@ -37,13 +41,8 @@ namespace Program.Tests.ExcelAddin
         }
 
         [Fact]
-        public void AnswersPositionOrderAndBalanceTopicsFromItsCacheAndAMalformedTopicAsUnknown()
+        public void ShowsPositionOrderBalanceAndTradeTopicsFromTheOrderServerAndFollowsAnOrderChange()
         {
-            DataCache.Start();
-            DataCache.Instance.GetPositionBook("DEMO,TEST,C100,D1").AddItem(new Position("IBM", 100, 145.25));
-            DataCache.Instance.OrderBook.AddItem(new Order("IBM", "093000-000", "LIVE", 0, 0, "A1", 100, 145.25, "BUY", "UserSubmitOrder", "DEMO,TEST,C100,D1"));
-            DataCache.Instance.BalanceBook.AddItem(new Balance("DEMO;TEST;C100;D1", 35500));
-
             // Behind the checks: the platform is started (the start state is held on another
             // thread, as the ribbon's Start holds it), and RT's own login check has passed.
             using (var started = new ManualResetEvent(false))
@@ -62,26 +61,38 @@ namespace Program.Tests.ExcelAddin
 
                     string[][] topics =
                     {
-                        new[] { "2", "20797", "DEMO;TEST;C100;D1", "1", "IBM" },
-                        new[] { "6", "20683", "", "1", "IBM", "B" },
-                        new[] { "9", "23066", "DEMO;TEST;C100;D1" },
+                        new[] { "2", "20797", "B1;TEST;C2;D2", "1", "IBM" },
+                        new[] { "6", "20683", "", "1", "AAL", "B" },
+                        new[] { "9", "23066", "B1;TEST;C2;D2" },
+                        new[] { "10", "1003", "", "1" },
                         new[] { "POSITION", "IBM" },
                     };
                     for (int id = 0; id < topics.Length; id++)
                     {
                         Array strings = topics[id];
                         bool getNew = true;
-                        Assert.Equal(id == 3 ? "unknown topic" : "start data...", rt.ConnectData(id, ref strings, ref getNew));
+                        Assert.Equal(id == 4 ? "unknown topic" : "start data...", rt.ConnectData(id, ref strings, ref getNew));
                     }
 
-                    // Once the timer finds everything started, every topic is sent again; later,
-                    // a change in the cache is sent for the topics it touches.
+                    // Once the timer finds everything started, the cache is loaded from the order
+                    // server (apiproxy.dat) through ApiProxy.OrderRtd and every topic is sent again.
                     var values = new string[topics.Length];
-                    Refresh(rt, callback, values, "100");
-                    Assert.Equal(new[] { "100", "LIVE", "35500", "unknown topic" }, values);
-                    DataCache.Instance.GetPositionBook("DEMO,TEST,C100,D1").AddItem(new Position("IBM", 200, 145.10));
-                    Refresh(rt, callback, values, "200");
-                    Assert.Equal(new[] { "200", "LIVE", "35500", "unknown topic" }, values);
+                    Refresh(rt, callback, values, 0, "300");
+                    Assert.Equal(new[] { "300", "PENDING", "18000", "IBM", "unknown topic" }, values);
+
+                    // Another client cancels the AAL order: the server's event reaches its cell.
+                    using (var app = new ClientAdapterToolkitApp())
+                    using (var orders = new OrderCache(app))
+                    {
+                        var snapshot = new BlockingCollection<OrderRecord[]>();
+                        orders.OnOrder += (s, e) => { if (e.Response) snapshot.Add(e.ToArray()); };
+                        orders.Start();
+                        OrderRecord[] rows;
+                        Assert.True(snapshot.TryTake(out rows, 10000));
+                        orders.SubmitCancel(new CancelBuilder(rows.Single(r => r.OrderId == "SO3"), true));
+                        Refresh(rt, callback, values, 1, "DELETED");
+                    }
+                    Assert.Equal(new[] { "300", "DELETED", "18000", "IBM", "unknown topic" }, values);
 
                     for (int id = 0; id < topics.Length; id++)
                         rt.DisconnectData(id);

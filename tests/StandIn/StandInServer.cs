@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Threading;
+using Xunit;
 
 namespace Program.Tests.StandIn
 {
@@ -68,5 +69,32 @@ namespace Program.Tests.StandIn
             }
             _process.Dispose();
         }
+    }
+
+    /// <summary>
+    /// The order server (apiproxy.dat) of the tests that start the RTD data caches, 010's and the
+    /// add-in's: each is one per process and stays with the server it started on, so these tests
+    /// share one, with the permissions granted.
+    /// </summary>
+    public sealed class OrderServer : IDisposable
+    {
+        readonly StandInServer _server;
+
+        public OrderServer()
+        {
+            TestPerms.GrantAll();
+            _server = new StandInServer("apiproxy.dat");
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            TestPerms.Refuse();
+        }
+    }
+
+    [CollectionDefinition("order server")]
+    public class OrderServerCollection : ICollectionFixture<OrderServer>
+    {
     }
 }

@@ -85,6 +85,11 @@ namespace ApiProxy.Rtd
             }
         }
 
+        /// <summary>
+        /// Whether the first balances, positions and orders are all in the books.
+        /// </summary>
+        internal bool Loaded { get { return _api.Loaded; } }
+
         internal DataCacheRecordBook NewOrderBook { get; private set; }
         internal DataCacheRecordBook NewPositionBook { get; private set; }
         internal DataCacheRecordBook NewBalanceBook { get; private set; }

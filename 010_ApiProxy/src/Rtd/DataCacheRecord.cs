@@ -316,6 +316,17 @@ namespace ApiProxy.Rtd
             return def;
         }
 
+        /// <summary>
+        /// One field's value in the raw ToString form ("" when absent), or with fid -1 every field
+        /// as "fid=value|fid=value".
+        /// </summary>
+        public string FieldData(int fid)
+        {
+            if (fid == -1)
+                return string.Join("|", _fields.Select(f => f.Key + "=" + f.Value));
+            return Val(_fields, fid);
+        }
+
         public string GetVal(FieldInformation id)
         {
             IField val;

@@ -44,6 +44,10 @@ namespace ApiProxy.Rtd
         protected readonly ConcurrentDictionary<int, Topic> _updatedTopics = new ConcurrentDictionary<int, Topic>();
         readonly ConcurrentDictionary<int, Topic> _statusTopics = new ConcurrentDictionary<int, Topic>();
         public string Name { get { return _name; } }
+        /// <summary>
+        /// Raised for each record added, after its topics are noted.
+        /// </summary>
+        public event System.Action<DataCacheRecord> OnItemAdded;
         public int NumRecords { get { return _records.Count; } }
 
         public DataCacheRecordBook(string name = "Book")
@@ -211,6 +215,7 @@ namespace ApiProxy.Rtd
                 DataCacheRecord x;
                 _records.TryRemove(rec.Key, out x);
             }
+            OnItemAdded?.Invoke(rec);
         }
 
         public virtual DataCacheRecord GetRecord(Topic t, int idx)

@@ -116,6 +116,12 @@ namespace ApiProxy.Rtd
         /// Waiting or Processing.
         /// </summary>
         private bool _orderDone;
+        /// <summary>
+        /// Set once the balance and position snapshots are cached: OnLive2 follows them.
+        /// </summary>
+        private bool _balancesLoaded, _positionsLoaded;
+
+        public bool Loaded { get { return _balancesLoaded && _positionsLoaded && _orderDone; } }
 
         private static bool _orderRefresh = false; // static declaration for code driven order refresh
         private static object _orderRefreshingLock = new object(); //concurrent locking object
@@ -243,6 +249,7 @@ namespace ApiProxy.Rtd
             _balances.UseQueuedAsyncThreading = false;
             _balances.OnLive += (sender, args) => Log.Info("OrderRtd: DepositTable connected.");
             _balances.OnDead += (sender, args) => Log.Warn("OrderRtd: DepositTable disconnected.");
+            _balances.OnLive2 += (sender, args) => _balancesLoaded = true;
             _balances.OnDeposit += OnBalance;
             _balances.WantData(_balances.TqlForDeposits(), true, true);
             _balances.Start();
@@ -251,6 +258,7 @@ namespace ApiProxy.Rtd
             _positions.UseQueuedAsyncThreading = false;
             _positions.OnLive += (sender, args) => Log.Info("OrderRtd: PositionTable connected.");
             _positions.OnDead += (sender, args) => Log.Warn("OrderRtd: PositionTable disconnected.");
+            _positions.OnLive2 += (sender, args) => _positionsLoaded = true;
             _positions.OnPosition += OnPosition;
             _positions.WantData(_positions.TqlForPositions(), true, true);
             _positions.Start();
