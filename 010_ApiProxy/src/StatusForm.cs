@@ -39,8 +39,11 @@ namespace ApiProxy {
 
     /// <summary>
     /// Called from the thread that stops the runner, so the close is handed to the form's own thread.
+    /// A window that is closed already is left alone.
     /// </summary>
     public void ReallyClose() {
+      if (!IsHandleCreated)
+        return;
       _reallyClose = true;
       if (InvokeRequired) {
         BeginInvoke(new MethodInvoker(Close));

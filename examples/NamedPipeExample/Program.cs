@@ -47,9 +47,9 @@ namespace NamedPipeExample
             using (Process client = Process.Start(start))
             {
                 bool seen = disconnected.WaitOne(15000);
-                client.WaitForExit(15000);
-                Console.WriteLine("server: disconnect seen: " + seen + ", client exit code " + client.ExitCode);
-                return seen && client.ExitCode == 0 ? 0 : 1;
+                bool exited = client.WaitForExit(15000);
+                Console.WriteLine("server: disconnect seen: " + seen + ", client " + (exited ? "exit code " + client.ExitCode : "still running"));
+                return seen && exited && client.ExitCode == 0 ? 0 : 1;
             }
         }
 

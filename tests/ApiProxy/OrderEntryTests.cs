@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using ApiProxy;
 using MitaTia.Api.ClientAdapter;
@@ -41,6 +42,33 @@ namespace Program.Tests.ApiProxy
                 Assert.True(DateTime.Now < end);
         }
 
+        /// <summary>
+        /// The server's order events, which the test sees over a connection of its own.
+        /// </summary>
+        static BlockingCollection<OrderRecord> Watch(OrderCache watch)
+        {
+            var events = new BlockingCollection<OrderRecord>();
+            var live = new ManualResetEvent(false);
+            watch.OnOrder += (s, e) =>
+            {
+                if (!e.Response)
+                    foreach (OrderRecord r in e)
+                        events.Add(r);
+            };
+            watch.OnLive += (s, e) => live.Set();
+            watch.Start();
+            Assert.True(live.WaitOne(10000));
+            return events;
+        }
+
+        static PermittedOrderEntry Ready()
+        {
+            var oe = new PermittedOrderEntry();
+            Assert.True(oe.Checked.WaitOne(5000));
+            Until(() => oe.IsReady);
+            return oe;
+        }
+
         [Fact]
         public void AnOrderIsSentChangedAndCancelledByItsTag()
         {
@@ -49,24 +77,10 @@ namespace Program.Tests.ApiProxy
             using (var app = new ClientAdapterToolkitApp())
             using (var watch = new OrderCache(app))
             {
-                // The test sees the server's order events over a connection of its own.
-                var events = new BlockingCollection<OrderRecord>();
-                var live = new ManualResetEvent(false);
-                watch.OnOrder += (s, e) =>
-                {
-                    if (!e.Response)
-                        foreach (OrderRecord r in e)
-                            events.Add(r);
-                };
-                watch.OnLive += (s, e) => live.Set();
-                watch.Start();
-                Assert.True(live.WaitOne(10000));
-
-                var oe = new PermittedOrderEntry();
+                var events = Watch(watch);
+                var oe = Ready();
                 try
                 {
-                    Assert.True(oe.Checked.WaitOne(5000));
-                    Until(() => oe.IsReady);
                     string tag = oe.GetUniqueTag();
 
                     // The symbol is looked up by its RIC code.
@@ -83,6 +97,52 @@ namespace Program.Tests.ApiProxy
                     Assert.StartsWith("UserSubmitCancel COMPLETED", Take(events));
                     Assert.Equal("UserSubmitOrder DELETED IBM 50", Take(events));
                     Until(() => oe.LookupId(tag) == "");
+                }
+                finally
+                {
+                    oe.Disconnect(true);
+                }
+            }
+            TestPerms.Refuse();
+        }
+
+        [Fact]
+        public void ASecondOrderEntrySubmitsAndDisconnectsAndReleasesItsContext()
+        {
+            TestPerms.GrantAll();
+            FieldInfo references = typeof(OrderEntry).Assembly.GetType("ApiProxy.ApiContext").GetField("_num", BindingFlags.NonPublic | BindingFlags.Static);
+            using (new StandInServer("apiproxy.dat"))
+            using (new ClientAdapterToolkitApp())
+            {
+                int before = (int)references.GetValue(null);
+                // The status window is one per process: a first disconnect closes it for good.
+                Assert.True(new PermittedOrderEntry().Disconnect(true));
+                // Its last toolkit app gone, the toolkit signed out: the user signs in again.
+                TestPerms.GrantAll();
+                var oe = Ready();
+                string tag = oe.GetUniqueTag();
+                Assert.True(oe.SendOrder(tag, "B1", "TEST", "C2", "D2", "DEMO", "IBM.N", "BUY", 100, 145.5, "DAY"));
+                Until(() => oe.LookupId(tag) != "");
+                Assert.True(oe.Disconnect(true));
+                Assert.Equal(before, (int)references.GetValue(null));
+            }
+            TestPerms.Refuse();
+        }
+
+        [Fact]
+        public void AccountCancelAllTakesTheSideInAnyCase()
+        {
+            TestPerms.GrantAll();
+            using (new StandInServer("apiproxy.dat"))
+            using (var app = new ClientAdapterToolkitApp())
+            using (var watch = new OrderCache(app))
+            {
+                var events = Watch(watch);
+                var oe = Ready();
+                try
+                {
+                    Assert.True(oe.AccountCancelAll("B1", "TEST", "C2", "D2", "MSFT", "sell"));
+                    Assert.Equal("UserSubmitOrder DELETED MSFT 200", Take(events));
                 }
                 finally
                 {

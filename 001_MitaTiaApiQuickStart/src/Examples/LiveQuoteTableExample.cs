@@ -41,7 +41,6 @@ namespace MitaTiaApiQuickStart.Examples
                 WriteLine("------");
                 WriteLine("WATCHING {0} FOR 20 SECONDS...", _symbol);
 
-                connection.UnadviseData(connection.TqlForBidAskTrade(_symbol));
                 _numDisplayed = _numReceived = _numIgnored = 0;
                 // Returns without a summary or "DONE." when the connection is lost.
                 if (!WaitForIntervalOrError(20000, _lostConnection))

@@ -279,9 +279,10 @@ namespace MitaTia.Api.Domain.Order {
             _customer = customer;
             _deposit = deposit;
 
-            // A null symbol or side becomes an empty string, so the field is always sent.
+            // A null symbol or side becomes an empty string, so the field is always sent; the side
+            // is sent in capitals, as the other builders send it.
             _symbol = symbol == null ? "" : symbol;
-            _side = side == null ? "" : side;
+            _side = side == null ? "" : side.ToUpper();
         }
 
         protected override void PrepareRow() {
