@@ -66,9 +66,9 @@ namespace MitaTiaApiQuickStart
                 if (cbItem.Items.Count < MAX_ITEMS)
                 {
                     string tag = "ADV";
-                    if (args.Type == LogDataEventArgs.DataType.Poke)
+                    if (args.Type == LogDataEventArgs.DataType.ExecutionRequest)
                         tag = "POKE";
-                    else if (args.Type == LogDataEventArgs.DataType.Request)
+                    else if (args.Type == LogDataEventArgs.DataType.RequestData)
                         tag = "REQ";
 
                     cbItem.Items.Add(new Thunk(tag, args.Item, args.Data));
@@ -145,27 +145,27 @@ namespace MitaTiaApiQuickStart
             {
                 switch (fld.Type)
                 {
-                    case FieldType.DateVector:
+                    case FieldType.DateVec:
                         maxLen = Math.Max(maxLen, fld.DateVectorValue.Length);
                         break;
 
-                    case FieldType.TimeVector:
+                    case FieldType.TimeVec:
                         maxLen = Math.Max(maxLen, fld.TimeVectorValue.Length);
                         break;
 
-                    case FieldType.DoubleVector:
+                    case FieldType.DoubleVec:
                         maxLen = Math.Max(maxLen, fld.DoubleVectorValue.Length);
                         break;
 
-                    case FieldType.IntVector:
+                    case FieldType.IntVec:
                         maxLen = Math.Max(maxLen, fld.IntVectorValue.Length);
                         break;
 
-                    case FieldType.PriceVector:
+                    case FieldType.PriceVec:
                         maxLen = Math.Max(maxLen, fld.PriceVectorValue.Length);
                         break;
 
-                    case FieldType.StringVector:
+                    case FieldType.StringVec:
                         maxLen = Math.Max(maxLen, fld.StringVectorValue.Length);
                         break;
                 }
@@ -186,12 +186,12 @@ namespace MitaTiaApiQuickStart
                 fldType = fld.Type;
                 switch (fldType)
                 {
-                    case FieldType.DateVector:
-                    case FieldType.TimeVector:
-                    case FieldType.DoubleVector:
-                    case FieldType.IntVector:
-                    case FieldType.PriceVector:
-                    case FieldType.StringVector:
+                    case FieldType.DateVec:
+                    case FieldType.TimeVec:
+                    case FieldType.DoubleVec:
+                    case FieldType.IntVec:
+                    case FieldType.PriceVec:
+                    case FieldType.StringVec:
                         return "(VECTOR)";
                 }
 
@@ -202,32 +202,32 @@ namespace MitaTiaApiQuickStart
             fldType = fld.Type;
             switch (fldType)
             {
-                case FieldType.DateVector:
+                case FieldType.DateVec:
                     if (localN >= fld.DateVectorValue.Length)
                         return "";
                     return fld.DateVectorValue[localN].ToShortDateString();
 
-                case FieldType.TimeVector:
+                case FieldType.TimeVec:
                     if (localN >= fld.TimeVectorValue.Length)
                         return "";
                     return fld.TimeVectorValue[localN].ToString();
 
-                case FieldType.DoubleVector:
+                case FieldType.DoubleVec:
                     if (localN >= fld.DoubleVectorValue.Length)
                         return "";
                     return fld.DoubleVectorValue[localN].ToString();
 
-                case FieldType.IntVector:
+                case FieldType.IntVec:
                     if (localN >= fld.IntVectorValue.Length)
                         return "";
                     return fld.IntVectorValue[localN].ToString();
 
-                case FieldType.PriceVector:
+                case FieldType.PriceVec:
                     if (localN >= fld.PriceVectorValue.Length)
                         return "";
                     return fld.PriceVectorValue[localN].ToString();
 
-                case FieldType.StringVector:
+                case FieldType.StringVec:
                     if (localN >= fld.StringVectorValue.Length)
                         return "";
                     return fld.StringVectorValue[localN];

@@ -96,8 +96,7 @@ namespace MitaTiaApiQuickStart
             // Buy/Sell Options include
             foreach (MitaTia.Api.Domain.Order.OrderBuilder.BuySell value in Enum.GetValues(typeof(MitaTia.Api.Domain.Order.OrderBuilder.BuySell)))
             {
-                // A side with other spellings is listed once, by its upper-case name.
-                dict_bst[MitaTia.Api.Domain.Order.OrderBuilder.WireName(value)] = (int)value;
+                dict_bst.Add(value.ToString(), (int)value);
             }
             // Adds an extra side beyond the BuySell enum; Add throws if its string equals an enum
             // name already present.
@@ -135,7 +134,7 @@ namespace MitaTiaApiQuickStart
                 {
                     if (selValue == (int)value)
                     {
-                        selValueStr = MitaTia.Api.Domain.Order.OrderBuilder.WireName(value);
+                        selValueStr = value.ToString();
                         break;
                     }
                 }

@@ -65,7 +65,7 @@ namespace MitaTiaApiQuickStart
                     // Only n == 20 posts the notice, so it appears once per burst. It goes
                     // straight to the UI branch and is never counted itself.
                     if (n == 20)
-                        this.BeginInvoke(_delOnText, new object[] { sender, new LogTextEventArgs(Severity.Progress, "(TOO MANY MESSAGES -- THROTTLING DISPLAY)") });
+                        this.BeginInvoke(_delOnText, new object[] { sender, new LogTextEventArgs(Severity.Info, "(TOO MANY MESSAGES -- THROTTLING DISPLAY)") });
                     if (n >= 20)
                         return;
                 }

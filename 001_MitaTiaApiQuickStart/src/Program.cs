@@ -36,7 +36,7 @@ namespace MitaTiaApiQuickStart
             {
                 // Other failures are logged and then rethrown, so the process still ends with the
                 // exception.
-                MessageAppEx.LogSev(Severity.Error, "Detected top-level exception in MitaTiaAPIQuickStart");
+                MessageAppEx.LogSev(Severity.Critical, "Detected top-level exception in MitaTiaAPIQuickStart");
                 MessageAppEx.LogException(e);
                 throw;
             }

@@ -77,7 +77,7 @@ namespace MitaTia.Api.Domain
 				return true;
 			if (typ2 == type)
 				return true;
-			if (FieldType.Error == type)
+			if (FieldType.ErrorScalar == type)
 				return false;
 			throw new ToolkitException(string.Format("unable to convert field type {0} to property type {1} when putting FID {2} into property {3}", fld.Type, _prop.PropertyType, fld.FieldInfo.ID, _prop.Name));
 		}
@@ -91,7 +91,7 @@ namespace MitaTia.Api.Domain
 			var type = fld.Type;
 			if (typ == type)
 				return true;
-			if (FieldType.Error == type)
+			if (FieldType.ErrorScalar == type)
 				return false;
 			throw new ToolkitException(string.Format("unable to convert field type {0} to property type {1} when putting FID {2} into property {3}", fld.Type, _prop.PropertyType, fld.FieldInfo.ID, _prop.Name));
 		}
@@ -131,7 +131,7 @@ namespace MitaTia.Api.Domain
 						Expression.New(
 							typeof(Field).GetConstructor(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new Type[] { typeof(FieldInformation), typeof(FieldType), typeof(object) }, null),
 							Expression.Field(Expression.Constant(this), typeof(ExtensibleRecordFieldHelper).GetField("_fieldInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)),
-							Expression.Constant(FieldType.Int),
+							Expression.Constant(FieldType.IntScalar),
 							Expression.Convert(Expression.Property(valparam, typeof(int?).GetMethod("get_Value")), typeof(object))
 							),
 						Expression.Constant(null, typeof(Field))),
@@ -147,7 +147,7 @@ namespace MitaTia.Api.Domain
 						Expression.New(
 							typeof(Field).GetConstructor(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new Type[] { typeof(FieldInformation), typeof(FieldType), typeof(object) }, null),
 							Expression.Field(Expression.Constant(this), typeof(ExtensibleRecordFieldHelper).GetField("_fieldInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)),
-							Expression.Constant(FieldType.String),
+							Expression.Constant(FieldType.StringScalar),
 							valparam
 							),
 						Expression.Constant(null, typeof(Field))),
@@ -163,7 +163,7 @@ namespace MitaTia.Api.Domain
 						Expression.New(
 							typeof(Field).GetConstructor(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new Type[] { typeof(FieldInformation), typeof(FieldType), typeof(object) }, null),
 							Expression.Field(Expression.Constant(this), typeof(ExtensibleRecordFieldHelper).GetField("_fieldInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)),
-							Expression.Constant(FieldType.Double),
+							Expression.Constant(FieldType.DoubleScalar),
 							Expression.Convert(Expression.Property(valparam, typeof(double?).GetMethod("get_Value")), typeof(object))
 							),
 						Expression.Constant(null, typeof(Field))),
@@ -179,7 +179,7 @@ namespace MitaTia.Api.Domain
 						Expression.New(
 							typeof(Field).GetConstructor(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new Type[] { typeof(FieldInformation), typeof(FieldType), typeof(object) }, null),
 							Expression.Field(Expression.Constant(this), typeof(ExtensibleRecordFieldHelper).GetField("_fieldInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)),
-							Expression.Constant(FieldType.Price),
+							Expression.Constant(FieldType.PriceScalar),
 							Expression.Convert(Expression.Property(valparam, typeof(Price?).GetMethod("get_Value")), typeof(object))
 							),
 						Expression.Constant(null, typeof(Field))),
@@ -195,7 +195,7 @@ namespace MitaTia.Api.Domain
 						Expression.New(
 							typeof(Field).GetConstructor(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new Type[] { typeof(FieldInformation), typeof(FieldType), typeof(object) }, null),
 							Expression.Field(Expression.Constant(this), typeof(ExtensibleRecordFieldHelper).GetField("_fieldInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)),
-							Expression.Constant(FieldType.Date),
+							Expression.Constant(FieldType.DateScalar),
 							Expression.Convert(Expression.Property(valparam, typeof(DateTime?).GetMethod("get_Value")), typeof(object))
 							),
 						Expression.Constant(null, typeof(Field))),
@@ -211,7 +211,7 @@ namespace MitaTia.Api.Domain
 						Expression.New(
 							typeof(Field).GetConstructor(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new Type[] { typeof(FieldInformation), typeof(FieldType), typeof(object) }, null),
 							Expression.Field(Expression.Constant(this), typeof(ExtensibleRecordFieldHelper).GetField("_fieldInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)),
-							Expression.Constant(FieldType.Time),
+							Expression.Constant(FieldType.TimeScalar),
 							Expression.Convert(Expression.Property(valparam, typeof(TimeSpan?).GetMethod("get_Value")), typeof(object))
 							),
 						Expression.Constant(null, typeof(Field))),
@@ -229,7 +229,7 @@ namespace MitaTia.Api.Domain
 						Expression.New(
 							typeof(Field).GetConstructor(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new Type[] { typeof(FieldInformation), typeof(FieldType), typeof(object) }, null),
 							Expression.Field(Expression.Constant(this), typeof(ExtensibleRecordFieldHelper).GetField("_fieldInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)),
-							Expression.Constant(FieldType.Empty),
+							Expression.Constant(FieldType.EmptyScalar),
 							Expression.Constant(null, typeof(object))
 							),
 						Expression.Constant(null, typeof(Field))
@@ -246,7 +246,7 @@ namespace MitaTia.Api.Domain
 						Expression.New(
 							typeof(Field).GetConstructor(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new Type[] { typeof(FieldInformation), typeof(FieldType), typeof(object) }, null),
 							Expression.Field(Expression.Constant(this), typeof(ExtensibleRecordFieldHelper).GetField("_fieldInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)),
-							Expression.Constant(FieldType.Error),
+							Expression.Constant(FieldType.ErrorScalar),
 							Expression.Convert(Expression.Property(valparam, typeof(FieldError?).GetMethod("get_Value")), typeof(object))
 							),
 						Expression.Constant(null, typeof(Field))),
@@ -264,7 +264,7 @@ namespace MitaTia.Api.Domain
 						Expression.New(
 							typeof(Field).GetConstructor(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new Type[] { typeof(FieldInformation), typeof(FieldType), typeof(object) }, null),
 							Expression.Field(Expression.Constant(this), typeof(ExtensibleRecordFieldHelper).GetField("_fieldInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)),
-							Expression.Constant(FieldType.Blob),
+							Expression.Constant(FieldType.BlobScalar),
 							valparam
 							),
 						Expression.Constant(null, typeof(Field))),
@@ -280,7 +280,7 @@ namespace MitaTia.Api.Domain
 						Expression.New(
 							typeof(Field).GetConstructor(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new Type[] { typeof(FieldInformation), typeof(FieldType), typeof(object) }, null),
 							Expression.Field(Expression.Constant(this), typeof(ExtensibleRecordFieldHelper).GetField("_fieldInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)),
-							Expression.Constant(FieldType.DoubleVector),
+							Expression.Constant(FieldType.DoubleVec),
 							valparam
 							),
 						Expression.Constant(null, typeof(Field))),
@@ -296,7 +296,7 @@ namespace MitaTia.Api.Domain
 						Expression.New(
 							typeof(Field).GetConstructor(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new Type[] { typeof(FieldInformation), typeof(FieldType), typeof(object) }, null),
 							Expression.Field(Expression.Constant(this), typeof(ExtensibleRecordFieldHelper).GetField("_fieldInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)),
-							Expression.Constant(FieldType.IntVector),
+							Expression.Constant(FieldType.IntVec),
 							valparam
 							),
 						Expression.Constant(null, typeof(Field))),
@@ -312,7 +312,7 @@ namespace MitaTia.Api.Domain
 						Expression.New(
 							typeof(Field).GetConstructor(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new Type[] { typeof(FieldInformation), typeof(FieldType), typeof(object) }, null),
 							Expression.Field(Expression.Constant(this), typeof(ExtensibleRecordFieldHelper).GetField("_fieldInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)),
-							Expression.Constant(FieldType.PriceVector),
+							Expression.Constant(FieldType.PriceVec),
 							valparam
 							),
 						Expression.Constant(null, typeof(Field))),
@@ -328,7 +328,7 @@ namespace MitaTia.Api.Domain
 						Expression.New(
 							typeof(Field).GetConstructor(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new Type[] { typeof(FieldInformation), typeof(FieldType), typeof(object) }, null),
 							Expression.Field(Expression.Constant(this), typeof(ExtensibleRecordFieldHelper).GetField("_fieldInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)),
-							Expression.Constant(FieldType.StringVector),
+							Expression.Constant(FieldType.StringVec),
 							valparam
 							),
 						Expression.Constant(null, typeof(Field))),
@@ -344,7 +344,7 @@ namespace MitaTia.Api.Domain
 						Expression.New(
 							typeof(Field).GetConstructor(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new Type[] { typeof(FieldInformation), typeof(FieldType), typeof(object) }, null),
 							Expression.Field(Expression.Constant(this), typeof(ExtensibleRecordFieldHelper).GetField("_fieldInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)),
-							Expression.Constant(FieldType.DateVector),
+							Expression.Constant(FieldType.DateVec),
 							valparam
 							),
 						Expression.Constant(null, typeof(Field))),
@@ -360,7 +360,7 @@ namespace MitaTia.Api.Domain
 						Expression.New(
 							typeof(Field).GetConstructor(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new Type[] { typeof(FieldInformation), typeof(FieldType), typeof(object) }, null),
 							Expression.Field(Expression.Constant(this), typeof(ExtensibleRecordFieldHelper).GetField("_fieldInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)),
-							Expression.Constant(FieldType.TimeVector),
+							Expression.Constant(FieldType.TimeVec),
 							valparam
 							),
 						Expression.Constant(null, typeof(Field))),
@@ -399,23 +399,23 @@ namespace MitaTia.Api.Domain
 			{
 				// Compiler-generated expression trees capture "this", so ConfirmType runs against
 				// this helper when the setter is called.
-				Expression<Func<Field, int?>> genintparam = (fld) => ConfirmType(fld, FieldType.Int) ? (int?)fld.IntValue : (int?)null;
+				Expression<Func<Field, int?>> genintparam = (fld) => ConfirmType(fld, FieldType.IntScalar) ? (int?)fld.IntValue : (int?)null;
 				return MakeSetFunction(genintparam, recordType);
 			}
 			else if (_prop.PropertyType == typeof(long?))
 			{
-				Expression<Func<Field, long?>> genlongparam = (fld) => ConfirmType(fld, FieldType.Long) ? (long?)fld.LongValue : (long?)null;
+				Expression<Func<Field, long?>> genlongparam = (fld) => ConfirmType(fld, FieldType.LongScalar) ? (long?)fld.LongValue : (long?)null;
 				return MakeSetFunction(genlongparam, recordType);
 			}
 			else if (_prop.PropertyType == typeof(string))
 			{
 				// An Error field sets the string property to null.
-				Expression<Func<Field, string>> genstringparam = (fld) => ConfirmType(fld, FieldType.String) ? fld.StringValue : null;
+				Expression<Func<Field, string>> genstringparam = (fld) => ConfirmType(fld, FieldType.StringScalar) ? fld.StringValue : null;
 				return MakeSetFunction(genstringparam, recordType);
 			}
 			else if (_prop.PropertyType == typeof(double?))
 			{
-				Expression<Func<Field, double?>> gendoubleparam = (fld) => ConfirmType(fld, FieldType.Double) ? (double?)fld.DoubleValue : (double?)null;
+				Expression<Func<Field, double?>> gendoubleparam = (fld) => ConfirmType(fld, FieldType.DoubleScalar) ? (double?)fld.DoubleValue : (double?)null;
 				return MakeSetFunction(gendoubleparam, recordType);
 			}
 			else if (_prop.PropertyType == typeof(Price?))
@@ -433,7 +433,7 @@ namespace MitaTia.Api.Domain
 								Expression.Convert(
 									Expression.Property(fldparam, typeof(Field).GetMethod("get_Type", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance)),
 								typeof(int)),
-							Expression.Constant((int)FieldType.Double)),
+							Expression.Constant((int)FieldType.DoubleScalar)),
 						Expression.New(
 							typeof(Price).GetConstructor(
 								System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null,
@@ -451,7 +451,7 @@ namespace MitaTia.Api.Domain
 						Expression.Condition(
 							Expression.Call(
 								Expression.Constant(this), typeof(ExtensibleRecordFieldHelper).GetMethod("ConfirmType", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(Field), typeof(FieldType) }, null),
-								fldparam, Expression.Constant(FieldType.Price)),
+								fldparam, Expression.Constant(FieldType.PriceScalar)),
 							Expression.Property(fldparam, typeof(Field).GetMethod("get_PriceValue", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance)),
 							Expression.Property(null, typeof(Price).GetMethod("get_Zero", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static, null, new Type[] { }, null))
 							)),
@@ -465,32 +465,32 @@ namespace MitaTia.Api.Domain
 			{
 				// An Error field stores DateTime.MinValue rather than null, so a consumer can tell
 				// an error apart from a date that was never set.
-				Expression<Func<Field, DateTime?>> gendateparam = (fld) => ConfirmType(fld, FieldType.Date) ? (DateTime?)fld.DateValue : DateTime.MinValue;
+				Expression<Func<Field, DateTime?>> gendateparam = (fld) => ConfirmType(fld, FieldType.DateScalar) ? (DateTime?)fld.DateValue : DateTime.MinValue;
 				return MakeSetFunction(gendateparam, recordType);
 			}
 			else if (_prop.PropertyType == typeof(TimeSpan?))
 			{
 				// An Error field stores TimeSpan.MinValue rather than null, following the same
 				// pattern as the date setter.
-				Expression<Func<Field, TimeSpan?>> gentimeparam = (fld) => ConfirmType(fld, FieldType.Time) ? (TimeSpan?)fld.TimeValue : TimeSpan.MinValue;
+				Expression<Func<Field, TimeSpan?>> gentimeparam = (fld) => ConfirmType(fld, FieldType.TimeScalar) ? (TimeSpan?)fld.TimeValue : TimeSpan.MinValue;
 				return MakeSetFunction(gentimeparam, recordType);
 			}
 			else if (_prop.PropertyType == typeof(ExtensibleRecord.EmptyObject))
 			{
 				// An Empty field sets a new EmptyObject. An Error field sets null.
-				Expression<Func<Field, ExtensibleRecord.EmptyObject>> genemptyparam = (fld) => ConfirmType(fld, FieldType.Empty) ? new ExtensibleRecord.EmptyObject() : null;
+				Expression<Func<Field, ExtensibleRecord.EmptyObject>> genemptyparam = (fld) => ConfirmType(fld, FieldType.EmptyScalar) ? new ExtensibleRecord.EmptyObject() : null;
 				return MakeSetFunction(genemptyparam, recordType);
 			}
 			else if (_prop.PropertyType == typeof(FieldError?))
 			{
-				Expression<Func<Field, FieldError?>> genfielderrorparam = (fld) => ConfirmType(fld, FieldType.Error) ? (FieldError?)fld.ErrorValue : (FieldError)(-1);
+				Expression<Func<Field, FieldError?>> genfielderrorparam = (fld) => ConfirmType(fld, FieldType.ErrorScalar) ? (FieldError?)fld.ErrorValue : (FieldError)(-1);
 				return MakeSetFunction(genfielderrorparam, recordType);
 			}
 			else if (_prop.PropertyType == typeof(byte[]))
 			{
 				// Both plain and compressed blobs are accepted. The bytes come from BlobValue
 				// either way.
-				Expression<Func<Field, byte[]>> genbytesparam = (fld) => ConfirmType(fld, FieldType.Blob, FieldType.CompressedBlob) ? fld.BlobValue : null;
+				Expression<Func<Field, byte[]>> genbytesparam = (fld) => ConfirmType(fld, FieldType.BlobScalar, FieldType.BlobScalar) ? fld.BlobValue : null;
 				return MakeSetFunction(genbytesparam, recordType);
 			}
 			else if (_prop.PropertyType == typeof(double[]))
@@ -499,8 +499,8 @@ namespace MitaTia.Api.Domain
 				// ConfirmType, so a scalar field never throws here. An Error field leaves the
 				// property null.
 				Expression<Func<Field, double[]>> gendoublearrayparam = (fld) =>
-					fld.Type == FieldType.Double ? new double[] { fld.DoubleValue } :
-					ConfirmType(fld, FieldType.DoubleVector) ? fld.DoubleVectorValue :
+					fld.Type == FieldType.DoubleScalar ? new double[] { fld.DoubleValue } :
+					ConfirmType(fld, FieldType.DoubleVec) ? fld.DoubleVectorValue :
 					null;
 				return MakeSetFunction(gendoublearrayparam, recordType);
 			}
@@ -509,8 +509,8 @@ namespace MitaTia.Api.Domain
 				// A scalar Int field becomes a one-element array. Otherwise the field must be
 				// IntVector, or Error, which yields null.
 				Expression<Func<Field, int[]>> genintarrayparam = (fld) =>
-					fld.Type == FieldType.Int ? new int[] { fld.IntValue } :
-					ConfirmType(fld, FieldType.IntVector) ? fld.IntVectorValue :
+					fld.Type == FieldType.IntScalar ? new int[] { fld.IntValue } :
+					ConfirmType(fld, FieldType.IntVec) ? fld.IntVectorValue :
 					null;
 				return MakeSetFunction(genintarrayparam, recordType);
 			}
@@ -519,8 +519,8 @@ namespace MitaTia.Api.Domain
 				// A scalar Price field becomes a one-element array. Otherwise the field must be
 				// PriceVector, or Error, which yields null.
 				Expression<Func<Field, Price[]>> genpricearrayparam = (fld) =>
-					fld.Type == FieldType.Price ? new Price[] { fld.PriceValue } :
-					ConfirmType(fld, FieldType.PriceVector) ? fld.PriceVectorValue :
+					fld.Type == FieldType.PriceScalar ? new Price[] { fld.PriceValue } :
+					ConfirmType(fld, FieldType.PriceVec) ? fld.PriceVectorValue :
 					null;
 				return MakeSetFunction(genpricearrayparam, recordType);
 			}
@@ -529,8 +529,8 @@ namespace MitaTia.Api.Domain
 				// A scalar String field becomes a one-element array. Otherwise the field must be
 				// StringVector, or Error, which yields null.
 				Expression<Func<Field, string[]>> genstringarrayparam = (fld) =>
-					fld.Type == FieldType.String ? new string[] { fld.StringValue } :
-					ConfirmType(fld, FieldType.StringVector) ? fld.StringVectorValue :
+					fld.Type == FieldType.StringScalar ? new string[] { fld.StringValue } :
+					ConfirmType(fld, FieldType.StringVec) ? fld.StringVectorValue :
 					null;
 				return MakeSetFunction(genstringarrayparam, recordType);
 			}
@@ -539,8 +539,8 @@ namespace MitaTia.Api.Domain
 				// A scalar Date field becomes a one-element array. Otherwise the field must be
 				// DateVector, or Error, which yields null.
 				Expression<Func<Field, DateTime[]>> genaDateTimedateparam = (fld) =>
-					fld.Type == FieldType.Date ? new DateTime[] { fld.DateValue } :
-					ConfirmType(fld, FieldType.DateVector) ? fld.DateVectorValue :
+					fld.Type == FieldType.DateScalar ? new DateTime[] { fld.DateValue } :
+					ConfirmType(fld, FieldType.DateVec) ? fld.DateVectorValue :
 					null;
 				return MakeSetFunction(genaDateTimedateparam, recordType);
 			}
@@ -549,8 +549,8 @@ namespace MitaTia.Api.Domain
 				// A scalar Time field becomes a one-element array. Otherwise the field must be
 				// TimeVector, or Error, which yields null.
 				Expression<Func<Field, TimeSpan[]>> genatimeparam = (fld) =>
-					fld.Type == FieldType.Time ? new TimeSpan[] { fld.TimeValue } :
-					ConfirmType(fld, FieldType.TimeVector) ? fld.TimeVectorValue :
+					fld.Type == FieldType.TimeScalar ? new TimeSpan[] { fld.TimeValue } :
+					ConfirmType(fld, FieldType.TimeVec) ? fld.TimeVectorValue :
 					null;
 				return MakeSetFunction(genatimeparam, recordType);
 			}

@@ -535,7 +535,7 @@ namespace MitaTia.Api.Domain
             }
             else if (final)
             {
-                MessageAppEx.LogSev(Severity.WARNING, "MimedorTable ({0}.{1}) simulating disconnect because initial data never received.", _service, _topic);
+                MessageAppEx.LogSev(Severity.Warning, "MimedorTable ({0}.{1}) simulating disconnect because initial data never received.", _service, _topic);
                 // Stop2 already sets Dead and arms the reconnect timer.
                 Stop2(true);
                 SetState(MimedorTable.State.Dead);
@@ -550,7 +550,7 @@ namespace MitaTia.Api.Domain
                 foreach (var field in row)
                 {
                     // Only the first integer G_JA_STATUS field found is reported.
-                    if (field.FieldInfo.ID == (int)GenericFieldInfos.GenericFieldID.G_JA_STATUS && field.Type == FieldType.Integer)
+                    if (field.FieldInfo.ID == (int)GenericFieldInfos.GenericFieldID.G_JA_STATUS && field.Type == FieldType.IntScalar)
                     {
                         error = field.IntValue;
                         return true;
@@ -642,19 +642,19 @@ namespace MitaTia.Api.Domain
                         if (_advPending.Remove(e.Item) == true)
                             checkStartupResults(false);
                         else
-                            MessageAppEx.LogSev(Severity.INFO, @"Attempt to remove item ""{0}"" from pending advise list failed.", e.Item);
+                            MessageAppEx.LogSev(Severity.Info, @"Attempt to remove item ""{0}"" from pending advise list failed.", e.Item);
                     }
                 }
                 else
                 {
                     if (DieOnNack)
                     {
-                        MessageAppEx.LogSev(Severity.WARNING, "MimedorTable ({0}.{1}) simulating disconnect because a NACK was received for initial data {2}.", _service, _topic, e.Item);
+                        MessageAppEx.LogSev(Severity.Warning, "MimedorTable ({0}.{1}) simulating disconnect because a NACK was received for initial data {2}.", _service, _topic, e.Item);
                         Stop2(true);
                     }
                     else
                     {
-                        MessageAppEx.LogSev(Severity.WARNING, "MimedorTable ({0}.{1}) got a NACK instead of initial data {2}.", _service, _topic, e.Item);
+                        MessageAppEx.LogSev(Severity.Warning, "MimedorTable ({0}.{1}) got a NACK instead of initial data {2}.", _service, _topic, e.Item);
                         lock (_advPending)
                         {
                             if (_advPending.Remove(e.Item))
@@ -667,11 +667,11 @@ namespace MitaTia.Api.Domain
             {
                 if (DieOnNack)
                 {
-                    MessageAppEx.LogSev(Severity.WARNING, "MimedorTable ({0}.{1}) simulating disconnect because a NACK was received for ongoing data {2}.", _service, _topic, e.Item);
+                    MessageAppEx.LogSev(Severity.Warning, "MimedorTable ({0}.{1}) simulating disconnect because a NACK was received for ongoing data {2}.", _service, _topic, e.Item);
                     Stop2(true);
                 }
                 else
-                    MessageAppEx.LogSev(Severity.WARNING, "MimedorTable ({0}.{1}) got a NACK instead of ongoing data {2}.", _service, _topic, e.Item);
+                    MessageAppEx.LogSev(Severity.Warning, "MimedorTable ({0}.{1}) got a NACK instead of ongoing data {2}.", _service, _topic, e.Item);
             }
         }
 
@@ -688,7 +688,7 @@ namespace MitaTia.Api.Domain
 
         public virtual void OnExceptionOccurred(Exception e)
         {
-            MessageAppEx.LogSev(Severity.FATAL, e.ToString());
+            MessageAppEx.LogSev(Severity.Critical, e.ToString());
             if (OnError != null)
                 OnError(this, e);
         }

@@ -825,7 +825,7 @@ namespace LorvoRix
             {
                 return false;
             }
-            return DoSetupGrid(GridType.GRID_ORDERS, ref theExcelApp);
+            return DoSetupGrid(GridType.Order, ref theExcelApp);
         }
 
         public bool OnPositions(ref Microsoft.Office.Interop.Excel._Application theExcelApp)
@@ -839,7 +839,7 @@ namespace LorvoRix
             {
                 return false;
             }
-            return DoSetupGrid(GridType.GRID_POSITIONS, ref theExcelApp);
+            return DoSetupGrid(GridType.Position, ref theExcelApp);
         }
 
         public bool OnBalances(ref Microsoft.Office.Interop.Excel._Application theExcelApp)
@@ -853,7 +853,7 @@ namespace LorvoRix
             {
                 return false;
             }
-            return DoSetupGrid(GridType.GRID_BALANCES, ref theExcelApp);
+            return DoSetupGrid(GridType.Balance, ref theExcelApp);
         }
 
         public bool OnConfigureExcel(ref Microsoft.Office.Interop.Excel._Application theExcelApp)

@@ -51,12 +51,12 @@ namespace Program.Tests.Domain
         {
             var fields = new[]
             {
-                new Field("TYPE", FieldType.String, type), new Field("ORDER_ID", FieldType.String, orderId),
-                new Field("ORIGINAL_ORDER_ID", FieldType.String, "O1"), new Field("REFERS_TO_ID", FieldType.String, refersTo),
-                new Field("CURRENT_STATUS", FieldType.String, status), new Field("VOLUME", FieldType.Int, volume),
+                new Field("TYPE", FieldType.StringScalar, type), new Field("ORDER_ID", FieldType.StringScalar, orderId),
+                new Field("ORIGINAL_ORDER_ID", FieldType.StringScalar, "O1"), new Field("REFERS_TO_ID", FieldType.StringScalar, refersTo),
+                new Field("CURRENT_STATUS", FieldType.StringScalar, status), new Field("VOLUME", FieldType.IntScalar, volume),
             };
             if (price != null)
-                fields = fields.Concat(new[] { new Field("PRICE", FieldType.Price, new Price((int)(price * 100), Basecode.Cents)) }).ToArray();
+                fields = fields.Concat(new[] { new Field("PRICE", FieldType.PriceScalar, new Price((int)(price * 100), Basecode.Cents)) }).ToArray();
             return new Row(fields);
         }
 

@@ -22,8 +22,8 @@ namespace Program.Tests.Domain
             public AccountsCache(params string[] bbcds)
             {
                 _accounts = bbcds.Select(s => s.Split(',')).Select(p => new XPermsAccountsRecord(new Row(
-                    new Field("BANK", FieldType.String, p[0]), new Field("BRANCH", FieldType.String, p[1]),
-                    new Field("CUSTOMER", FieldType.String, p[2]), new Field("DEPOSIT", FieldType.String, p[3])))).ToList();
+                    new Field("BANK", FieldType.StringScalar, p[0]), new Field("BRANCH", FieldType.StringScalar, p[1]),
+                    new Field("CUSTOMER", FieldType.StringScalar, p[2]), new Field("DEPOSIT", FieldType.StringScalar, p[3])))).ToList();
             }
 
             public List<XPermsAccountsRecord> GetXPermsAccountsRecords() { return new List<XPermsAccountsRecord>(_accounts); }
@@ -78,12 +78,12 @@ namespace Program.Tests.Domain
         static OrderRecord Live()
         {
             return new OrderRecord(new Row(
-                new Field("TYPE", FieldType.String, "UserSubmitOrder"), new Field("ORDER_ID", FieldType.String, "O1"),
-                new Field("ORIGINAL_ORDER_ID", FieldType.String, "O1"), new Field("CURRENT_STATUS", FieldType.String, "LIVE"),
-                new Field("ORDER_TAG", FieldType.String, "TAG-1"), new Field("DISP_NAME", FieldType.String, "IBM"),
-                new Field("STYP", FieldType.Int, 1), new Field("BUYORSELL", FieldType.String, "BUY"),
-                new Field("VOLUME", FieldType.Int, 100), new Field("PRICE", FieldType.Price, Limit),
-                new Field("EXIT_VEHICLE", FieldType.String, "DEMO")));
+                new Field("TYPE", FieldType.StringScalar, "UserSubmitOrder"), new Field("ORDER_ID", FieldType.StringScalar, "O1"),
+                new Field("ORIGINAL_ORDER_ID", FieldType.StringScalar, "O1"), new Field("CURRENT_STATUS", FieldType.StringScalar, "LIVE"),
+                new Field("ORDER_TAG", FieldType.StringScalar, "TAG-1"), new Field("DISP_NAME", FieldType.StringScalar, "IBM"),
+                new Field("STYP", FieldType.IntScalar, 1), new Field("BUYORSELL", FieldType.StringScalar, "BUY"),
+                new Field("VOLUME", FieldType.IntScalar, 100), new Field("PRICE", FieldType.PriceScalar, Limit),
+                new Field("EXIT_VEHICLE", FieldType.StringScalar, "DEMO")));
         }
 
         [Fact]

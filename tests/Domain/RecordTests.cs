@@ -21,12 +21,12 @@ namespace Program.Tests.Domain
             var date = new DateTime(2025, 6, 19);
             var time = new TimeSpan(15, 59, 58);
             LivequoteRecord q = Quote(
-                new Field("DISP_NAME", FieldType.String, "IBM"),
-                new Field("BID", FieldType.Price, new Price(15025, Basecode.Cents)),
-                new Field("ACVOL_1", FieldType.Int, 1500),
-                new Field("YLD_MATURITY", FieldType.Double, 4.25),
-                new Field("TRD_DATE", FieldType.Date, date),
-                new Field("TRDTIM_1", FieldType.Time, time));
+                new Field("DISP_NAME", FieldType.StringScalar, "IBM"),
+                new Field("BID", FieldType.PriceScalar, new Price(15025, Basecode.Cents)),
+                new Field("ACVOL_1", FieldType.IntScalar, 1500),
+                new Field("YLD_MATURITY", FieldType.DoubleScalar, 4.25),
+                new Field("TRD_DATE", FieldType.DateScalar, date),
+                new Field("TRDTIM_1", FieldType.TimeScalar, time));
 
             Assert.Equal("IBM", q.DispName);
             Assert.Equal(150.25m, q.Bid.Value.DecimalValue);
@@ -41,10 +41,10 @@ namespace Program.Tests.Domain
         public void PricesFromDoublesErrorFieldsAndUnmappedFieldsFollowTheirRules()
         {
             LivequoteRecord q = Quote(
-                new Field("BID", FieldType.Double, 12.3456),
-                new Field("ACVOL_1", FieldType.Error, FieldError.NotPermissioned),
-                new Field("TRD_DATE", FieldType.Error, FieldError.NoRecord),
-                new Field("ORDER_ID", FieldType.String, "O1"));
+                new Field("BID", FieldType.DoubleScalar, 12.3456),
+                new Field("ACVOL_1", FieldType.ErrorScalar, FieldError.NotPermissioned),
+                new Field("TRD_DATE", FieldType.ErrorScalar, FieldError.NoRecord),
+                new Field("ORDER_ID", FieldType.StringScalar, "O1"));
 
             Assert.Equal(12.345m, q.Bid.Value.DecimalValue);
             Assert.Null(q.Acvol1);
@@ -58,7 +58,7 @@ namespace Program.Tests.Domain
         [Fact]
         public void AFieldOfAnotherTypeThanItsPropertyIsRefused()
         {
-            Assert.Throws<ToolkitException>(() => Quote(new Field("ACVOL_1", FieldType.Long, 1500L)));
+            Assert.Throws<ToolkitException>(() => Quote(new Field("ACVOL_1", FieldType.LongScalar, 1500L)));
         }
 
         [Fact]

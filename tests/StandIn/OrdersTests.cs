@@ -48,7 +48,7 @@ namespace Program.Tests.StandIn
                 order.SetBuySell(OrderBuilder.BuySell.BUY);
                 order.SetExpiration(OrderBuilder.Expiration.DAY);
                 order.SetRoute("DEMO");
-                order.SetSymbol("IBM", "NYS", OrderBuilder.SecurityType.EQUITY);
+                order.SetSymbol("IBM", "NYS", OrderBuilder.SecurityType.STOCK);
                 order.SetVolume(100);
                 order.SetPriceMarket();
                 cache.SubmitOrder(order);

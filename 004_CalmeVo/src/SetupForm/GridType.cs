@@ -8,9 +8,5 @@ namespace CalmeVo.SetupForm
         Order,
         Position,
         Balance,
-        // Other spellings (007 RTExcelUIHelper)
-        GRID_ORDERS = Order,
-        GRID_POSITIONS = Position,
-        GRID_BALANCES = Balance,
     }
 }

@@ -284,7 +284,7 @@ namespace MitaTia.Api.Domain.Livequote
                     {
                         Interlocked.Increment(ref _numNacks);
                     }
-                    MessageAppEx.LogSev(Severity._WARNING, "LIVEQUOTECACHE GOT EXEC NACK FOR {0}", a.Item);
+                    MessageAppEx.LogSev(Severity.Warning, "LIVEQUOTECACHE GOT EXEC NACK FOR {0}", a.Item);
                 }
                 else
                 {
@@ -297,7 +297,7 @@ namespace MitaTia.Api.Domain.Livequote
             _lq.Query.OnOtherAck += delegate (object e2, AckEventArgs a) {
                 if ((a.Status & 0x8000) == 0)
                 {
-                    MessageAppEx.LogSev(Severity._WARNING, "LIVEQUOTECACHE GOT OTHER NACK FOR {0}", a.Item);
+                    MessageAppEx.LogSev(Severity.Warning, "LIVEQUOTECACHE GOT OTHER NACK FOR {0}", a.Item);
                 }
             };
             OnLive(this, e);

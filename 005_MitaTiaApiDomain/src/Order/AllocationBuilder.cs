@@ -49,26 +49,26 @@ namespace MitaTia.Api.Domain.Order
 
             // The order stays on the source account; the target account travels separately in
             // ALLOC_BBCD.
-            Set("BANK", FieldType.StringType, source.Bank);
-            Set("BRANCH", FieldType.StringType, source.Branch);
-            Set("CUSTOMER", FieldType.StringType, source.Customer);
-            Set("DEPOSIT", FieldType.StringType, source.Deposit);
-            Set("REFERS_TO_ID", FieldType.StringType, source.OrderId);
-            Set("DISP_NAME", FieldType.StringType, source.DispName);
-            Set("EXCHANGE", FieldType.StringType, source.Exchange);
+            Set("BANK", FieldType.StringScalar, source.Bank);
+            Set("BRANCH", FieldType.StringScalar, source.Branch);
+            Set("CUSTOMER", FieldType.StringScalar, source.Customer);
+            Set("DEPOSIT", FieldType.StringScalar, source.Deposit);
+            Set("REFERS_TO_ID", FieldType.StringScalar, source.OrderId);
+            Set("DISP_NAME", FieldType.StringScalar, source.DispName);
+            Set("EXCHANGE", FieldType.StringScalar, source.Exchange);
 
-            Set("TYPE", FieldType.StringType, allocEx ? "UserSubmitAllocationEx" : "UserSubmitAllocation");
+            Set("TYPE", FieldType.StringScalar, allocEx ? "UserSubmitAllocationEx" : "UserSubmitAllocation");
             // Target account sent as "bank,branch,customer,deposit", in that order.
-            Set("ALLOC_BBCD", FieldType.StringType, string.Join(",", new[] { tgtBank, tgtBranch, tgtCustomer, tgtDeposit }));
-            Set("VOLUME", FieldType.IntType, shares);
-            Set("PRICE", FieldType.DecimalType, price);
+            Set("ALLOC_BBCD", FieldType.StringScalar, string.Join(",", new[] { tgtBank, tgtBranch, tgtCustomer, tgtDeposit }));
+            Set("VOLUME", FieldType.IntScalar, shares);
+            Set("PRICE", FieldType.PriceScalar, price);
 
             // With a bulk order target its id goes in REMOTE_ID and ORDER_FLAGS is set to 8;
             // otherwise neither field is sent.
             if (bulkOrderTarget != null)
             {
-                Set("REMOTE_ID", FieldType.StringType, bulkOrderTarget.OrderId);
-                Set("ORDER_FLAGS", FieldType.IntType, 8);
+                Set("REMOTE_ID", FieldType.StringScalar, bulkOrderTarget.OrderId);
+                Set("ORDER_FLAGS", FieldType.IntScalar, 8);
             }
 
         }

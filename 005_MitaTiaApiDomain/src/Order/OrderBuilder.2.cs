@@ -156,9 +156,7 @@ namespace MitaTia.Api.Domain.Order
       SELLPLUS = 6,
       CROSS = 7,
       CROSSSHORT = 8,
-      CROSSSHORTEXEMPT = 9,
-      // Other spellings of the members above.
-      Buy = BUY, Sell = SELL, ShortSell = SELLSHORT,
+      CROSSSHORTEXEMPT = 9
     }
 
     public enum AccountType
@@ -171,8 +169,6 @@ namespace MitaTia.Api.Domain.Order
       MarginLong = 2,
       MarginShort = 3,
       MarginAuto = 119,
-      // Other spellings: an account type left open (Null), type A and futures accounts take the default type.
-      Null = DEFAULT_ACCT_TYPE, A = Cash, Futures = DEFAULT_ACCT_TYPE,
     }
 
     public enum Expiration
@@ -184,9 +180,7 @@ namespace MitaTia.Api.Domain.Order
       OPG = 4,
       IOC = 5,
       FOK = 6,
-      NOW = 7,
-      // Other spellings of the members above.
-      Day = DAY, GoodTillCancel = GTC,
+      NOW = 7
     }
 
     public enum SecurityType
@@ -211,8 +205,6 @@ namespace MitaTia.Api.Domain.Order
       FOREX = 20,
       SYNTHETIC = 21,
       CHAIN = 22,
-      // Other spellings of the members above; a pair is a synthetic security.
-      EQUITY = STOCK, Equity = STOCK, Stock = STOCK, OPTION = STOCKOPT, Pair = SYNTHETIC,
     }
 
     public IOrderCache Cache
@@ -244,11 +236,11 @@ namespace MitaTia.Api.Domain.Order
 
       // This is the default tag. SetOrderTag overwrites the field, but the OrderTag property still
       // returns this generated value.
-      Set("ORDER_TAG", FieldType.StringType, _orderTag);
+      Set("ORDER_TAG", FieldType.StringScalar, _orderTag);
 
       // This is the default record type. SetStagedOrder replaces it, and
       // SetTicket/SetNeutralTicket only accept records whose Type is the staged value.
-      Set("TYPE", FieldType.StringType, "UserSubmitOrder");
+      Set("TYPE", FieldType.StringScalar, "UserSubmitOrder");
     }
 
     public string OrderTag
@@ -256,10 +248,9 @@ namespace MitaTia.Api.Domain.Order
       get { return _orderTag; }
     }
 
-    /// <param name="generateOrderTagForDisplay">Taken from callers of the older form; the order tag is always made when the builder is created.</param>
-    public void SetStagedOrder(bool claimIsRequired = false, bool generateOrderTagForDisplay = true)
+    public void SetStagedOrder(bool claimIsRequired = false)
     {
-      Set("TYPE", FieldType.StringType, "UserSubmitStagedOrder");
+      Set("TYPE", FieldType.StringScalar, "UserSubmitStagedOrder");
       // Only records whether a claim is required. ORDER_FLAGS is written later, in PrepareRow.
       _isClaimRequired = claimIsRequired;
     }
@@ -281,7 +272,7 @@ namespace MitaTia.Api.Domain.Order
       {
         throw new ArgumentException("Missing OrderId");
       }
-      Set("TICKET_ID", FieldType.StringType, stagedOrder.OrderId);
+      Set("TICKET_ID", FieldType.StringScalar, stagedOrder.OrderId);
     }
 
     public void SetNeutralTicket(OrderRecord stagedOrder)
@@ -306,25 +297,25 @@ namespace MitaTia.Api.Domain.Order
       Field field;
 
       Get("BANK", out field);
-      if (field != null && field.Type == FieldType.StringType)
+      if (field != null && field.Type == FieldType.StringScalar)
       {
         bank = field.StringValue;
       }
 
       Get("BRANCH", out field);
-      if (field != null && field.Type == FieldType.StringType)
+      if (field != null && field.Type == FieldType.StringScalar)
       {
         branch = field.StringValue;
       }
 
       Get("CUSTOMER", out field);
-      if (field != null && field.Type == FieldType.StringType)
+      if (field != null && field.Type == FieldType.StringScalar)
       {
         customer = field.StringValue;
       }
 
       Get("DEPOSIT", out field);
-      if (field != null && field.Type == FieldType.StringType)
+      if (field != null && field.Type == FieldType.StringScalar)
       {
         deposit = field.StringValue;
       }
@@ -338,9 +329,9 @@ namespace MitaTia.Api.Domain.Order
 
       SetAccount(stagedOrder.Bank, stagedOrder.Branch, stagedOrder.Customer, stagedOrder.Deposit);
 
-      Set("TICKET_ID", FieldType.StringType, stagedOrder.OrderId);
+      Set("TICKET_ID", FieldType.StringScalar, stagedOrder.OrderId);
       // The four captured parts are joined with commas in bank, branch, customer, deposit order.
-      Set("ROUTING_BBCD", FieldType.StringType, string.Join(",", new string[] { bank, branch, customer, deposit }));
+      Set("ROUTING_BBCD", FieldType.StringScalar, string.Join(",", new string[] { bank, branch, customer, deposit }));
     }
 
     // Sets to first account available
@@ -398,11 +389,11 @@ namespace MitaTia.Api.Domain.Order
           !string.IsNullOrEmpty(customer) && customer != "*" &&
           !string.IsNullOrEmpty(deposit) && deposit != "*")
       {
-        Set("BANK", FieldType.StringType, bank);
-        Set("BRANCH", FieldType.StringType, branch);
-        Set("CUSTOMER", FieldType.StringType, customer);
-        Set("DEPOSIT", FieldType.StringType, deposit);
-        Set("ACCT_TYPE", FieldType.IntegerType, acctType);
+        Set("BANK", FieldType.StringScalar, bank);
+        Set("BRANCH", FieldType.StringScalar, branch);
+        Set("CUSTOMER", FieldType.StringScalar, customer);
+        Set("DEPOSIT", FieldType.StringScalar, deposit);
+        Set("ACCT_TYPE", FieldType.IntScalar, acctType);
 
         _accountSet = true;
       }
@@ -424,11 +415,11 @@ namespace MitaTia.Api.Domain.Order
 
               if (Match(values, sa, 4))
               {
-                Set("BANK", FieldType.StringType, record.Bank);
-                Set("BRANCH", FieldType.StringType, record.Branch);
-                Set("CUSTOMER", FieldType.StringType, record.Customer);
-                Set("DEPOSIT", FieldType.StringType, record.Deposit);
-                Set("ACCT_TYPE", FieldType.IntegerType, acctType);
+                Set("BANK", FieldType.StringScalar, record.Bank);
+                Set("BRANCH", FieldType.StringScalar, record.Branch);
+                Set("CUSTOMER", FieldType.StringScalar, record.Customer);
+                Set("DEPOSIT", FieldType.StringScalar, record.Deposit);
+                Set("ACCT_TYPE", FieldType.IntScalar, acctType);
 
                 _accountSet = true;
                 return;
@@ -444,24 +435,24 @@ namespace MitaTia.Api.Domain.Order
 
     public void SetMRURoutingBBCD(String MRU_Routing_BBCD)
     {
-      Set("MRU_ROUTING_BBCD", FieldType.StringType, MRU_Routing_BBCD);
+      Set("MRU_ROUTING_BBCD", FieldType.StringScalar, MRU_Routing_BBCD);
     }
 
     public void SetEPF_BOOK_TRADE()
     {
       // Writes ORDER_FLAGS as a whole value. If a claim is required, PrepareRow later replaces it
       // with OPF_DESK_STAGED_ORDER.
-      Set("ORDER_FLAGS", FieldType.IntegerType, (int)64);
+      Set("ORDER_FLAGS", FieldType.IntScalar, (int)64);
     }
 
     public void SetOrderTag(String Order_Tag)
     {
-      Set("ORDER_TAG", FieldType.StringType, Order_Tag);
+      Set("ORDER_TAG", FieldType.StringScalar, Order_Tag);
     }
 
     public void SetBuySell(String val)
     {
-      Set("BUYORSELL", FieldType.StringType, val);
+      Set("BUYORSELL", FieldType.StringScalar, val);
       _buyOrSellSet = true;
     }
 
@@ -469,24 +460,24 @@ namespace MitaTia.Api.Domain.Order
     {
       // This shares the EXIT_VEHICLE field with SetRoute, so whichever runs last wins. It does not
       // count as setting the route for PrepareRow.
-      Set("EXIT_VEHICLE", FieldType.StringType, "NONE");
+      Set("EXIT_VEHICLE", FieldType.StringScalar, "NONE");
     }
 
     public void SetBasisValue()
     {
-      Set("BASISVALUE", FieldType.RealType, 1.0);
+      Set("BASISVALUE", FieldType.DoubleScalar, 1.0);
     }
 
     public void SetPriceMarket()
     {
-      Set("PRICE_TYPE", FieldType.StringType, "Market");
+      Set("PRICE_TYPE", FieldType.StringScalar, "Market");
       _priceSet = true;
     }
 
     public void SetPriceLimit(Price prc)
     {
-      Set("PRICE_TYPE", FieldType.StringType, "AsEntered");
-      Set("PRICE", FieldType.PriceType, prc);
+      Set("PRICE_TYPE", FieldType.StringScalar, "AsEntered");
+      Set("PRICE", FieldType.PriceScalar, prc);
       _priceSet = true;
     }
 
@@ -500,8 +491,8 @@ namespace MitaTia.Api.Domain.Order
       }
 
       _volumeSet = true;
-      Set("VOLUME", FieldType.IntegerType, volume);
-      Set("VOLUME_TYPE", FieldType.StringType, "AsEntered");
+      Set("VOLUME", FieldType.IntScalar, volume);
+      Set("VOLUME_TYPE", FieldType.StringScalar, "AsEntered");
     }
 
     public void SetVolume(double volume)
@@ -512,21 +503,13 @@ namespace MitaTia.Api.Domain.Order
       }
 
       _volumeSet = true;
-      Set("ORDER_QTY", FieldType.RealType, volume);
-      Set("VOLUME_TYPE", FieldType.StringType, "AsEntered");
-    }
-
-    /// <summary>
-    /// The upper-case member name of an enum value; ToString may give one of its other spellings.
-    /// </summary>
-    public static string WireName<T>(T val)
-    {
-      return Array.Find(Enum.GetNames(typeof(T)), n => n == n.ToUpper() && Enum.Parse(typeof(T), n).Equals(val));
+      Set("ORDER_QTY", FieldType.DoubleScalar, volume);
+      Set("VOLUME_TYPE", FieldType.StringScalar, "AsEntered");
     }
 
     public void SetBuySell(BuySell val)
     {
-      Set("BUYORSELL", FieldType.StringType, WireName(val));
+      Set("BUYORSELL", FieldType.StringScalar, val.ToString());
       _buyOrSellSet = true;
     }
 
@@ -568,25 +551,25 @@ namespace MitaTia.Api.Domain.Order
       // This replaces any ORDER_FLAGS value written earlier rather than combining bits with it.
       if (_isClaimRequired)
       {
-        Set("ORDER_FLAGS", FieldType.IntegerType, OPF_DESK_STAGED_ORDER);
+        Set("ORDER_FLAGS", FieldType.IntScalar, OPF_DESK_STAGED_ORDER);
       }
     }
 
     public void SetRoute(string route)
     {
-      Set("EXIT_VEHICLE", FieldType.StringType, route);
+      Set("EXIT_VEHICLE", FieldType.StringScalar, route);
       _routeSet = true;
     }
 
     public void SetSymbol(string symbol, string exchange, SecurityType secType)
     {
-      Set("DISP_NAME", FieldType.StringType, symbol);
+      Set("DISP_NAME", FieldType.StringScalar, symbol);
       // A null or empty exchange leaves any existing EXCHANGE field as it was.
       if (!string.IsNullOrEmpty(exchange))
       {
-        Set("EXCHANGE", FieldType.StringType, exchange);
+        Set("EXCHANGE", FieldType.StringScalar, exchange);
       }
-      Set("STYP", FieldType.IntegerType, (int)secType);
+      Set("STYP", FieldType.IntScalar, (int)secType);
       _symbolSet = true;
     }
 
@@ -602,12 +585,12 @@ namespace MitaTia.Api.Domain.Order
       String val = String.Format("{0:0000}{1:00}{2:00}{3:00}{4:00}{5:00}",
                                   dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute, dt.Second);
 
-      Set("GOOD_FROM", FieldType.StringType, val);
+      Set("GOOD_FROM", FieldType.StringScalar, val);
     }
 
     public void SetExpiration(Expiration val)
     {
-      Set("GOOD_UNTIL", FieldType.StringType, WireName(val));
+      Set("GOOD_UNTIL", FieldType.StringScalar, val.ToString());
       _expirationSet = true;
 
       // Fill-or-kill forces an all-or-none volume type and counts as setting volume. PrepareRow
@@ -615,7 +598,7 @@ namespace MitaTia.Api.Domain.Order
       // separately.
       if (val == Expiration.FOK)
       {
-        Set("VOLUME_TYPE", FieldType.StringType, "AON");
+        Set("VOLUME_TYPE", FieldType.StringScalar, "AON");
         _volumeSet = true;
       }
     }
@@ -627,7 +610,7 @@ namespace MitaTia.Api.Domain.Order
       String val = String.Format("{0:0000}{1:00}{2:00}{3:00}{4:00}",
                                   dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute);
 
-      Set("GOOD_UNTIL", FieldType.StringType, val);
+      Set("GOOD_UNTIL", FieldType.StringScalar, val);
       _expirationSet = true;
     }
 
@@ -658,27 +641,27 @@ namespace MitaTia.Api.Domain.Order
     {
       if (spreadLegPriceType != null)
       {
-        Set("SPREAD_LEG_PRICE_TYPE", FieldType.IntegerType, (int)spreadLegPriceType.Value);
+        Set("SPREAD_LEG_PRICE_TYPE", FieldType.IntScalar, (int)spreadLegPriceType.Value);
       }
 
       if (leaningLeg != null)
       {
-        Set("SPREAD_LEG_LEAN_PRIORITY", FieldType.IntegerType, leaningLeg.Value ? 1 : 0);
+        Set("SPREAD_LEG_LEAN_PRIORITY", FieldType.IntScalar, leaningLeg.Value ? 1 : 0);
       }
 
       if (legOutAction != null)
       {
-        Set("SPREAD_LEG_OUT_ACTION", FieldType.IntegerType, (int)legOutAction.Value);
+        Set("SPREAD_LEG_OUT_ACTION", FieldType.IntScalar, (int)legOutAction.Value);
       }
 
       if (legRoute != null)
       {
-        Set("SPREAD_LEG_ROUTE", FieldType.StringType, legRoute);
+        Set("SPREAD_LEG_ROUTE", FieldType.StringScalar, legRoute);
       }
 
       if (maxQuoteVolPct != null)
       {
-        Set("STRAT_PERCENT_1", FieldType.RealType, maxQuoteVolPct.Value);
+        Set("STRAT_PERCENT_1", FieldType.DoubleScalar, maxQuoteVolPct.Value);
       }
 
       if (legTimeout != null)
@@ -690,7 +673,7 @@ namespace MitaTia.Api.Domain.Order
         }
         else
         {
-          Set("SPREAD_NON_LEAN_CANCEL_DURATION", FieldType.IntegerType, legTimeout.Value);
+          Set("SPREAD_NON_LEAN_CANCEL_DURATION", FieldType.IntScalar, legTimeout.Value);
         }
       }
 
@@ -702,7 +685,7 @@ namespace MitaTia.Api.Domain.Order
         }
         else
         {
-          Set("SPREAD_LIQ_LEG_PAY_UP_DELTA", FieldType.RealType, legPayUpDelta.Value);
+          Set("SPREAD_LIQ_LEG_PAY_UP_DELTA", FieldType.DoubleScalar, legPayUpDelta.Value);
         }
       }
 
@@ -715,7 +698,7 @@ namespace MitaTia.Api.Domain.Order
         }
         else
         {
-          Set("SPREAD_LEG_QUOTE_MAX_AGGRESSION", FieldType.IntegerType, (int)quoteAggressionLevel.Value);
+          Set("SPREAD_LEG_QUOTE_MAX_AGGRESSION", FieldType.IntScalar, (int)quoteAggressionLevel.Value);
         }
       }
 
@@ -727,7 +710,7 @@ namespace MitaTia.Api.Domain.Order
         }
         else
         {
-          Set("SPREAD_LEG_FILL_TRIG_PCT", FieldType.RealType, fillTriggerPercent.Value);
+          Set("SPREAD_LEG_FILL_TRIG_PCT", FieldType.DoubleScalar, fillTriggerPercent.Value);
         }
       }
     }
@@ -757,33 +740,33 @@ namespace MitaTia.Api.Domain.Order
         throw new ArgumentException("clipType and numWaves cannot both be specified.");
       }
 
-      Set("SYNTHETIC_SPREAD_TYPE", FieldType.IntegerType, (int)spreadType);
+      Set("SYNTHETIC_SPREAD_TYPE", FieldType.IntScalar, (int)spreadType);
 
       if (clipType != null)
       {
-        Set("SPREAD_CLIP_TYPE", FieldType.IntegerType, (int)clipType);
+        Set("SPREAD_CLIP_TYPE", FieldType.IntScalar, (int)clipType);
       }
 
       if (clipLimit != null)
       {
-        Set("SPREAD_CLIP", FieldType.RealType, (double)clipLimit);
+        Set("SPREAD_CLIP", FieldType.DoubleScalar, (double)clipLimit);
       }
 
       if (numWaves != null)
       {
-        Set("SPREAD_NUM_WAVES", FieldType.IntegerType, (int)numWaves);
+        Set("SPREAD_NUM_WAVES", FieldType.IntScalar, (int)numWaves);
       }
 
       if (flags != null)
       {
         // StrategyFlags is a [Flags] enum, so a combination such as Verbose | Suspended is written
         // as 5.
-        Set("STRAT_FLAGS", FieldType.IntegerType, (int)flags);
+        Set("STRAT_FLAGS", FieldType.IntScalar, (int)flags);
       }
 
       if (wavePriceAdj != null)
       {
-        Set("SPREAD_WAVE_PRICE_ADJ", FieldType.RealType, (double)wavePriceAdj);
+        Set("SPREAD_WAVE_PRICE_ADJ", FieldType.DoubleScalar, (double)wavePriceAdj);
       }
 
       // Formula is the only spread type that takes a formula, and it requires a non-empty one. Any
@@ -792,7 +775,7 @@ namespace MitaTia.Api.Domain.Order
       {
         if (!string.IsNullOrEmpty(spreadFormula))
         {
-          Set("SPREAD_FORMULA", FieldType.StringType, spreadFormula);
+          Set("SPREAD_FORMULA", FieldType.StringScalar, spreadFormula);
         }
         else
         {
@@ -806,7 +789,7 @@ namespace MitaTia.Api.Domain.Order
     }
 
 
-    public void SetMitaTiaPairParameters(PairType pairType, double? ratio = null, double? cash = null, double? spreadPoints = null,
+    public void SetMitaTiaPairParameters(PairType pairType, double? ratio = null, double? cash = null, double? spreadLimit = null,
                                           ClipType? clipType = null, double? clipLimit = null, int? numWaves = null,
                                           BenchmarkType? pairLeg1BenchmarkType = null, double? pairLeg1Benchmark = null,
                                           BenchmarkType? pairLeg2BenchmarkType = null, double? pairLeg2Benchmark = null,
@@ -817,62 +800,62 @@ namespace MitaTia.Api.Domain.Order
         throw new ArgumentException("clipType and numWaves cannot both be specified.");
       }
 
-      Set("PAIR_SPREAD_TYPE", FieldType.IntegerType, (int)pairType);
+      Set("PAIR_SPREAD_TYPE", FieldType.IntScalar, (int)pairType);
 
-      if (spreadPoints != null)
+      if (spreadLimit != null)
       {
-        Set("PAIR_SPREAD", FieldType.RealType, (double)spreadPoints);
+        Set("PAIR_SPREAD", FieldType.DoubleScalar, (double)spreadLimit);
       }
 
       if (clipType != null)
       {
-        Set("PAIR_IMBALANCE_LIMIT_TYPE", FieldType.IntegerType, (int)clipType);
+        Set("PAIR_IMBALANCE_LIMIT_TYPE", FieldType.IntScalar, (int)clipType);
       }
 
       if (clipLimit != null)
       {
-        Set("PAIR_IMBALANCE_LIMIT", FieldType.RealType, (double)clipLimit);
+        Set("PAIR_IMBALANCE_LIMIT", FieldType.DoubleScalar, (double)clipLimit);
       }
 
       if (numWaves != null)
       {
         // This uses the same wave-count field as the spread parameters.
-        Set("SPREAD_NUM_WAVES", FieldType.IntegerType, (int)numWaves);
+        Set("SPREAD_NUM_WAVES", FieldType.IntScalar, (int)numWaves);
       }
 
       if (ratio != null)
       {
-        Set("PAIR_RATIO", FieldType.RealType, (double)ratio);
+        Set("PAIR_RATIO", FieldType.DoubleScalar, (double)ratio);
       }
 
       if (cash != null)
       {
-        Set("PAIR_CASH", FieldType.RealType, (double)cash);
+        Set("PAIR_CASH", FieldType.DoubleScalar, (double)cash);
       }
 
       if (pairLeg1BenchmarkType != null)
       {
-        Set("PAIR_LEG1_BENCHMARK_TYPE", FieldType.IntegerType, (int)pairLeg1BenchmarkType);
+        Set("PAIR_LEG1_BENCHMARK_TYPE", FieldType.IntScalar, (int)pairLeg1BenchmarkType);
       }
 
       if (pairLeg2BenchmarkType != null)
       {
-        Set("PAIR_LEG2_BENCHMARK_TYPE", FieldType.IntegerType, (int)pairLeg2BenchmarkType);
+        Set("PAIR_LEG2_BENCHMARK_TYPE", FieldType.IntScalar, (int)pairLeg2BenchmarkType);
       }
 
       if (pairLeg1Benchmark != null)
       {
-        Set("PAIR_LEG1_BENCHMARK", FieldType.RealType, (double)pairLeg1Benchmark);
+        Set("PAIR_LEG1_BENCHMARK", FieldType.DoubleScalar, (double)pairLeg1Benchmark);
       }
 
       if (pairLeg2Benchmark != null)
       {
-        Set("PAIR_LEG2_BENCHMARK", FieldType.RealType, (double)pairLeg2Benchmark);
+        Set("PAIR_LEG2_BENCHMARK", FieldType.DoubleScalar, (double)pairLeg2Benchmark);
       }
 
       if (flags != null)
       {
-        Set("STRAT_FLAGS", FieldType.IntegerType, (int)flags);
+        Set("STRAT_FLAGS", FieldType.IntScalar, (int)flags);
       }
 
       // If pair order insert pair buy/sell flag
@@ -887,14 +870,14 @@ namespace MitaTia.Api.Domain.Order
 
         Field frFirstSide;
         orderLegs[0].Get("BUYORSELL", out frFirstSide);
-        if (frFirstSide == null || frFirstSide.Type != FieldType.StringType)
+        if (frFirstSide == null || frFirstSide.Type != FieldType.StringScalar)
         {
           throw new ArgumentException("First pair leg must have BUYORSELL");
         }
 
         Field frSecondSide;
         orderLegs[1].Get("BUYORSELL", out frSecondSide);
-        if (frSecondSide == null || frSecondSide.Type != FieldType.StringType)
+        if (frSecondSide == null || frSecondSide.Type != FieldType.StringScalar)
         {
           throw new ArgumentException("Second pair leg must have BUYORSELL");
         }
@@ -911,7 +894,7 @@ namespace MitaTia.Api.Domain.Order
 
         // "O" when the first leg buys and the second sells, "C" for the reverse. Two buys or two
         // sells are rejected above.
-        Set("PAIR_DIRECTION", FieldType.StringType, firstSideBuy ? "O" : "C");
+        Set("PAIR_DIRECTION", FieldType.StringScalar, firstSideBuy ? "O" : "C");
       }
 
       // The same formula rule as for spreads applies, keyed on PairType.Formula.
@@ -919,7 +902,7 @@ namespace MitaTia.Api.Domain.Order
       {
         if (!string.IsNullOrEmpty(spreadFormula))
         {
-          Set("SPREAD_FORMULA", FieldType.StringType, spreadFormula);
+          Set("SPREAD_FORMULA", FieldType.StringScalar, spreadFormula);
         }
         else
         {
@@ -940,9 +923,7 @@ namespace MitaTia.Api.Domain.Order
       PctDiscount = 3,
       Ratio = 4,
       RelReturn = 5,
-      Formula = 6,
-      // Other spellings: a pair traded to a target premium, and one measured against benchmarks.
-      Target = DollarPrem, Benchmark = RelReturn,
+      Formula = 6
     }
   }
 

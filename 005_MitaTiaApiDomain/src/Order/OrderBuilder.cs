@@ -55,59 +55,59 @@ namespace MitaTia.Api.Domain.Order {
 
             #region Set Key Fields
             // from the Remote:
-            this.Set("BANK", FieldType.String, source.Bank);
-            this.Set("BRANCH", FieldType.String, source.Branch);
-            this.Set("CUSTOMER", FieldType.String, source.Customer);
-            this.Set("DEPOSIT", FieldType.String, source.Deposit);
+            this.Set("BANK", FieldType.StringScalar, source.Bank);
+            this.Set("BRANCH", FieldType.StringScalar, source.Branch);
+            this.Set("CUSTOMER", FieldType.StringScalar, source.Customer);
+            this.Set("DEPOSIT", FieldType.StringScalar, source.Deposit);
 
             // from you:
             if (String.IsNullOrEmpty(source.RemoteId) && !String.IsNullOrEmpty(source.RefersToId)) {
-                this.Set("REFERS_TO_ID", FieldType.String, source.RefersToId);
-                this.Set("ORDER_FLAGS", FieldType.Int, 0x40);
-                this.Set("ORDER_FLAGS_2", FieldType.Int, 0x800000);
-                this.Set("PRICE", FieldType.Price, price);
+                this.Set("REFERS_TO_ID", FieldType.StringScalar, source.RefersToId);
+                this.Set("ORDER_FLAGS", FieldType.IntScalar, 0x40);
+                this.Set("ORDER_FLAGS_2", FieldType.IntScalar, 0x800000);
+                this.Set("PRICE", FieldType.PriceScalar, price);
                 if (source.CommissionRate.HasValue) {
-                    this.Set("COMMISSION_RATE", FieldType.Double, source.CommissionRate);
+                    this.Set("COMMISSION_RATE", FieldType.DoubleScalar, source.CommissionRate);
                 }
                 if (source.CommissionRateType.HasValue) {
-                    this.Set("COMMISSION_RATE_TYPE", FieldType.Int, source.CommissionRateType);
+                    this.Set("COMMISSION_RATE_TYPE", FieldType.IntScalar, source.CommissionRateType);
                 }
                 if (!String.IsNullOrEmpty(source.GeneralMessage)) {
-                    this.Set("GENERAL_MSG", FieldType.String, source.GeneralMessage);
+                    this.Set("GENERAL_MSG", FieldType.StringScalar, source.GeneralMessage);
                 }
                 if (source.NetPrice.HasValue) {
-                    this.Set("USER_NET_PRICE", FieldType.Price, source.NetPrice.Value);
+                    this.Set("USER_NET_PRICE", FieldType.PriceScalar, source.NetPrice.Value);
                 }
                 if (!String.IsNullOrEmpty(source.AllocationDestinationRoute)) {
-                    this.Set("ALLOC_DEST_ROUTE", FieldType.String, source.AllocationDestinationRoute);
+                    this.Set("ALLOC_DEST_ROUTE", FieldType.StringScalar, source.AllocationDestinationRoute);
                 }
                 // The message joins the target parts with commas. For example, "B1", "BR2", "C3",
                 // "D4" gives "Allocate to B1,BR2,C3,D4".
-                this.Set("USER_MESSAGE", FieldType.String, "Allocate to " + String.Join(",", tgtBank, tgtBranch, tgtCustomer, tgtDeposit));
+                this.Set("USER_MESSAGE", FieldType.StringScalar, "Allocate to " + String.Join(",", tgtBank, tgtBranch, tgtCustomer, tgtDeposit));
             } else if (!String.IsNullOrEmpty(source.RemoteId)) {
-                this.Set("REMOTE_ID", FieldType.String, source.RemoteId);
-                this.Set("REFERS_TO_ID", FieldType.String, source.OrderId);
-                this.Set("ORDER_FLAGS", FieldType.Int, 0x48);
+                this.Set("REMOTE_ID", FieldType.StringScalar, source.RemoteId);
+                this.Set("REFERS_TO_ID", FieldType.StringScalar, source.OrderId);
+                this.Set("ORDER_FLAGS", FieldType.IntScalar, 0x48);
                 // No separator is added, so the RemoteId follows the text directly.
-                this.Set("USER_MESSAGE", FieldType.String, "Add to Bulk Order" + source.RemoteId);
-                this.Set("EXIT_VEHICLE", FieldType.String, "NONE");
-                this.Set("BASISVALUE", FieldType.Double, 1.0);
+                this.Set("USER_MESSAGE", FieldType.StringScalar, "Add to Bulk Order" + source.RemoteId);
+                this.Set("EXIT_VEHICLE", FieldType.StringScalar, "NONE");
+                this.Set("BASISVALUE", FieldType.DoubleScalar, 1.0);
             }
-            this.Set("ORDER_TAG", FieldType.String, source.OrderTag);
-            this.Set("BUYORSELL", FieldType.String, source.Buyorsell);
-            this.Set("DISP_NAME", FieldType.String, source.DispName);
-            this.Set("EXCHANGE", FieldType.String, source.Exchange);
+            this.Set("ORDER_TAG", FieldType.StringScalar, source.OrderTag);
+            this.Set("BUYORSELL", FieldType.StringScalar, source.Buyorsell);
+            this.Set("DISP_NAME", FieldType.StringScalar, source.DispName);
+            this.Set("EXCHANGE", FieldType.StringScalar, source.Exchange);
 
-            this.Set("TYPE", FieldType.String, "UserSubmitAllocationEx");
+            this.Set("TYPE", FieldType.StringScalar, "UserSubmitAllocationEx");
             // The field is written on every path, including the bulk-order path, where the target
             // parts were not checked.
-            this.Set("ALLOC_BBCD", FieldType.String, String.Join(",", tgtBank, tgtBranch, tgtCustomer, tgtDeposit));
-            this.Set("VOLUME", FieldType.Int, shares);
+            this.Set("ALLOC_BBCD", FieldType.StringScalar, String.Join(",", tgtBank, tgtBranch, tgtCustomer, tgtDeposit));
+            this.Set("VOLUME", FieldType.IntScalar, shares);
             // This runs after both branches, so a given bulk order target overwrites REMOTE_ID and
             // ORDER_FLAGS from either branch.
             if (bulkOrderTarget != null) {
-                this.Set("REMOTE_ID", FieldType.String, bulkOrderTarget.OrderId);
-                this.Set("ORDER_FLAGS", FieldType.Int, 8);
+                this.Set("REMOTE_ID", FieldType.StringScalar, bulkOrderTarget.OrderId);
+                this.Set("ORDER_FLAGS", FieldType.IntScalar, 8);
             }
             #endregion
         }
@@ -137,7 +137,7 @@ namespace MitaTia.Api.Domain.Order {
             #endregion
 
             #region Set Key Fields
-            Set("TYPE", FieldType.String, "UserCreateBulkOrder");
+            Set("TYPE", FieldType.StringScalar, "UserCreateBulkOrder");
             #endregion
         }
     }
@@ -178,16 +178,16 @@ namespace MitaTia.Api.Domain.Order {
 
             #region Set Key Fields
             // from the Remote:
-            this.Set("BANK", FieldType.String, source.Bank);
-            this.Set("BRANCH", FieldType.String, source.Branch);
-            this.Set("CUSTOMER", FieldType.String, source.Customer);
-            this.Set("DEPOSIT", FieldType.String, source.Deposit);
+            this.Set("BANK", FieldType.StringScalar, source.Bank);
+            this.Set("BRANCH", FieldType.StringScalar, source.Branch);
+            this.Set("CUSTOMER", FieldType.StringScalar, source.Customer);
+            this.Set("DEPOSIT", FieldType.StringScalar, source.Deposit);
 
             // from you:
-            this.Set("REFERS_TO_ID", FieldType.String, source.OrderId);
-            this.Set("DISP_NAME", FieldType.String, source.DispName);
-            this.Set("EXCHANGE", FieldType.String, source.Exchange);
-            this.Set("TYPE", FieldType.String, "UserSubmitBust");
+            this.Set("REFERS_TO_ID", FieldType.StringScalar, source.OrderId);
+            this.Set("DISP_NAME", FieldType.StringScalar, source.DispName);
+            this.Set("EXCHANGE", FieldType.StringScalar, source.Exchange);
+            this.Set("TYPE", FieldType.StringScalar, "UserSubmitBust");
             #endregion
         }
 
@@ -227,18 +227,18 @@ namespace MitaTia.Api.Domain.Order {
 
         protected override void PrepareRow() {
             if (!isXAPI) {
-                this.Set("DISP_NAME", FieldType.String, _refersTo.DispName);
-                this.Set("STYP", FieldType.Int, _refersTo.Styp);
-                this.Set("EXIT_VEHICLE", FieldType.String, _refersTo.ExitVehicle);
+                this.Set("DISP_NAME", FieldType.StringScalar, _refersTo.DispName);
+                this.Set("STYP", FieldType.IntScalar, _refersTo.Styp);
+                this.Set("EXIT_VEHICLE", FieldType.StringScalar, _refersTo.ExitVehicle);
             }
 
-            this.Set("TYPE", FieldType.String, "UserSubmitCancel");
+            this.Set("TYPE", FieldType.StringScalar, "UserSubmitCancel");
             // OriginalOrderId is checked only on the non-XAPI path. On the XAPI path it may be
             // empty.
-            this.Set("REFERS_TO_ID", FieldType.String, _refersTo.OriginalOrderId);
+            this.Set("REFERS_TO_ID", FieldType.StringScalar, _refersTo.OriginalOrderId);
             // ORDER_TAG is sent only when present.
             if (!String.IsNullOrEmpty(_refersTo.OrderTag)) {
-                this.Set("ORDER_TAG", FieldType.String, _refersTo.OrderTag);
+                this.Set("ORDER_TAG", FieldType.StringScalar, _refersTo.OrderTag);
             }
         }
     }
@@ -287,16 +287,16 @@ namespace MitaTia.Api.Domain.Order {
 
         protected override void PrepareRow() {
             // set ORG
-            this.Set("BANK", FieldType.String, _bank);
-            this.Set("BRANCH", FieldType.String, _branch);
-            this.Set("CUSTOMER", FieldType.String, _customer);
-            this.Set("DEPOSIT", FieldType.String, _deposit);
+            this.Set("BANK", FieldType.StringScalar, _bank);
+            this.Set("BRANCH", FieldType.StringScalar, _branch);
+            this.Set("CUSTOMER", FieldType.StringScalar, _customer);
+            this.Set("DEPOSIT", FieldType.StringScalar, _deposit);
 
             // set type and filters
-            this.Set("DISP_NAME", FieldType.String, _symbol);
+            this.Set("DISP_NAME", FieldType.StringScalar, _symbol);
 
-            this.Set("TYPE", FieldType.String, "UserSubmitCancelAll");
-            this.Set("BUYORSELL", FieldType.String, _side);
+            this.Set("TYPE", FieldType.StringScalar, "UserSubmitCancelAll");
+            this.Set("BUYORSELL", FieldType.StringScalar, _side);
         }
     }
 
@@ -331,7 +331,7 @@ namespace MitaTia.Api.Domain.Order {
             if ((OrderId = refersTo.OrderId) == null)
                 throw new OrderBuilderException("Can only build change from order");
 
-            this.Set("REFERS_TO_ID", FieldType.String, OrderId);
+            this.Set("REFERS_TO_ID", FieldType.StringScalar, OrderId);
         }
 
         /// <summary>
@@ -339,7 +339,7 @@ namespace MitaTia.Api.Domain.Order {
         /// leave the source order's type in place.
         /// </summary>
         protected override void PrepareRow() {
-            this.Set("TYPE", FieldType.String, "UserSubmitChange");
+            this.Set("TYPE", FieldType.StringScalar, "UserSubmitChange");
         }
     }
 
@@ -357,12 +357,12 @@ namespace MitaTia.Api.Domain.Order {
             if (String.IsNullOrEmpty(stagedOrdertoClaim.Branch)) throw new ArgumentException("Branch required");
             if (String.IsNullOrEmpty(stagedOrdertoClaim.Customer)) throw new ArgumentException("Customer required");
             if (String.IsNullOrEmpty(stagedOrdertoClaim.Deposit)) throw new ArgumentException("Deposit required");
-            this.Set("TYPE", FieldType.String, "UserClaimStagedOrder");
-            this.Set("REFERS_TO_ID", FieldType.String, stagedOrdertoClaim.OrderId);
-            this.Set("BANK", FieldType.String, stagedOrdertoClaim.Bank);
-            this.Set("BRANCH", FieldType.String, stagedOrdertoClaim.Branch);
-            this.Set("CUSTOMER", FieldType.String, stagedOrdertoClaim.Customer);
-            this.Set("DEPOSIT", FieldType.String, stagedOrdertoClaim.Deposit);
+            this.Set("TYPE", FieldType.StringScalar, "UserClaimStagedOrder");
+            this.Set("REFERS_TO_ID", FieldType.StringScalar, stagedOrdertoClaim.OrderId);
+            this.Set("BANK", FieldType.StringScalar, stagedOrdertoClaim.Bank);
+            this.Set("BRANCH", FieldType.StringScalar, stagedOrdertoClaim.Branch);
+            this.Set("CUSTOMER", FieldType.StringScalar, stagedOrdertoClaim.Customer);
+            this.Set("DEPOSIT", FieldType.StringScalar, stagedOrdertoClaim.Deposit);
         }
 
         protected override void PrepareRow() {
@@ -420,7 +420,7 @@ namespace MitaTia.Api.Domain.Order {
         /// Sets the type field
         /// </summary>
         protected override void PrepareRow() {
-            this.Set("TYPE", FieldType.String, "UserSubmitChange");
+            this.Set("TYPE", FieldType.StringScalar, "UserSubmitChange");
         }
 
         /// <summary>
@@ -487,9 +487,9 @@ namespace MitaTia.Api.Domain.Order {
         /// constructor left without one.
         /// </summary>
         public void SetCompoundCancellationType(CompoundCancellationType cancelType) {
-            this.Set("LINKED_ORDER_CANCELLATION", FieldType.Int, (int)cancelType);
+            this.Set("LINKED_ORDER_CANCELLATION", FieldType.IntScalar, (int)cancelType);
             foreach (OrderBuilder leg in this.Legs) {
-                leg.Set("LINKED_ORDER_CANCELLATION", FieldType.Int, (int)cancelType);
+                leg.Set("LINKED_ORDER_CANCELLATION", FieldType.IntScalar, (int)cancelType);
             }
         }
 
@@ -503,26 +503,26 @@ namespace MitaTia.Api.Domain.Order {
 
             int num_legs = legs.Length;
 
-            this.Set("TYPE", FieldType.String, "UserSubmitCompoundOrder");
-            this.Set("LINKED_ORDER_RELATIONSHIP", FieldType.Int, (int)type);
+            this.Set("TYPE", FieldType.StringScalar, "UserSubmitCompoundOrder");
+            this.Set("LINKED_ORDER_RELATIONSHIP", FieldType.IntScalar, (int)type);
             // AllOrNone is the default until SetCompoundCancellationType is called.
-            this.Set("LINKED_ORDER_CANCELLATION", FieldType.Int, (int)CompoundCancellationType.AllOrNone);
-            this.Set("SPREAD_NUM_LEGS", FieldType.Int, num_legs);
+            this.Set("LINKED_ORDER_CANCELLATION", FieldType.IntScalar, (int)CompoundCancellationType.AllOrNone);
+            this.Set("SPREAD_NUM_LEGS", FieldType.IntScalar, num_legs);
             // StagedPair leaves SPREAD_LEG_COUNT off the parent. On the legs, it also leaves off
             // the cancellation rule and SPREAD_NUM_LEGS.
             if (type != CompoundOrderType.StagedPair) {
-                this.Set("SPREAD_LEG_COUNT", FieldType.Int, num_legs);
+                this.Set("SPREAD_LEG_COUNT", FieldType.IntScalar, num_legs);
             }
 
             for (int i = 0; i < num_legs; i++) {
-                legs[i].Set("LINKED_ORDER_RELATIONSHIP", FieldType.Int, (int)type);
+                legs[i].Set("LINKED_ORDER_RELATIONSHIP", FieldType.IntScalar, (int)type);
                 // SPREAD_LEG_COUNT is set on every leg, including StagedPair legs, even though the
                 // parent omits it for StagedPair.
-                legs[i].Set("SPREAD_LEG_COUNT", FieldType.Int, num_legs);
-                legs[i].Set("SPREAD_LEG_NUMBER", FieldType.Int, i + 1);
+                legs[i].Set("SPREAD_LEG_COUNT", FieldType.IntScalar, num_legs);
+                legs[i].Set("SPREAD_LEG_NUMBER", FieldType.IntScalar, i + 1);
                 if (type != CompoundOrderType.StagedPair) {
-                    legs[i].Set("LINKED_ORDER_CANCELLATION", FieldType.Int, (int)CompoundCancellationType.AllOrNone);
-                    legs[i].Set("SPREAD_NUM_LEGS", FieldType.Int, num_legs);
+                    legs[i].Set("LINKED_ORDER_CANCELLATION", FieldType.IntScalar, (int)CompoundCancellationType.AllOrNone);
+                    legs[i].Set("SPREAD_NUM_LEGS", FieldType.IntScalar, num_legs);
                 }
             }
         }

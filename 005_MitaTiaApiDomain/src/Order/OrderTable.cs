@@ -132,11 +132,11 @@ namespace MitaTia.Api.Domain.Order
                 {
                     if (item.Advise && _query != null)
                     {
-                        _query.Advise(item.Item, DataFormat.Block);
+                        _query.Advise(item.Item, DataFormat.Binary);
                     }
                     if (item.Request && _query != null)
                     {
-                        _query.Request(item.Item, DataFormat.Block, true);
+                        _query.Request(item.Item, DataFormat.Binary, true);
                     }
                 }
             }

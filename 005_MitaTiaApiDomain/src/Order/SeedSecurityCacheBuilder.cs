@@ -24,8 +24,8 @@ namespace MitaTia.Api.Domain.Order
         /// </summary>
         protected override void PrepareRow()
         {
-            Set("TYPE", MitaTia.Api.Data.FieldType.String, "SeedSecuritiesCache");
-            Set("LOOKUP_SECDB_FIELDS", MitaTia.Api.Data.FieldType.String, lookupFields);
+            Set("TYPE", MitaTia.Api.Data.FieldType.StringScalar, "SeedSecuritiesCache");
+            Set("LOOKUP_SECDB_FIELDS", MitaTia.Api.Data.FieldType.StringScalar, lookupFields);
         }
     }
 }

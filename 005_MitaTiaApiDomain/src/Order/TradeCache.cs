@@ -97,7 +97,7 @@ namespace MitaTia.Api.Domain.Order
 		/// </summary>
 		public virtual void OnExceptionHandler(Object Sender, Exception e)
 		{
-			MessageAppEx.LogSev(Severity.Error, e.ToString());
+			MessageAppEx.LogSev(Severity.Critical, e.ToString());
 			if (OnError_TradeCache != null) OnError_TradeCache(this, e);
 		}
 

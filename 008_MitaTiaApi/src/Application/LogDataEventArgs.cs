@@ -14,9 +14,6 @@ namespace MitaTia.Api.Application
             RequestData,
             AdviseData,
             ExecutionRequest,
-            // Other spellings of the members above.
-            Request = RequestData,
-            Poke = ExecutionRequest,
         }
 
         public LogDataEventArgs(Severity sev, DataType type, string item, IDataBlock data)

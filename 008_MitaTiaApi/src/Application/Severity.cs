@@ -9,13 +9,5 @@ namespace MitaTia.Api.Application
         Info = 0x02,    // Information -- typically the default level
         Warning = 0x01,    // A warning -- something unexpected, but not fatal
         Critical = 0x00,    // An error -- some serious problem that nearly must be fixed
-        // Other spellings of the members above, used across the parts.
-        Error = Critical,
-        FATAL = Critical,
-        WARNING = Warning,
-        _WARNING = Warning,
-        INFO = Info,
-        Informational = Info,
-        Progress = Info,
     };
 }

@@ -10,7 +10,5 @@ namespace MitaTia.Api.Data
         /// </summary>
         Binary = 0,
         Unknown = 1,
-        // Another spelling of Binary.
-        Block = Binary,
     }
 }

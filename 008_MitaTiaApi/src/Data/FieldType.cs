@@ -30,17 +30,5 @@ namespace MitaTia.Api.Data
         StringVec = 132,
         DateVec = 133,
         TimeVec = 134,
-        // Other spellings of the members above, used across the parts.
-        Double = DoubleScalar, RealType = DoubleScalar, Float = DoubleScalar, FloatingNumber = DoubleScalar, Decimal = DoubleScalar, Pr = DoubleScalar,
-        Price = PriceScalar, PriceType = PriceScalar, DecimalType = PriceScalar,
-        Int = IntScalar, Integer = IntScalar, IntType = IntScalar, IntegerType = IntScalar, Integral = IntScalar, LONG = IntScalar, Character = IntScalar,
-        Long = LongScalar,
-        String = StringScalar, Str = StringScalar, STRING = StringScalar, StringType = StringScalar, Alpha = StringScalar, AlphaNumericString = StringScalar, Char = StringScalar,
-        Date = DateScalar,
-        Time = TimeScalar,
-        Empty = EmptyScalar,
-        Error = ErrorScalar,
-        Blob = BlobScalar, CompressedBlob = BlobScalar,
-        DoubleVector = DoubleVec, PriceVector = PriceVec, IntVector = IntVec, StringVector = StringVec, DateVector = DateVec, TimeVector = TimeVec,
     }
 }

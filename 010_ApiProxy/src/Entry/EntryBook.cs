@@ -276,7 +276,7 @@ namespace ApiProxy.Entry
                 bld.SetExpiration(expiry);
                 if (isStagedOrder)
                 {
-                    bld.SetStagedOrder(generateOrderTagForDisplay: false);
+                    bld.SetStagedOrder();
                 }
                 if (price == 0)
                 {
@@ -303,7 +303,7 @@ namespace ApiProxy.Entry
                 }
                 // Set after the extra fields, so a tag given in the fields text is overwritten by
                 // this one.
-                bld.Set("ORDER_TAG", FieldType.Alpha, tag); //must be exact capitalization!
+                bld.Set("ORDER_TAG", FieldType.StringScalar, tag); //must be exact capitalization!
                 // A placeholder record with status NEW stands for the order until the server echo
                 // replaces it. It has no OrderId yet, so Change and Cancel need a caller id until
                 // then.

@@ -50,23 +50,23 @@ namespace ApiProxy.Entry
         {
             switch (type)
             {
-                case FieldType.Alpha:
+                case FieldType.StringScalar:
                     return txt;
-                case FieldType.Integer:
+                case FieldType.IntScalar:
                     int n;
                     if (!int.TryParse(txt, out n))
                     {
                         throw new Exception("Error: field " + fid + " of type int cannot be parsed");
                     }
                     return n;
-                case FieldType.Double:
+                case FieldType.DoubleScalar:
                     double d;
                     if (!double.TryParse(txt, out d))
                     {
                         throw new Exception("Error: field " + fid + " of type double cannot be parsed");
                     }
                     return d;
-                case FieldType.Price:
+                case FieldType.PriceScalar:
                     int bc;
                     double price;
                     string[] parts = txt.Split('@');
@@ -110,10 +110,10 @@ namespace ApiProxy.Entry
             // rather than the message below.
             switch (parts[1].ToLower().Substring(0, 3))
             {
-                case "str": type = FieldType.Alpha; break;
-                case "int": type = FieldType.Integer; break;
-                case "dou": case "dbl": type = FieldType.Double; break;
-                case "pri": case "prc": type = FieldType.Price; break;
+                case "str": type = FieldType.StringScalar; break;
+                case "int": type = FieldType.IntScalar; break;
+                case "dou": case "dbl": type = FieldType.DoubleScalar; break;
+                case "pri": case "prc": type = FieldType.PriceScalar; break;
                 default: throw new Exception ("Error: unknown field type " + (parts[1]) + " for field " + fid);
             }
         }

@@ -180,7 +180,7 @@ namespace ApiProxy.Rtd
                 {
                     // Char fields default to "", except field 13. All other types default to
                     // integer zero, "i!0".
-                    result = fi.Type == FieldType.Char && fi.ID != 13 ? "" : "i!0";
+                    result = fi.Type == FieldType.StringScalar && fi.ID != 13 ? "" : "i!0";
                 }
                 // TryAdd: if two threads compute the same default at once, the value added first
                 // is kept.
@@ -194,9 +194,9 @@ namespace ApiProxy.Rtd
             switch(fld.Type)
             {
                 // The "f!" and "i!" prefixes tag the value's type in the returned string.
-                case FieldType.Price: return string.Format("f!{0}", fld.PriceValue.DecimalValue);
-                case FieldType.Float: return string.Format("f!{0}", fld.DoubleValue);
-                case FieldType.Int: return string.Format("i!{0}", fld.IntValue);
+                case FieldType.PriceScalar: return string.Format("f!{0}", fld.PriceValue.DecimalValue);
+                case FieldType.DoubleScalar: return string.Format("f!{0}", fld.DoubleValue);
+                case FieldType.IntScalar: return string.Format("i!{0}", fld.IntValue);
                 default: return fld.ToString();
             }
         }

@@ -178,12 +178,12 @@ namespace ApiProxy.Rtd
             // any other sort field must have unique values, and for that we need... unique values
             var idx = Interlocked.Increment(ref _updateIndex);
             UpdateIndex = idx;
-            _fields[_fiIndex.ID] = new Field(_fiIndex, FieldType.String, String.Format("{0:000000000000000000000000}", idx));
+            _fields[_fiIndex.ID] = new Field(_fiIndex, FieldType.StringScalar, String.Format("{0:000000000000000000000000}", idx));
 
             // specialize note does not seem to be coming from RT, so let's synthesize it
             // an internal Live flag also
-            _fields[_fiLive.ID] = new Field(_fiLive, FieldType.Integral, (live ? 1 : 0));
-            _fields[_fiKey.ID] = new Field(_fiKey, FieldType.String, Key);
+            _fields[_fiLive.ID] = new Field(_fiLive, FieldType.IntScalar, (live ? 1 : 0));
+            _fields[_fiKey.ID] = new Field(_fiKey, FieldType.StringScalar, Key);
             // A value that came from the row is kept; the joined value is built only when it is
             // absent.
             if (!_fields.ContainsKey(_fiAccount.ID))
@@ -198,7 +198,7 @@ namespace ApiProxy.Rtd
                                   Val(_fields, 20008),
                                   Val(_fields, 20052)
                               );
-                _fields[_fiAccount.ID] = new Field(_fiAccount, FieldType.String, specialize);
+                _fields[_fiAccount.ID] = new Field(_fiAccount, FieldType.StringScalar, specialize);
             }
 
             // calculate volume left in case we need it
@@ -208,7 +208,7 @@ namespace ApiProxy.Rtd
 
             // Volume left can be negative when traded exceeds volume; it is stored as is.
             if (vol > 0 || volTraded > 0)
-                _fields[_fiVolumeLeft.ID] = new Field(_fiVolumeLeft, FieldType.Integral, volLeft);
+                _fields[_fiVolumeLeft.ID] = new Field(_fiVolumeLeft, FieldType.IntScalar, volLeft);
 
             // calculate johns if we needed it
             // NB: there is no fid for johnVol, so we make it up
@@ -216,10 +216,10 @@ namespace ApiProxy.Rtd
             {
                 IField v;
                 // Uses the reserve show size when it is an integer, otherwise the full volume.
-                if (_fields.TryGetValue(_fiReserveShowsize.ID, out v) && v.Type == FieldType.Integral)
-                    _fields[_fiJohnVol.ID] = new Field(_fiJohnVol, FieldType.Integral, v.IntValue);
+                if (_fields.TryGetValue(_fiReserveShowsize.ID, out v) && v.Type == FieldType.IntScalar)
+                    _fields[_fiJohnVol.ID] = new Field(_fiJohnVol, FieldType.IntScalar, v.IntValue);
                 else
-                    _fields[_fiJohnVol.ID] = new Field(_fiJohnVol, FieldType.Integral, vol);
+                    _fields[_fiJohnVol.ID] = new Field(_fiJohnVol, FieldType.IntScalar, vol);
             }
 
             // NB: actual john's algo depends on SPOT_OFFER flag in, so we derive our own number
@@ -227,14 +227,14 @@ namespace ApiProxy.Rtd
             {
                 IField f1;
                 var reserveShowsize = 0;
-                if (_fields.TryGetValue(_fiReserveShowsize.ID, out f1) && f1.Type == FieldType.Integral)
+                if (_fields.TryGetValue(_fiReserveShowsize.ID, out f1) && f1.Type == FieldType.IntScalar)
                     reserveShowsize = f1.IntValue;
                 // Shows the smaller of volume left and reserve show size, with 0 meaning no
                 // reserve, e.g. volume 1000, traded 700, reserve 500 gives 300.
                 if (reserveShowsize == 0 || volLeft < reserveShowsize)
-                    _fields[_fiJohnShowSize.ID] = new Field(_fiJohnShowSize, FieldType.Integral, volLeft);
+                    _fields[_fiJohnShowSize.ID] = new Field(_fiJohnShowSize, FieldType.IntScalar, volLeft);
                 else
-                    _fields[_fiJohnShowSize.ID] = new Field(_fiJohnShowSize, FieldType.Integral, reserveShowsize);
+                    _fields[_fiJohnShowSize.ID] = new Field(_fiJohnShowSize, FieldType.IntScalar, reserveShowsize);
             }
 
             // If we have a float value of 0.0 for our price field, RTD doesn't seem to emit that field at all.
@@ -243,19 +243,19 @@ namespace ApiProxy.Rtd
             {
                 var jprice = new Price(0, Basecode.Cents);
                 IField f;
-                if (_fields.TryGetValue(_fiPrice.ID, out f) && f.Type == FieldType.Price)
+                if (_fields.TryGetValue(_fiPrice.ID, out f) && f.Type == FieldType.PriceScalar)
                 {
                     jprice = f.PriceValue;
                 }
                 // Always written, so this field is present even when the price is missing or not
                 // of price type.
-                _fields[_fiJohnPrice.ID] = new Field(_fiJohnPrice, FieldType.Price, jprice);
+                _fields[_fiJohnPrice.ID] = new Field(_fiJohnPrice, FieldType.PriceScalar, jprice);
             }
 
             // derive a numeric version of user message for sorting
             {
                 IField f;
-                if (_fields.TryGetValue(_fiUserMessage.ID, out f) && f.Type == FieldType.String)
+                if (_fields.TryGetValue(_fiUserMessage.ID, out f) && f.Type == FieldType.StringScalar)
                 {
                     int val;
                     // Non-numeric messages sort as 0.
@@ -263,7 +263,7 @@ namespace ApiProxy.Rtd
                         val = 0;
 
                     _fields[_fiUserMessageAsInt.ID] = new Field(_fiUserMessageAsInt,
-                                                                FieldType.Integral,
+                                                                FieldType.IntScalar,
                                                                 val);
 
                 }
@@ -274,7 +274,7 @@ namespace ApiProxy.Rtd
             {
                 if (!_fields.ContainsKey(fid))
                 {
-                    var fld = new Field(FieldInformation.GetFieldInformation(fid, true), FieldType.String, _nullFidValue);
+                    var fld = new Field(FieldInformation.GetFieldInformation(fid, true), FieldType.StringScalar, _nullFidValue);
                     _fields[fid] = fld;
                 }
             }
@@ -294,9 +294,9 @@ namespace ApiProxy.Rtd
             IField v;
             if (!_fields.TryGetValue(fieldId, out v))
                 return 0;
-            if (v.Type == FieldType.Integral)
+            if (v.Type == FieldType.IntScalar)
                 return v.IntValue;
-            if (v.Type == FieldType.FloatingNumber)
+            if (v.Type == FieldType.DoubleScalar)
                 return (int)v.DoubleValue;
             // This shouldn't happen
             Log.Warn("UNEXPECTED TYPE {0} FOR FIELD {1}", v.Type, fieldId);
@@ -348,11 +348,11 @@ namespace ApiProxy.Rtd
                 return "";
             switch (val.Type)
             {
-                case FieldType.Integral:
+                case FieldType.IntScalar:
                     return String.Format("{0:000000000000}", val.IntValue);
-                case FieldType.FloatingNumber:
+                case FieldType.DoubleScalar:
                     return String.Format("{0:000000000000.000000000000}", val.DoubleValue);
-                case FieldType.Price:
+                case FieldType.PriceScalar:
                     return String.Format("{0:000000000000.000000000000}", val.PriceValue.DecimalValue);
             }
             return val.ToString();

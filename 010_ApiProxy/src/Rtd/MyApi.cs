@@ -509,7 +509,7 @@ namespace ApiProxy.Rtd
                 var type = row["TYPE"];
                 // Only submit, exchange-trade and staged-submit rows are cached, keyed by
                 // ORDER_ID; other rows and rows with no string TYPE are skipped.
-                if (type != null && type.Type == FieldType.AlphaNumericString)
+                if (type != null && type.Type == FieldType.StringScalar)
                 {
                     if (type.StringValue == "UserSubmitOrder" || type.StringValue == "ExchangeTradeOrder" || type.StringValue == "UserSubmitStagedOrder")
                     {
@@ -559,21 +559,21 @@ namespace ApiProxy.Rtd
                 var account = $"{p.Bank},{p.Branch},{p.Customer},{p.Deposit}";
                 Row row = new Row(new List<Field>
                 {
-                    new Field(_fiAccount, FieldType.AlphaNumericString, account),
-                    new Field(_fiPosAvgPrc, FieldType.Decimal, agg.TotalAvgPrc),
-                    new Field(_fiPosPos, FieldType.Decimal, agg.TotalPos),
-                    new Field(_fiPosSymbol, FieldType.AlphaNumericString, p.DispName),
-                    new Field(_fiPosUpdTime, FieldType.Time, DateTime.Now.TimeOfDay),
-                    new Field(_fiPosBoughtAvgPrc, FieldType.Decimal, agg.BoughtAvgPrc),
-                    new Field(_fiPosBoughtQty, FieldType.Decimal, agg.BoughtQty),
-                    new Field(_fiPosSoldAvgPrc, FieldType.Decimal, agg.SoldAvgPrc),
-                    new Field(_fiPosSoldQty, FieldType.Decimal, -agg.SoldQty),
-                    new Field(_fiPosSoldShortQty, FieldType.Decimal, agg.SoldShortQty),
-                    new Field(_fiPosSoldShortAvgPrc, FieldType.Decimal, agg.SoldShortAvgPrc),
-                    new Field(_fiPosPosLong, FieldType.Decimal, agg.LongPos),
-                    new Field(_fiPosPosShort, FieldType.Decimal, agg.ShortPos),
-                    new Field(_fiPosAvgPrcLong, FieldType.Decimal, agg.LongAvgPrc),
-                    new Field(_fiPosAvgPrcShort, FieldType.Decimal, agg.ShortAvgPrc),
+                    new Field(_fiAccount, FieldType.StringScalar, account),
+                    new Field(_fiPosAvgPrc, FieldType.DoubleScalar, agg.TotalAvgPrc),
+                    new Field(_fiPosPos, FieldType.DoubleScalar, agg.TotalPos),
+                    new Field(_fiPosSymbol, FieldType.StringScalar, p.DispName),
+                    new Field(_fiPosUpdTime, FieldType.TimeScalar, DateTime.Now.TimeOfDay),
+                    new Field(_fiPosBoughtAvgPrc, FieldType.DoubleScalar, agg.BoughtAvgPrc),
+                    new Field(_fiPosBoughtQty, FieldType.DoubleScalar, agg.BoughtQty),
+                    new Field(_fiPosSoldAvgPrc, FieldType.DoubleScalar, agg.SoldAvgPrc),
+                    new Field(_fiPosSoldQty, FieldType.DoubleScalar, -agg.SoldQty),
+                    new Field(_fiPosSoldShortQty, FieldType.DoubleScalar, agg.SoldShortQty),
+                    new Field(_fiPosSoldShortAvgPrc, FieldType.DoubleScalar, agg.SoldShortAvgPrc),
+                    new Field(_fiPosPosLong, FieldType.DoubleScalar, agg.LongPos),
+                    new Field(_fiPosPosShort, FieldType.DoubleScalar, agg.ShortPos),
+                    new Field(_fiPosAvgPrcLong, FieldType.DoubleScalar, agg.LongAvgPrc),
+                    new Field(_fiPosAvgPrcShort, FieldType.DoubleScalar, agg.ShortAvgPrc),
                 }.ToArray());
 
                 // Key is "bank,branch,customer,deposit-symbol"; the "All" total below uses
@@ -643,10 +643,10 @@ namespace ApiProxy.Rtd
                 {
                     Row rowAll = new Row(new List<Field>
                     {
-                        new Field(_fiAccount, FieldType.AlphaNumericString, "All"),
-                        new Field(_fiPosAvgPrc, FieldType.Decimal, TotalAvgPrice),
-                        new Field(_fiPosPos, FieldType.Decimal, TotalPosition),
-                        new Field(_fiPosSymbol, FieldType.AlphaNumericString, p.DispName),
+                        new Field(_fiAccount, FieldType.StringScalar, "All"),
+                        new Field(_fiPosAvgPrc, FieldType.DoubleScalar, TotalAvgPrice),
+                        new Field(_fiPosPos, FieldType.DoubleScalar, TotalPosition),
+                        new Field(_fiPosSymbol, FieldType.StringScalar, p.DispName),
                     }.ToArray());
 
                     DataCacheRecord recordAll = new DataCacheRecord("All" + "-" + p.DispName, rowAll);
@@ -680,7 +680,7 @@ namespace ApiProxy.Rtd
                 }
 
                 // All of the record's own fields are copied, then the account field is added.
-                additionals.Add(new Field(_fiAccount, FieldType.AlphaNumericString, account));
+                additionals.Add(new Field(_fiAccount, FieldType.StringScalar, account));
 
                 Row row1 = new Row(additionals.ToArray());
 

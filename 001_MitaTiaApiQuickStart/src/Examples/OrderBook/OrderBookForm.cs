@@ -531,17 +531,17 @@ namespace MitaTiaApiQuickStart.Examples.OrderBook
                 // Initiate order
                 OrderBuilder builder = new OrderBuilder(m_orderCache);
                 // The path parts are in order: bank, branch, customer, deposit.
-                builder.SetAccount(parts[0], parts[1], parts[2], parts[3], OrderBuilder.AccountType.Futures);
+                builder.SetAccount(parts[0], parts[1], parts[2], parts[3], OrderBuilder.AccountType.Cash);
                 // Any side other than "Buy" or "Sell" is sent as ShortSell.
-                builder.SetBuySell(orderForm.Side == "Buy" ? BuySell.Buy : orderForm.Side == "Sell" ? BuySell.Sell : BuySell.ShortSell);
-                builder.SetExpiration(OrderBuilder.Expiration.Day);
+                builder.SetBuySell(orderForm.Side == "Buy" ? BuySell.BUY : orderForm.Side == "Sell" ? BuySell.SELL : BuySell.SELLSHORT);
+                builder.SetExpiration(OrderBuilder.Expiration.DAY);
                 builder.SetGoodFrom(DateTime.Now);
                 if (orderForm.IsLimit)
                     builder.SetPriceLimit(new Price(orderForm.Price));
                 else
                     builder.SetPriceMarket();
                 builder.SetRoute("DEMO");
-                builder.SetSymbol(orderForm.Symbol, "NAS", OrderBuilder.SecurityType.Stock);
+                builder.SetSymbol(orderForm.Symbol, "NAS", OrderBuilder.SecurityType.STOCK);
                 // int.Parse throws if the volume text is not a whole number.
                 builder.SetVolume(int.Parse(orderForm.Volume));
                 m_orderCache.SubmitOrder(builder);

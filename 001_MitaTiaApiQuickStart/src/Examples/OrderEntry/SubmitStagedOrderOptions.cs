@@ -134,7 +134,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
 		void Log(string fmt, params Object[] args)
 		{
 			WriteLine(string.Format(fmt, args));
-			MessageAppEx.LogSev(Severity.Informational, fmt, args);
+			MessageAppEx.LogSev(Severity.Info, fmt, args);
 		}
 		private void CacheOnOnOrder(object sender, DataEventArgs<OrderRecord> dataEventArgs)
 		{
@@ -262,7 +262,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
             // The claim_required setting is passed on the staged order.
             ord.SetStagedOrder(_claim_required);
             ord.SetAccount(_bank, _branch, _customer, _deposit);
-			ord.SetSymbol(_symbol1, _exchange1, OrderBuilder.SecurityType.OPTION);
+			ord.SetSymbol(_symbol1, _exchange1, OrderBuilder.SecurityType.STOCKOPT);
 			ord.SetExpiration(_expiration);
 			ord.SetRoute(_route);
 			ord.SetVolume(_volume1);
@@ -297,22 +297,22 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
 			// 100 = “OPEN”
 			// 101 = “CLOSE”
 
-			ord.Set("TO_OPEN_POS", FieldType.LONG, OpenCloseType);
+			ord.Set("TO_OPEN_POS", FieldType.IntScalar, OpenCloseType);
 
 			// The tag must be recorded before any update can arrive; otherwise CacheOnOnOrder
 			// drops that order's updates.
 			_tagOrdList.Add(ord.OrderTag);
 
-			ord.Set("BELTAFEN_OMS_MANAGER", FieldType.STRING, _OMS_manager1);
-			ord.Set("BELTAFEN_OMS_TRADER", FieldType.STRING, _OMS_trader1);
-			ord.Set("USER_STRATEGY", FieldType.STRING, _OMS_strategy1_1);
-			ord.Set("REASON_CODE", FieldType.STRING, _OMS_strategy2_1);
-			ord.Set("CUSTODIAN", FieldType.STRING, _OMS_custodian1);
+			ord.Set("BELTAFEN_OMS_MANAGER", FieldType.StringScalar, _OMS_manager1);
+			ord.Set("BELTAFEN_OMS_TRADER", FieldType.StringScalar, _OMS_trader1);
+			ord.Set("USER_STRATEGY", FieldType.StringScalar, _OMS_strategy1_1);
+			ord.Set("REASON_CODE", FieldType.StringScalar, _OMS_strategy2_1);
+			ord.Set("CUSTODIAN", FieldType.StringScalar, _OMS_custodian1);
 
-			ord.Set("CURRENCY",  FieldType.STRING, _currency);
+			ord.Set("CURRENCY",  FieldType.StringScalar, _currency);
 
 			// RT85 version 2
-			ord.Set("MIFID_IDM", FieldType.STRING, _mifid_idm);
+			ord.Set("MIFID_IDM", FieldType.StringScalar, _mifid_idm);
 		}
 	}
 }

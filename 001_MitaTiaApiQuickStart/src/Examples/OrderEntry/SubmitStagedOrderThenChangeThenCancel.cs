@@ -18,8 +18,8 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
             UsesSettings = true;
             _staged_type = "cancel";
 
-            _expMap.Add("DAY", OrderBuilder.Expiration.Day);
-            _expMap.Add("GTC", OrderBuilder.Expiration.GoodTillCancel);
+            _expMap.Add("DAY", OrderBuilder.Expiration.DAY);
+            _expMap.Add("GTC", OrderBuilder.Expiration.GTC);
             }
 
         protected override void Run(ToolkitApp app)
@@ -211,7 +211,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
 
         private OrderBuilder.Expiration _expiration;
 
-        private OrderBuilder.BuySell _buy_sell1 = OrderBuilder.BuySell.Sell;
+        private OrderBuilder.BuySell _buy_sell1 = OrderBuilder.BuySell.SELL;
         private Int32 _volume1 = 100;
         private double _price;
 
@@ -230,7 +230,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
         private void UpdateDefaults()
         {
             _symbol1 = data.default_symbol1;
-            _expiration = OrderBuilder.Expiration.Day;
+            _expiration = OrderBuilder.Expiration.DAY;
             var exp = (data.default_expiration1).ToUpper().Trim();
             // The setting is trimmed and upper-cased first, so " gtc " matches. Any value other
             // than DAY or GTC keeps Day.
@@ -259,7 +259,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
             // The buy-to-cover value is sent as a Buy with the TO_OPEN_POS field. Any other value
             // is cast straight to BuySell.
             if (data.buy_sell1 == data.buy_to_cover_value) {
-                _buy_sell1 = OrderBuilder.BuySell.Buy;
+                _buy_sell1 = OrderBuilder.BuySell.BUY;
                 _buy_to_cover1 = true;
             } else {
                 _buy_sell1 = (OrderBuilder.BuySell)data.buy_sell1;
@@ -284,14 +284,14 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
             var builder = new OrderBuilder(_cache);
             builder.SetStagedOrder(_claim_required);
 
-            builder.SetAccount(_bank, _branch, _customer, _deposit, OrderBuilder.AccountType.Null);
-            builder.SetSymbol(_symbol1, _exchange1, OrderBuilder.SecurityType.Equity);
+            builder.SetAccount(_bank, _branch, _customer, _deposit, OrderBuilder.AccountType.Cash);
+            builder.SetSymbol(_symbol1, _exchange1, OrderBuilder.SecurityType.STOCK);
             builder.SetBuySell(_buy_sell1);
 
-            if (OrderBuilder.BuySell.Buy == _buy_sell1 && _buy_to_cover1)
+            if (OrderBuilder.BuySell.BUY == _buy_sell1 && _buy_to_cover1)
                 {
                 // Sent only for buy-to-cover buys.
-                builder.Set("TO_OPEN_POS", FieldType.Character, 101);
+                builder.Set("TO_OPEN_POS", FieldType.IntScalar, 101);
                 }
 
             builder.SetExpiration(_expiration);
@@ -313,12 +313,12 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
                 builder.SetPriceMarket();
                 }
 
-            builder.Set("BELTAFEN_OMS_MANAGER", FieldType.String, _OMS_manager1);
-            builder.Set("BELTAFEN_OMS_TRADER", FieldType.String, _OMS_trader1);
-            builder.Set("USER_STRATEGY", FieldType.String, _OMS_strategy1_1);
-            builder.Set("REASON_CODE", FieldType.String, _OMS_strategy2_1);
-            builder.Set("CUSTODIAN", FieldType.String, _OMS_custodian1);
-            builder.Set("CURRENCY", FieldType.String, _currency);
+            builder.Set("BELTAFEN_OMS_MANAGER", FieldType.StringScalar, _OMS_manager1);
+            builder.Set("BELTAFEN_OMS_TRADER", FieldType.StringScalar, _OMS_trader1);
+            builder.Set("USER_STRATEGY", FieldType.StringScalar, _OMS_strategy1_1);
+            builder.Set("REASON_CODE", FieldType.StringScalar, _OMS_strategy2_1);
+            builder.Set("CUSTODIAN", FieldType.StringScalar, _OMS_custodian1);
+            builder.Set("CURRENCY", FieldType.StringScalar, _currency);
 
             // Read before submitting; the update handler ignores every record whose OrderTag
             // differs from this value.
@@ -354,7 +354,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
             if (_order_cache == null)
                 return;
             var builder = new CancelBuilder(_current[_tagOrd], false);
-            builder.Set("REASON", FieldType.String, "User Cancel via API");
+            builder.Set("REASON", FieldType.StringScalar, "User Cancel via API");
             _order_cache.SubmitCancel(builder);
             _event.Set();
             }

@@ -132,7 +132,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
 		private void Log(string fmt, params object[] args)
 		{
 			WriteLine(string.Format(fmt, args));
-			MessageAppEx.LogSev(Level.INFO, fmt, args);
+			MessageAppEx.LogSev(Level.Info, fmt, args);
 		}
 
 	    /// <summary>
@@ -312,7 +312,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
             _OMS_strategy2_2 = data.default_reason_code;
 
             // Needed for staged order resetting as staged child ...
-            _pair_type = OrderBuilder.PairType.Target;
+            _pair_type = OrderBuilder.PairType.DollarPrem;
             _pair_ratio = 0.75;
             _pair_target = _pair_ratio;
         }
@@ -327,111 +327,111 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
 
             var leg1 = new OrderBuilder(_cache);
             leg1.SetStagedOrder(_claim_required);
-            leg1.SetAccount(_bank, _branch, _customer, _deposit, OrderBuilder.AccountType.A);
-            leg1.SetSymbol(_symbol1, _exchange1, OrderBuilder.SecurityType.EQUITY);
+            leg1.SetAccount(_bank, _branch, _customer, _deposit, OrderBuilder.AccountType.Cash);
+            leg1.SetSymbol(_symbol1, _exchange1, OrderBuilder.SecurityType.STOCK);
             leg1.SetBuySell(_buy_sell1);
             if ((OrderBuilder.BuySell.BUY == _buy_sell1) && _buy_to_cover1)
             {
-                leg1.Set("TO_OPEN_POS", FieldType.Int, 101);
+                leg1.Set("TO_OPEN_POS", FieldType.IntScalar, 101);
             }
             leg1.SetExpiration(_expiration);
             leg1.SetPriceMarket();
             leg1.SetRoute(_route);
             leg1.SetVolume(_volume1);
-            leg1.Set("BELTAFEN_OMS_MANAGER", FieldType.Str, _OMS_manager1);
-            leg1.Set("BELTAFEN_OMS_TRADER", FieldType.Str, _OMS_trader1);
-            leg1.Set("USER_STRATEGY", FieldType.Str, _OMS_strategy1_1);
-            leg1.Set("REASON_CODE", FieldType.Str, _OMS_strategy2_1);
-            leg1.Set("CUSTODIAN", FieldType.Str, _OMS_custodian1);
-            leg1.Set("CURRENCY", FieldType.Str, _currency);
-            leg1.Set("SPREAD_LEG_1_CURRENCY", FieldType.Str, _currency);
-            leg1.Set("SPREAD_LEG_1_SIDE", FieldType.Str, OrderBuilder.WireName(_buy_sell1));
-            leg1.Set("SPREAD_LEG_1_SYMBOL", FieldType.Str, _symbol1);
-            leg1.Set("MIFID_IDM", FieldType.Str, _mifid_idm);
+            leg1.Set("BELTAFEN_OMS_MANAGER", FieldType.StringScalar, _OMS_manager1);
+            leg1.Set("BELTAFEN_OMS_TRADER", FieldType.StringScalar, _OMS_trader1);
+            leg1.Set("USER_STRATEGY", FieldType.StringScalar, _OMS_strategy1_1);
+            leg1.Set("REASON_CODE", FieldType.StringScalar, _OMS_strategy2_1);
+            leg1.Set("CUSTODIAN", FieldType.StringScalar, _OMS_custodian1);
+            leg1.Set("CURRENCY", FieldType.StringScalar, _currency);
+            leg1.Set("SPREAD_LEG_1_CURRENCY", FieldType.StringScalar, _currency);
+            leg1.Set("SPREAD_LEG_1_SIDE", FieldType.StringScalar, _buy_sell1.ToString());
+            leg1.Set("SPREAD_LEG_1_SYMBOL", FieldType.StringScalar, _symbol1);
+            leg1.Set("MIFID_IDM", FieldType.StringScalar, _mifid_idm);
 
             var leg2 = new OrderBuilder(_cache);
             leg2.SetStagedOrder(_claim_required);
-            leg2.SetAccount(_bank, _branch, _customer, _deposit, OrderBuilder.AccountType.A);
-            leg2.SetSymbol(_symbol2, _exchange2, OrderBuilder.SecurityType.EQUITY);
+            leg2.SetAccount(_bank, _branch, _customer, _deposit, OrderBuilder.AccountType.Cash);
+            leg2.SetSymbol(_symbol2, _exchange2, OrderBuilder.SecurityType.STOCK);
             leg2.SetBuySell(_buy_sell2);
             if ((OrderBuilder.BuySell.BUY == _buy_sell2) && _buy_to_cover2)
             {
-                leg2.Set("TO_OPEN_POS", FieldType.Int, 101);
+                leg2.Set("TO_OPEN_POS", FieldType.IntScalar, 101);
             }
             leg2.SetExpiration(_expiration);
             leg2.SetPriceMarket();
             leg2.SetRoute(_route);
             leg2.SetVolume(_volume2);
-            leg2.Set("BELTAFEN_OMS_MANAGER", FieldType.Str, _OMS_manager2);
-            leg2.Set("BELTAFEN_OMS_TRADER", FieldType.Str, _OMS_trader2);
-            leg2.Set("USER_STRATEGY", FieldType.Str, _OMS_strategy1_2);
-            leg2.Set("REASON_CODE", FieldType.Str, _OMS_strategy2_2);
-            leg2.Set("CUSTODIAN", FieldType.Str, _OMS_custodian2);
-            leg2.Set("CURRENCY", FieldType.Str, _currency);
-            leg2.Set("SPREAD_LEG_2_CURRENCY", FieldType.Str, _currency);
-            leg2.Set("SPREAD_LEG_2_SIDE", FieldType.Str, OrderBuilder.WireName(_buy_sell2));
-            leg2.Set("SPREAD_LEG_2_SYMBOL", FieldType.Str, _symbol2);
-            leg2.Set("MIFID_IDM", FieldType.Str, _mifid_idm);
+            leg2.Set("BELTAFEN_OMS_MANAGER", FieldType.StringScalar, _OMS_manager2);
+            leg2.Set("BELTAFEN_OMS_TRADER", FieldType.StringScalar, _OMS_trader2);
+            leg2.Set("USER_STRATEGY", FieldType.StringScalar, _OMS_strategy1_2);
+            leg2.Set("REASON_CODE", FieldType.StringScalar, _OMS_strategy2_2);
+            leg2.Set("CUSTODIAN", FieldType.StringScalar, _OMS_custodian2);
+            leg2.Set("CURRENCY", FieldType.StringScalar, _currency);
+            leg2.Set("SPREAD_LEG_2_CURRENCY", FieldType.StringScalar, _currency);
+            leg2.Set("SPREAD_LEG_2_SIDE", FieldType.StringScalar, _buy_sell2.ToString());
+            leg2.Set("SPREAD_LEG_2_SYMBOL", FieldType.StringScalar, _symbol2);
+            leg2.Set("MIFID_IDM", FieldType.StringScalar, _mifid_idm);
 
             var pair = new CompoundOrderBuilder(_cache, CompoundOrderBuilder.CompoundOrderType.Pair, leg1, leg2);
-            pair.SetAccount(_bank, _branch, _customer, _deposit, OrderBuilder.AccountType.A);
-            pair.SetSymbol(_pairSymbol, null, OrderBuilder.SecurityType.Pair);
+            pair.SetAccount(_bank, _branch, _customer, _deposit, OrderBuilder.AccountType.Cash);
+            pair.SetSymbol(_pairSymbol, null, OrderBuilder.SecurityType.SYNTHETIC);
             // The pair takes leg 1's side and volume, so leg 1 sets the direction and size of the
             // pair as a whole.
             pair.SetBuySell(_buy_sell1);
             if ((OrderBuilder.BuySell.BUY == _buy_sell1) && _buy_to_cover1)
             {
-                pair.Set("TO_OPEN_POS", FieldType.Int, 101);
+                pair.Set("TO_OPEN_POS", FieldType.IntScalar, 101);
             }
             pair.SetExpiration(_expiration);
             pair.SetPriceMarket();
             pair.SetVolume(_volume1);
             pair.SetRoute(_route);
-            pair.Set("CURRENCY", FieldType.Str, _currency);
-            pair.Set("SPREAD_CURRENCY", FieldType.Str, _currency);
-            pair.Set("SPREAD_LEG_1_CURRENCY", FieldType.Str, _currency);
-            pair.Set("SPREAD_LEG_2_CURRENCY", FieldType.Str, _currency);
-            pair.Set("SPREAD_LEG_1_SIDE", FieldType.Str, OrderBuilder.WireName(_buy_sell1));
-            pair.Set("SPREAD_LEG_2_SIDE", FieldType.Str, OrderBuilder.WireName(_buy_sell2));
-            pair.Set("SPREAD_LEG_1_SYMBOL", FieldType.Str, _symbol1);
-            pair.Set("SPREAD_LEG_2_SYMBOL", FieldType.Str, _symbol2);
+            pair.Set("CURRENCY", FieldType.StringScalar, _currency);
+            pair.Set("SPREAD_CURRENCY", FieldType.StringScalar, _currency);
+            pair.Set("SPREAD_LEG_1_CURRENCY", FieldType.StringScalar, _currency);
+            pair.Set("SPREAD_LEG_2_CURRENCY", FieldType.StringScalar, _currency);
+            pair.Set("SPREAD_LEG_1_SIDE", FieldType.StringScalar, _buy_sell1.ToString());
+            pair.Set("SPREAD_LEG_2_SIDE", FieldType.StringScalar, _buy_sell2.ToString());
+            pair.Set("SPREAD_LEG_1_SYMBOL", FieldType.StringScalar, _symbol1);
+            pair.Set("SPREAD_LEG_2_SYMBOL", FieldType.StringScalar, _symbol2);
 
             // Only the Target branch runs as the defaults stand; Ratio and Benchmark are reached
             // only if _pair_type is set differently.
             if (_pair_type == OrderBuilder.PairType.Ratio)
             {
-                pair.SetMitaTiaPairParameters(_pair_type, ratio: _pair_ratio, cash: _pair_cash, spreadPoints: _pair_spread);
-                leg1.SetMitaTiaPairParameters(_pair_type, ratio: _pair_ratio, cash: _pair_cash, spreadPoints: _pair_spread);
-                leg2.SetMitaTiaPairParameters(_pair_type, ratio: _pair_ratio, cash: _pair_cash, spreadPoints: _pair_spread);
+                pair.SetMitaTiaPairParameters(_pair_type, ratio: _pair_ratio, cash: _pair_cash, spreadLimit: _pair_spread);
+                leg1.SetMitaTiaPairParameters(_pair_type, ratio: _pair_ratio, cash: _pair_cash, spreadLimit: _pair_spread);
+                leg2.SetMitaTiaPairParameters(_pair_type, ratio: _pair_ratio, cash: _pair_cash, spreadLimit: _pair_spread);
             }
-            else if (_pair_type == OrderBuilder.PairType.Target)
+            else if (_pair_type == OrderBuilder.PairType.DollarPrem)
             {
                 pair.SetMitaTiaPairParameters(_pair_type, ratio: _pair_ratio);
                 leg1.SetMitaTiaPairParameters(_pair_type, ratio: _pair_ratio);
                 leg2.SetMitaTiaPairParameters(_pair_type, ratio: _pair_ratio);
             }
-            else if (_pair_type == OrderBuilder.PairType.Benchmark)
+            else if (_pair_type == OrderBuilder.PairType.RelReturn)
             {
-                pair.Set("PAIR_LEG_1_BENCHMARK", FieldType.Pr, _pair_bench1);
-                pair.Set("PAIR_LEG_2_BENCHMARK", FieldType.Pr, _pair_bench2);
-                pair.SetMitaTiaPairParameters(_pair_type, spreadPoints: _pair_spread);
-                leg1.SetMitaTiaPairParameters(_pair_type, spreadPoints: _pair_spread);
-                leg2.SetMitaTiaPairParameters(_pair_type, spreadPoints: _pair_spread);
+                pair.Set("PAIR_LEG_1_BENCHMARK", FieldType.DoubleScalar, _pair_bench1);
+                pair.Set("PAIR_LEG_2_BENCHMARK", FieldType.DoubleScalar, _pair_bench2);
+                pair.SetMitaTiaPairParameters(_pair_type, spreadLimit: _pair_spread);
+                leg1.SetMitaTiaPairParameters(_pair_type, spreadLimit: _pair_spread);
+                leg2.SetMitaTiaPairParameters(_pair_type, spreadLimit: _pair_spread);
             }
-            pair.Set("PAIR_TARGET", FieldType.Pr, _pair_target);
-            leg1.Set("PAIR_TARGET", FieldType.Pr, _pair_target);
-            leg2.Set("PAIR_TARGET", FieldType.Pr, _pair_target);
+            pair.Set("PAIR_TARGET", FieldType.DoubleScalar, _pair_target);
+            leg1.Set("PAIR_TARGET", FieldType.DoubleScalar, _pair_target);
+            leg2.Set("PAIR_TARGET", FieldType.DoubleScalar, _pair_target);
 
             // PAIR_DIRECTION is read back from the pair after its parameters are set, then copied
             // to both legs so all three agree; it must follow SetMitaTiaPairParameters.
             pair.Get("PAIR_DIRECTION", out _ordDir);
-            leg1.Set("PAIR_DIRECTION", FieldType.Str, _ordDir);
-            leg2.Set("PAIR_DIRECTION", FieldType.Str, _ordDir);
+            leg1.Set("PAIR_DIRECTION", FieldType.StringScalar, _ordDir);
+            leg2.Set("PAIR_DIRECTION", FieldType.StringScalar, _ordDir);
 
 
             pair.SetClaimRequired(_claim_required);
 
-			leg1.Set("MIFID_IDM", FieldType.Str, _mifid_idm);
+			leg1.Set("MIFID_IDM", FieldType.StringScalar, _mifid_idm);
 
 			// Tags must be captured, and _current cleared, before submitting, since update events
 			// for this order can arrive once SubmitOrder is called.
@@ -464,7 +464,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
             var order = new CompoundChangeBuilder(_order_cache, _current[_tagPair], _current[_tagLeg1], _current[_tagLeg2]);
             var chg = order;
 
-            chg.SetMitaTiaPairParameters(OrderBuilder.PairType.Target, 1.05);
+            chg.SetMitaTiaPairParameters(OrderBuilder.PairType.DollarPrem, 1.05);
 
             // Volume is taken from the current leg records, not from the settings, so it doubles
             // what the book reports.
@@ -481,7 +481,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
                 leg2.SetVolume(vol2);
             }
             order.SetVolume(vol1);
-			order.Set("MIFID_IDM", FieldType.Str, _mifid_idm);
+			order.Set("MIFID_IDM", FieldType.StringScalar, _mifid_idm);
 
 			_order_cache.SubmitChange(order);
 
@@ -499,9 +499,9 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
             // The cancel is sent against the pair record only; SPREAD_NUM_LEGS tells it the pair
             // has two legs.
             var cxl = new CancelBuilder(_current[_tagPair], false);
-            cxl.Set("REASON", FieldType.Str, "User Cancel");
-            cxl.Set("SPREAD_NUM_LEGS", FieldType.Int, 2);
-			cxl.Set("MIFID_IDM", FieldType.Str, _mifid_idm);
+            cxl.Set("REASON", FieldType.StringScalar, "User Cancel");
+            cxl.Set("SPREAD_NUM_LEGS", FieldType.IntScalar, 2);
+			cxl.Set("MIFID_IDM", FieldType.StringScalar, _mifid_idm);
 			_order_cache.SubmitCancel(cxl);
 
             _event.Set();

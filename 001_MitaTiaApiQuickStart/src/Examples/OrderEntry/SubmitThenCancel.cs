@@ -144,7 +144,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
 			_builder.SetBuySell(OrderBuilder.BuySell.BUY);
 			_builder.SetExpiration(OrderBuilder.Expiration.DAY);
 			_builder.SetRoute(Route);
-			_builder.SetSymbol(_symbol, "NYS", OrderBuilder.SecurityType.EQUITY);
+			_builder.SetSymbol(_symbol, "NYS", OrderBuilder.SecurityType.STOCK);
 			_builder.SetVolume(100);
 			_builder.SetPriceMarket();
 			// The good-from time is an hour ahead, which may keep the order from trading before
