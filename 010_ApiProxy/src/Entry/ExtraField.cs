@@ -105,7 +105,7 @@ namespace ApiProxy.Entry
                 return;
             }
 
-            // Only the first three letters count, so "string" and "strx" both mean Alpha. A type
+            // Only the first three letters count, so "string" and "strx" both mean StringScalar. A type
             // of fewer than three characters makes Substring throw ArgumentOutOfRangeException
             // rather than the message below.
             switch (parts[1].ToLower().Substring(0, 3))

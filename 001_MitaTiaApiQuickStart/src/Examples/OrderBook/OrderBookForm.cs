@@ -532,7 +532,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderBook
                 OrderBuilder builder = new OrderBuilder(m_orderCache);
                 // The path parts are in order: bank, branch, customer, deposit.
                 builder.SetAccount(parts[0], parts[1], parts[2], parts[3], OrderBuilder.AccountType.Cash);
-                // Any side other than "Buy" or "Sell" is sent as ShortSell.
+                // Any side other than "Buy" or "Sell" is sent as SELLSHORT.
                 builder.SetBuySell(orderForm.Side == "Buy" ? BuySell.BUY : orderForm.Side == "Sell" ? BuySell.SELL : BuySell.SELLSHORT);
                 builder.SetExpiration(OrderBuilder.Expiration.DAY);
                 builder.SetGoodFrom(DateTime.Now);
