@@ -256,7 +256,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderBook
             }
 
             // Selecting a node raises AfterSelect, which redraws the grid through ChangeView.
-            if (m_accountsTreeView.Nodes.Count > 0)
+            if (m_accountsTreeView.SelectedNode == null && m_accountsTreeView.Nodes.Count > 0)
                 m_accountsTreeView.SelectedNode = m_accountsTreeView.Nodes[0];
         }
 
@@ -410,6 +410,9 @@ namespace MitaTiaApiQuickStart.Examples.OrderBook
             {
                 BuildAccountTree(new[] { new ExtensibleRecord(orderRecord.ToRow()) });
 
+                if (!IsInSelectedAccount(orderRecord))
+                    continue;
+
                 if (_detailedRadioButton.Checked)
                 {
                     int gridIndex = 0;
@@ -476,6 +479,18 @@ namespace MitaTiaApiQuickStart.Examples.OrderBook
             var rowIndex = m_orders.IndexOf(orderRecord);
             if (rowIndex > -1 && m_ordersGrid.Rows[rowIndex].Displayed)
                 m_ordersGrid.InvalidateRow(rowIndex);
+        }
+
+        private bool IsInSelectedAccount(OrderRecord orderRecord)
+        {
+            var node = m_accountsTreeView.SelectedNode;
+            if (node == null)
+                return false;
+            string[] fields = { orderRecord.Bank, orderRecord.Branch, orderRecord.Customer, orderRecord.Deposit };
+            for (; node != null; node = node.Parent)
+                if (fields[node.Level] != node.Text)
+                    return false;
+            return true;
         }
 
         void ChangeView(object sender, EventArgs e)
@@ -550,6 +565,9 @@ namespace MitaTiaApiQuickStart.Examples.OrderBook
 
         void ViewChangeOrder(object sender, DataGridViewCellMouseEventArgs e)
         {
+            if (e.RowIndex < 0)
+                return;
+
             var record = ((OrderRecord)m_ordersGrid.Rows[e.RowIndex].DataBoundItem);
 
             OrderForm orderForm = new OrderForm();
