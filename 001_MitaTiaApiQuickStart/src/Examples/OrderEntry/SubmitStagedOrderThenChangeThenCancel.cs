@@ -155,7 +155,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderEntry
                             }
                         // The cancel waits until the change record reports COMPLETED, so it is
                         // never sent while the volume change is still pending.
-                        if (_state == State.ChangePending && _chgRecord[_tagOrd].CurrentStatus == "COMPLETED")
+                        if (_state == State.ChangePending && _chgRecord.ContainsKey(_tagOrd) && _chgRecord[_tagOrd].CurrentStatus == "COMPLETED")
                             {
                              Log("Submitting Cancel for Staged Order ... ");
                              _state = State.CancelPending;
