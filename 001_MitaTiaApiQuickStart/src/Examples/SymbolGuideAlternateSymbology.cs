@@ -92,7 +92,7 @@ namespace MitaTiaApiQuickStart.Examples
 
                     // If this times out, every code stays null and all the reverse lookups below
                     // are skipped.
-                    if (!WaitAny(1000, _evtGotData)) {
+                    if (!WaitAny(5000, _evtGotData)) {
                         WriteLine("... TIMED OUT LOOKING UP ALTERNATE SYMBOLS");
                     }
                 }
