@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace CalmeVo.Cache {
 	/// <summary>
-	/// One lock guards every index and topic flag; the GetKeyBy lookups and SymOrNone take no lock.
+	/// One lock guards every index and topic flag, the GetKeyBy lookups included; SymOrNone takes no lock.
 	/// </summary>
 	public class CacheBook<T>: ICacheBook where T: class {
 		readonly Func<T, string> _keyFunc;
@@ -123,35 +123,43 @@ namespace CalmeVo.Cache {
 		}
 
 		public string GetKeyBySymbol(string symbol) {
-			string v = null;
-			if(!_symbolToKey.TryGetValue(symbol, out v)) {
-				return null;
+			lock(_lock) {
+				string v = null;
+				if(!_symbolToKey.TryGetValue(symbol, out v)) {
+					return null;
+				}
+				return v;
 			}
-			return v;
 		}
 
 		public string GetKeyByTagSymbol(string tagSymbol) {
-			string v = null;
-			if(!_tagSymbolToKey.TryGetValue(tagSymbol, out v)) {
-				return null;
+			lock(_lock) {
+				string v = null;
+				if(!_tagSymbolToKey.TryGetValue(tagSymbol, out v)) {
+					return null;
+				}
+				return v;
 			}
-			return v;
 		}
 
 		public string GetKeyByTag(string tag) {
-			string v = null;
-			if(!_tagToKey.TryGetValue(tag, out v)) {
-				return null;
+			lock(_lock) {
+				string v = null;
+				if(!_tagToKey.TryGetValue(tag, out v)) {
+					return null;
+				}
+				return v;
 			}
-			return v;
 		}
 
 		public string GetKeyBySymbolSide(string symbolSide) {
-			string v = null;
-			if(!_symbolSideToKey.TryGetValue(symbolSide, out v)) {
-				return null;
+			lock(_lock) {
+				string v = null;
+				if(!_symbolSideToKey.TryGetValue(symbolSide, out v)) {
+					return null;
+				}
+				return v;
 			}
-			return v;
 		}
 
 		/// <summary>
