@@ -287,8 +287,8 @@ namespace CalmeVo.Cache
     }
 
     /// <summary>
-    /// Entries shaped "value:text" show the text and send the value; entries without a colon serve
-    /// as both.
+    /// Entries shaped "value:text" show the text and send the value; entries without a colon, and
+    /// the time entry of field 20697, serve as both.
     /// </summary>
     string[] DefVal(int fid)
     {
@@ -337,7 +337,7 @@ namespace CalmeVo.Cache
 
     public string[] GetValues(int fid)
     {
-      return DefVal(fid).Select(st => textPart(st)).ToArray();
+      return DefVal(fid).Select(st => fid == 20697 ? st : textPart(st)).ToArray();
     }
     /// <summary>
     /// If the text is not in the list, the input is returned unchanged.
@@ -346,7 +346,7 @@ namespace CalmeVo.Cache
     {
       foreach (var st in DefVal(fid))
       {
-        if (textPart(st) == value)
+        if (fid != 20697 && textPart(st) == value)
           return valuePart(st);
       }
       return value;
