@@ -580,7 +580,7 @@ namespace CalmeVo {
       btn.TextFrame.Characters().Caption = bt.ToString();
       // OnAction binds the click to the macro written above, qualified by workbook and sheet so
       // the right macro runs.
-      btn.OnAction = string.Concat(xl.Name, "!", sh.Name, ".", subName);
+      btn.OnAction = string.Concat(xl.Name, "!", sh.CodeName, ".", subName);
       Color clr = System.Drawing.Color.Brown;
       btn.Fill.ForeColor.RGB = System.Drawing.ColorTranslator.ToOle(clr);
     }
