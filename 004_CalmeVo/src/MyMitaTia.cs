@@ -96,9 +96,9 @@ namespace CalmeVo
                     //there doesn't seem to be a way to get stSymbol by index
                     var fields = row.Split(',');
                     double fLong, fShort;
-                    // Only rows of exactly three fields with numeric long and short are taken, so
-                    // rows carrying the optional extra field are skipped.
-                    if (fields.Length == 3 && double.TryParse(fields[1], out fLong) && double.TryParse(fields[2], out fShort))
+                    // Only rows of at least three fields with numeric long and short are taken;
+                    // rows carrying the optional extra field are taken too.
+                    if (fields.Length >= 3 && double.TryParse(fields[1], out fLong) && double.TryParse(fields[2], out fShort))
                     {
                         string extra = ComFactoryUtil.OrderRtd.GetPositionFieldData(acc, fields[0], -1, 0);
                         var pos = new Position(fields[0], fLong, fShort);
