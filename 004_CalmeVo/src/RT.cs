@@ -99,16 +99,17 @@ namespace CalmeVo
             }
         }
         /// <summary>
-        /// Checked only once per run while in Init. After Error or Ok the result sticks, and a
-        /// later login is not noticed.
+        /// Checked on each tick until the state is Ok, so a later login is noticed.
         /// </summary>
         private void UpdateLoginState()
         {
             if (_startedState != State.Ok)
                 return;
 
-            if (_loginState != State.Init)
+            if (_loginState == State.Ok)
                 return;
+
+            State oldLoginState = _loginState;
 
             if (!Perms.IsLoggedIn())
             {
@@ -122,6 +123,8 @@ namespace CalmeVo
             {
                 _loginState = State.Ok;
             }
+            if (_loginState == oldLoginState)
+                return;
             _updateAll = true;
         }
         /// <summary>
@@ -344,7 +347,14 @@ namespace CalmeVo
                     {
                         int id = topic.Id;
                         ms2[0, n] = id;
-                        ms2[1, n] = GetVal(topic);
+                        try
+                        {
+                            ms2[1, n] = GetVal(topic);
+                        }
+                        catch
+                        {
+                            ms2[1, n] = "error";
+                        }
                         n++;
                     }
                     TopicCount = topicsToUpdate.Count;
@@ -503,7 +513,7 @@ namespace CalmeVo
                 else
                 {
                     // The per-account book result is used without a null check. If it throws,
-                    // ConnectData shows "error", and RefreshData drops the whole batch.
+                    // ConnectData and RefreshData show "error" for that topic.
                     o = DataCache.Instance.GetOrderBook(t.Account).GetByOrderItemAdded(t.Index);
                 }
                 if (o == null)
@@ -631,11 +641,14 @@ namespace CalmeVo
         /// </summary>
         public void DisconnectData(int TopicID)
         {
-            if (_topicsRev.TryGetValue(TopicID, out Topic top))
+            lock (_lock)
             {
-                DataCache.Instance.UnregisterTopic(top);
-                _topicsRev.Remove(TopicID);
-                _topics.Remove(top);
+                if (_topicsRev.TryGetValue(TopicID, out Topic top))
+                {
+                    DataCache.Instance.UnregisterTopic(top);
+                    _topicsRev.Remove(TopicID);
+                    _topics.Remove(top);
+                }
             }
         }
         public int Heartbeat()
