@@ -119,13 +119,15 @@ namespace CalmeVo
                 {
                     // A zero timeout never blocks; if another owner already holds the mutex this
                     // call returns false and the state is not taken.
-                    _mutex.WaitOne(0);
+                    if (_mutex.WaitOne(0))
+                        _held = true;
                 }
                 else 
                 {
                     // ReleaseMutex throws unless the calling thread owns the mutex; the empty
                     // catch swallows that, so a stop without a matching start has no effect.
                     _mutex.ReleaseMutex();
+                    _held = false;
                 }
             } 
             catch(Exception) 
@@ -139,6 +141,8 @@ namespace CalmeVo
             {
                 // A zero-timeout wait succeeds only if no other owner holds the named mutex; the
                 // wait is released at once so probing does not itself mark the state as running.
+                if (_held)
+                    return true;
                 if (_mutex.WaitOne(0))
                 {
                     _mutex.ReleaseMutex();
@@ -164,5 +168,7 @@ namespace CalmeVo
         /// per thread.
         /// </summary>
         static Mutex _mutex = new Mutex(false, "MITATIAFOREXCEL_STARTED");
+
+        static volatile bool _held;
     }
 }
