@@ -71,9 +71,11 @@ namespace CalmeVo
                     UnmatchedSubmits.Add(submit);
                 }
             }
-            // Live orders no submit claimed; these hold order ids read from the live map's keys,
-            // which are tags.
-            OtherLiveOrders.AddRange(liveTags.Keys);
+            // Live orders no submit claimed; these hold order ids read from the live map's orders.
+            foreach (var liveOrder in liveTags.Values)
+            {
+                OtherLiveOrders.Add(liveOrder.OrderId);
+            }
         }
         #endregion constructor
 
