@@ -421,9 +421,10 @@ namespace MitaTia.Api.Domain
 			else if (_prop.PropertyType == typeof(Price?))
 			{
 				// Price is built by hand because a Double field has to be converted. A Double
-				// value is multiplied by 1000 and cast to int, which truncates toward zero, and
-				// the result is stored with Basecode.Mills. For example, 12.3456 becomes 12345.6
-				// and is stored as 12345 mills.
+				// value is multiplied by 1000, rounded to six places so that 12.345 does not come
+				// out as 12344.999..., and cast to int with an overflow check, which truncates toward
+				// zero, and the result is stored with Basecode.Mills. For example, 12.3456 becomes
+				// 12345.6 and is stored as 12345 mills.
 				var fldparam = Expression.Parameter(typeof(Field), "fld");
 				Expression<Func<Field, Price?>> genpriceparam =
 					Expression.Lambda<Func<Field, Price?>>(
@@ -440,11 +441,12 @@ namespace MitaTia.Api.Domain
 								new Type[] { typeof(int), typeof(Basecode) },
 								null
 								),
-								Expression.Convert(
+								Expression.ConvertChecked(
+									Expression.Call(typeof(Math).GetMethod("Round", new Type[] { typeof(double), typeof(int) }),
 									Expression.Multiply (
 										Expression.Property(fldparam, typeof(Field).GetMethod("get_DoubleValue", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance)),
 										Expression.Constant(1000.0 )
-									),typeof(int)
+									), Expression.Constant(6)),typeof(int)
 									),
 								Expression.Property(null, typeof(Basecode).GetMethod("get_Mills", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static, null, new Type[] { }, null))
 							),

@@ -42,11 +42,13 @@ namespace Program.Tests.Domain
         {
             LivequoteRecord q = Quote(
                 new Field("BID", FieldType.DoubleScalar, 12.3456),
+                new Field("ASK", FieldType.DoubleScalar, 1.005),
                 new Field("ACVOL_1", FieldType.ErrorScalar, FieldError.NotPermissioned),
                 new Field("TRD_DATE", FieldType.ErrorScalar, FieldError.NoRecord),
                 new Field("ORDER_ID", FieldType.StringScalar, "O1"));
 
             Assert.Equal(12.345m, q.Bid.Value.DecimalValue);
+            Assert.Equal(1.005m, q.Ask.Value.DecimalValue);
             Assert.Null(q.Acvol1);
             Assert.Equal(DateTime.MinValue, q.TrdDate);
             // A field the record does not map is kept and written back with the mapped ones.
