@@ -233,7 +233,7 @@ namespace MitaTia.Api.Domain.Livequote
 
         public void DeleteSymbol(string[] symbols)
         {
-            bool needToCancel = false;
+            var toCancel = new List<string>();
             lock (_lock)
             {
                 foreach (string symbol in symbols)
@@ -244,16 +244,15 @@ namespace MitaTia.Api.Domain.Livequote
                         if (info.NumReferences == 0)
                         {
                             _symbols.TryRemove(symbol, out info);
-                            needToCancel = true;
+                            toCancel.Add(symbol);
                         }
                     }
                 }
             }
-            if (needToCancel && _lq.Connected)
+            if (toCancel.Count > 0 && _lq.Connected)
             {
-                // Cancels the whole array as soon as any one symbol reaches zero references, even
-                // names still referenced elsewhere.
-                RemoveAdvise(symbols);
+                // Cancels only the names that reached zero references.
+                RemoveAdvise(toCancel.ToArray());
             }
         }
 
@@ -612,11 +611,15 @@ namespace MitaTia.Api.Domain.Livequote
                     resultDictionary.Add(info.Name, info);
                 }
             }
-            // Handlers are attached only after every symbol is added, so a response that arrives
-            // earlier is lost and its waiter runs until the timeout.
+            // Handlers are attached only after every symbol is added, so Data is checked after
+            // attaching to release waiters whose response already arrived.
             for (int i = 0; i < newSymbols.Count; ++i)
             {
                 newSymbols[i].OnUpdate += waiters[i].OnUpdate;
+                if (newSymbols[i].Data != null)
+                {
+                    waiters[i].Event.Set();
+                }
             }
             if (waiters.Count > 0)
             {
