@@ -281,7 +281,7 @@ namespace MitaTia.Api.Domain
                 _state = state;
                 // Raises nothing if the query is no longer connected, though the state is still
                 // Live.
-                if (_state == MimedorTable.State.Live && _query.Connected)
+                if (_state == MimedorTable.State.Live && (_app == null || _query.Connected))
                 {
                     OnLive.Raise(this, EventArgs.Empty);
                     KeyValuePair<DataEventArgs, bool> v;
@@ -419,14 +419,16 @@ namespace MitaTia.Api.Domain
                 {
                     // Each item is marked pending before it is sent, so the startup check waits
                     // for its ack or last request page.
-                    _advPending[item.Item] = true;
+                    lock (_advPending)
+                        _advPending[item.Item] = true;
                     if (_query != null)
                         _query.Advise(item.Item);
                 }
 
                 if (item.Request)
                 {
-                    _reqPending[item.Item] = true;
+                    lock (_reqPending)
+                        _reqPending[item.Item] = true;
                     if (_query != null)
                         _query.Request(item.Item, default(DataFormat), false);
                 }
@@ -460,6 +462,11 @@ namespace MitaTia.Api.Domain
             KeyValuePair<DataEventArgs, bool> v;
             // Buffered startup data is dropped, so a reconnect starts from fresh snapshots.
             while (_queuedDataQueue.TryDequeue(out v)) { }
+
+            lock (_reqPending)
+                _reqPending.Clear();
+            lock (_advPending)
+                _advPending.Clear();
 
             lock (_lock)
             {
@@ -528,7 +535,7 @@ namespace MitaTia.Api.Domain
         {
             // Live only once every request has its last page and every advise has been
             // acknowledged.
-            if (_query.Connected && _reqPending.Count == 0 && _advPending.Count == 0)
+            if ((_app == null || _query.Connected) && _reqPending.Count == 0 && _advPending.Count == 0)
             {
                 cleanupCheckResponseTimer();
                 SetState(MimedorTable.State.Live);
