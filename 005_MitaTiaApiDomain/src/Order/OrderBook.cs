@@ -49,10 +49,11 @@ namespace MitaTia.Api.Domain.Order
             this.Accounts = new List<ExtensibleRecord>();
 
             // The order cache is built from ToolkitApp.TheApp, so the application must exist
-            // first. At this point the log thread is already running, and it is not stopped if
-            // this throws.
+            // first. At this point the log thread is already running, so it is signalled to stop
+            // before this throws.
             if (ToolkitApp.TheApp == null)
             {
+                m_shutdownEvent.Set();
                 throw new ApplicationException("No ToolkitApp found -- you must have a live ToolkitApp before creating an OrderBook");
             }
 
@@ -95,6 +96,7 @@ namespace MitaTia.Api.Domain.Order
 
             if (ToolkitApp.TheApp == null)
             {
+                m_shutdownEvent.Set();
                 throw new ApplicationException("No ToolkitApp found -- you must have a live ToolkitApp before creating an OrderBook");
             }
 
@@ -456,9 +458,9 @@ namespace MitaTia.Api.Domain.Order
                 if (VerboseLogging) Log("Added order, {0}, to book.", orderRecord.OrderId);
             }
 
-            // The update event fires for both adds and merges. On a first add, _AddToHistory has
-            // already fired it, so listeners get two events with the same record.
-            if (OnUpdate != null && raiseUpdate)
+            // The update event fires here only for merges. On a first add, _AddToHistory has
+            // already fired it.
+            if (OnUpdate != null && raiseUpdate && !ReferenceEquals(newOrder, bookOrder))
             {
                 OrderUpdateEventArgs args = new OrderUpdateEventArgs(bookOrder.Order);
                 OnUpdate(this, args);
@@ -569,12 +571,16 @@ namespace MitaTia.Api.Domain.Order
             {
                 // the original order should already have the execution added in the book
                 bool found = false;
-                foreach (var existingExecution in bookOrder.Executions)
+                lock (bookOrder.Executions)
                 {
-                    if(existingExecution.OrderId == bustOrder.RefersToId)
+                    foreach (var existingExecution in bookOrder.Executions)
                     {
-                        found = true;
-                        break;
+                        if(existingExecution.OrderId == bustOrder.RefersToId)
+                        {
+                            found = true;
+                            bookOrder.Executions.Remove(existingExecution);
+                            break;
+                        }
                     }
                 }
 
@@ -597,10 +603,13 @@ namespace MitaTia.Api.Domain.Order
             BookOrder bookOrder;
             if (m_orderBook.TryGetValue(exchangeTradeOrder.RefersToId, out bookOrder))
             {
-                // The execution is added to history before Executions. An OnUpdate handler raised
-                // here still sees the old ExecutedVolume.
+                // The execution is added to Executions before history. An OnUpdate handler raised
+                // here sees the new ExecutedVolume.
+                lock (bookOrder.Executions)
+                {
+                    bookOrder.Executions.Add(exchangeTradeOrder);
+                }
                 _AddToHistory(bookOrder, exchangeTradeOrder, raiseUpdate);
-                bookOrder.Executions.Add(exchangeTradeOrder); 
                 if (VerboseLogging) Log("Excecution for order, {0}, added to book.", exchangeTradeOrder.RefersToId);
                 return true;
             }
@@ -1011,9 +1020,12 @@ namespace MitaTia.Api.Domain.Order
                 get
                 {
                     long executedShares = 0;
-                    foreach (var execution in Executions)
+                    lock (Executions)
                     {
-                        executedShares += execution.Volume.Value;
+                        foreach (var execution in Executions)
+                        {
+                            executedShares += execution.Volume.Value;
+                        }
                     }
 
                     return executedShares;
@@ -1040,22 +1052,26 @@ namespace MitaTia.Api.Domain.Order
             /// </summary>
             public decimal AveragePrice
             {
-                // This is a simple mean per execution, not weighted by volume. Fills of 100 at
-                // 10.00 and 300 at 11.00 give 10.50.
+                // This is weighted by volume. Fills of 100 at 10.00 and 300 at 11.00 give 10.75.
                 get
                 {
-                    if (Executions.Count == 0)
+                    lock (Executions)
                     {
-                        return 0.0m;
-                    }
+                        if (Executions.Count == 0)
+                        {
+                            return 0.0m;
+                        }
 
-                    decimal averagePrice = 0.0m;
-                    foreach (var execution in Executions)
-                    {
-                        averagePrice += execution.Price.Value.DecimalValue;
-                    }
+                        decimal averagePrice = 0.0m;
+                        long totalVolume = 0;
+                        foreach (var execution in Executions)
+                        {
+                            averagePrice += execution.Price.Value.DecimalValue * execution.Volume.Value;
+                            totalVolume += execution.Volume.Value;
+                        }
 
-                    return averagePrice / Executions.Count;
+                        return totalVolume == 0 ? 0.0m : averagePrice / totalVolume;
+                    }
                 }
             }
 
@@ -1349,6 +1365,7 @@ namespace MitaTia.Api.Domain.Order
         {
             // Signal any logging threads to shut down and flush the buffer
             m_shutdownEvent.Set();
+            m_loggingEvent.Set();
             this.ClearBook();
             // The order cache is disposed after the book is cleared. Any block still being
             // delivered may find an empty book.
