@@ -469,7 +469,7 @@ namespace MitaTia.Api.Domain.Order
                     // A null Reason is not equal to "", so a null Reason still appends " ()".
                     if (Reason != "")
                     {
-                        virtualStatus = string.Format(virtualStatus + " (" + Reason + ")");
+                        virtualStatus = virtualStatus + " (" + Reason + ")";
                     }
                 }
                 break;
@@ -564,14 +564,14 @@ namespace MitaTia.Api.Domain.Order
                     {
                         if (ClaimedByClerk != "")
                         {
-                            virtualStatus = string.Format("Pending Clerk " + ClaimedByClerk);
+                            virtualStatus = "Pending Clerk " + ClaimedByClerk;
                         }
                     }
                     else if (Reason != null)
                     {
                         if (Reason.Length > 0)
                         {
-                            virtualStatus = string.Format("Pending" + claimText + " (" + Reason + ")");
+                            virtualStatus = "Pending" + claimText + " (" + Reason + ")";
                         }
                     }
                     else
