@@ -25,8 +25,9 @@ namespace MitaTia.Api.Domain.Order
 		List<XPermsAccountsRecord> _accounts = new List<XPermsAccountsRecord>();
 		ToolkitApp _app;
 		/// <summary>
-		/// _live is the state last reported through OnLive or OnDead. _connectionLive is the latest
-		/// state seen from the table. UpdateLive raises an event only when the two differ.
+		/// _live is the state last reported through OnLive or OnDead, or Waiting after a start.
+		/// _connectionLive is the latest state seen from the table. UpdateLive raises an event only
+		/// when the two differ.
 		/// </summary>
 		ConnectionState _live;
 		ConnectionState _connectionLive;		
@@ -164,6 +165,7 @@ namespace MitaTia.Api.Domain.Order
 			// so no OnLive or OnDead is raised until the table reports live or dead.
 			this._accounts.Clear();			
 			this._connectionLive = ConnectionState.Waiting;
+			this._live = ConnectionState.Waiting;
 			// A null machine or token leaves the table's current value in place, so a restart
 			// reuses the last known one.
 			if (_gwMachine != null)
@@ -382,7 +384,7 @@ namespace MitaTia.Api.Domain.Order
 		/// <returns>The current list of accounts defined for the user.</returns>
 		public List<XPermsAccountsRecord> GetXPermsAccountsRecords()
 		{
-			// Throws until the cache has first become live. The copy keeps callers from changing
+			// Throws while the cache is not live. The copy keeps callers from changing
 			// the cached list.
 			if (_live != ConnectionState.Live)
 				throw new OrderBuilderException("Trade cache is not live");
