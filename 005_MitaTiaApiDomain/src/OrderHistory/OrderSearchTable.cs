@@ -47,7 +47,7 @@ namespace MitaTia.Api.Domain.OrderHistory
 			}
 			else
 			{
-				if (string.IsNullOrWhiteSpace(WhatClause))
+				if (string.IsNullOrWhiteSpace(whatClause))
 				{
 					throw new ArgumentException("Incorrect WHAT clause for ORDERSEARCH table");
 				}
