@@ -128,6 +128,11 @@ namespace LorvoRix
 			lstColumns.CheckOnClick = true;
 			// Saved columns are matched by exact text. Names that the current period does not
 			// offer are ignored.
+			if (setup.ColumnList.Count > 0)
+			{
+				for (int i = 0; i < lstColumns.Items.Count; i++)
+					lstColumns.SetItemChecked(i, false);
+			}
 			foreach (string str in setup.ColumnList)
 			{
 				nFound = lstColumns.FindStringExact(str);
@@ -610,7 +615,8 @@ namespace LorvoRix
 		private void chkStartBarAtOpen_CheckedChanged(object sender, EventArgs e)
 		{
 			//only one should be enabled at one time
-			this.chkStartTime.Checked = false;
+			if (this.chkStartBarAtOpen.Checked)
+				this.chkStartTime.Checked = false;
 			// Setting Checked to false when it is already false raises no event, so the handler is
 			// called directly to keep setup and the estimate in step.
 			chkStartTime_CheckedChanged(sender, e);
