@@ -123,7 +123,11 @@ namespace MitaTia.Api.ClientAdapter
 			// for.
 			_queries.Add(query);
 
-			// Every attach builds a new adapter and replaces the previous one.
+			// Every attach builds a new adapter and disposes the one it replaces.
+			if (_conv != null)
+			{
+				_conv.Dispose();
+			}
 			_conv = new ToolkitAdapter(_protocol, _user, _domain, _machine, _service, _topic, (int)_mode, this);
 			_conv.ServerConnection = this;
 			MessageAppEx.LogSev(Severity.Info, "Sending MimedorCA Init [Object/{0}]:  ConnectClient('{1}','{2}','{3}','{4}')", _conv.TrackerId, _machine, _service, _topic, PermBlocks);
