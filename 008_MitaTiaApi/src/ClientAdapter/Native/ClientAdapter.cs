@@ -41,6 +41,14 @@ namespace MitaTia.Api.ClientAdapter.Native {
 
         private bool statusToBool(ushort status) { return (status != 0); }
 
+        // Callbacks handed to the native adapter are held here for the adapter's lifetime.
+        private DFNOnInitAck m_onInitAck;
+        private DFNOnExecAck m_onExecAck;
+        private DFNOnOtherAck m_onOtherAck;
+        private DFNOnUpdate m_onUpdate;
+        private DFNOnResponse m_onResponse;
+        private DFNOnTerminate m_onTerminate;
+
         public ClientAdapter(string user, string domain, string machine, string service, string topic, CaConnect connectType, string permBlocks) {
             // The permission section for this service is set before the adapter is created, so the
             // new session uses it.
@@ -53,12 +61,12 @@ namespace MitaTia.Api.ClientAdapter.Native {
                 service,
                 topic,
                 connectType,
-                (ushort status) => OnInitAck(status != 0),
-                (string item, ushort status) => OnExecAck(item, statusToBool(status)),
-                (string item, ushort status) => OnOtherAck(item, statusToBool(status)),
-                OnUpdate,
-                (string item, string format, byte[] data, ushort lastPage) => OnResponse(item, format, data, (lastPage == 1) ? false : true),
-                OnTerminate);
+                m_onInitAck = (ushort status) => OnInitAck(status != 0),
+                m_onExecAck = (string item, ushort status) => OnExecAck(item, statusToBool(status)),
+                m_onOtherAck = (string item, ushort status) => OnOtherAck(item, statusToBool(status)),
+                m_onUpdate = OnUpdate,
+                m_onResponse = (string item, string format, byte[] data, ushort lastPage) => OnResponse(item, format, data, (lastPage == 1) ? false : true),
+                m_onTerminate = OnTerminate);
         }
 
 
