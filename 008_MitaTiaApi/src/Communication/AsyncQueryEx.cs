@@ -176,10 +176,12 @@ namespace MitaTia.Api.Communication
         /// <returns>observable of advised data</returns>
         public IObservable<DataEventArgs> AdviseEx(string item, string format)
         {
-            // Unlike the other methods, this one adds the subject without taking the lock and
-            // without catching a throw from Advise.
+            // Unlike the other methods, this one does not catch a throw from Advise.
             Subject<DataEventArgs> subject = new Subject<DataEventArgs>();
-            m_advSubjectList.Add(item, subject);
+            lock (m_advSubjectList)
+            {
+                m_advSubjectList.Add(item, subject);
+            }
             Advise(item, format);
             return subject.AsObservable();
         }
