@@ -333,7 +333,11 @@ namespace MitaTia.Api.Communication
                 {
                     // the root cause of this is invalid permission to the subscription data server (a common mistake is not specifying
                     // enough permissions in the .app.config file).
-                    Attached = false;
+                    if (Attached)
+                    {
+                        Attached = false;
+                        m_pConnection.DetachQuery(this);
+                    }
                 }
                 // Set whether or not the init succeeded; Connect tells the two apart by reading
                 // Connected afterwards.
