@@ -24,8 +24,11 @@ namespace MitaTia.Api.Data
 		/// <returns></returns>
 		public override bool Equals(object operand)
 		{
-			// Equality means CompareTo returns 0, so comparing values of different types throws
-			// instead of returning false.
+			// Equality means CompareTo returns 0; an int or long value is unequal to any value
+			// of another type.
+			object other = Value(operand);
+			if ((m_pValue is int || m_pValue is long) && !(other is int || other is long))
+				return false;
 			return CompareTo(operand) == 0;
 		}
 
@@ -70,12 +73,16 @@ namespace MitaTia.Api.Data
 				else
 					return 1;
 			}
+			if (Field.Value(operand) == null)
+				return -1;
 			if (m_pValue.GetType() == typeof(string))
 				return ((string)m_pValue).CompareTo(Value(operand));
+			if (m_pValue.GetType() == typeof(int) && Value(operand) is long)
+				return ((long)(int)m_pValue).CompareTo((long)Value(operand));
 			if (m_pValue.GetType() == typeof(int))
 				return ((int)m_pValue).CompareTo((int)Value(operand));
 			if (m_pValue.GetType() == typeof(long))
-				return ((long)m_pValue).CompareTo((long)Value(operand));
+				return ((long)m_pValue).CompareTo(Value(operand) is int ? (int)Value(operand) : (long)Value(operand));
 			if (m_pValue.GetType() == typeof(FieldError))
 				return ((int)(FieldError)m_pValue).CompareTo((int)(FieldError)Value(operand));
 			if (m_pValue.GetType() == typeof(double))
