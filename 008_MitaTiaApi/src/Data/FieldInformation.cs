@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Concurrent;
+using System.Threading;
 using System.Net;
 using System.Runtime.Serialization.Json;
 using MitaTia.Api.Application;
@@ -245,9 +246,8 @@ namespace MitaTia.Api.Data
 			if (createTempField)
 			{
 			    // Temporary fields start at 65536 so they never clash with table IDs. The
-			    // increment is not atomic, so two threads creating fields at once may get the same
-			    // ID.
-			    fInfo = AddFieldEntry(fieldName, "", s_nNextCustomField++, FieldType.EmptyScalar, false, false);
+			    // increment is atomic, so each new temporary field gets its own ID.
+			    fInfo = AddFieldEntry(fieldName, "", Interlocked.Increment(ref s_nNextCustomField) - 1, FieldType.EmptyScalar, false, false);
 				return fInfo;
 			}
 			return null;
