@@ -97,7 +97,7 @@ namespace Program.Tests.Core
             Assert.True(new Price(100, Basecode.Cents) < new Price(1001, Basecode.Mills));
             Price p;
             Assert.False(Price.TryParse("abc", out p));
-            Assert.Throws<FormatException>(() => Price.Parse("0"));
+            Assert.Equal(0m, Price.Parse("0").DecimalValue);
         }
     }
 }

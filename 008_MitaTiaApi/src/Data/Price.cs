@@ -3,6 +3,7 @@ using System.Data.SqlClient;
 using MitaTia.Api.Exceptions;
 using MitaTia.Api.Data.Raw;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using System.Text;
 
 namespace MitaTia.Api.Data
@@ -73,7 +74,7 @@ namespace MitaTia.Api.Data
             Price prc;
             // The double goes through its string form first so the parser can pick up the exact
             // digits, for example 101.25 gives 10125, instead of a truncated product.
-            if ( TryParse(val.ToString(), bc, out prc) )
+            if ( TryParse(val.ToString(CultureInfo.InvariantCulture), bc, out prc) )
             {
                 _intVal = prc._intVal;
                 _baseVal = prc._baseVal;
@@ -258,13 +259,12 @@ namespace MitaTia.Api.Data
             {
                 throw new ArgumentNullException("string argument required");
             }
-            // The literal "0" is reported as a failure here, even though prc is set to a cents
-            // zero. Because of this, Parse("0") throws, whereas the other overload returns true
-            // for the same input.
+            // The literal "0" is returned as a cents zero, as the other overload does for the
+            // same input.
             if (str.Equals("0"))
             {
                 prc = new Price(0, Basecode.Cents);
-                return false;
+                return true;
             }
 
 
@@ -352,13 +352,17 @@ namespace MitaTia.Api.Data
 
         public static bool operator >(Price operand1, object operand2)
         {
-            // CompareTo(object) is used, so comparing against a non-Price, including a boxed
-            // decimal, throws ToolkitException.
+            // A boxed decimal is compared by value; for any other non-Price, CompareTo(object)
+            // throws ToolkitException.
+            if (operand2 is decimal)
+                return operand1.CompareTo((decimal)operand2) > 0;
             return operand1.CompareTo(operand2) > 0;
         }
 
         public static bool operator <(Price operand1, object operand2)
         {
+            if (operand2 is decimal)
+                return operand1.CompareTo((decimal)operand2) < 0;
             return operand1.CompareTo(operand2) < 0;
         }
 
