@@ -119,9 +119,17 @@ namespace MitaTia.Api.Data
                     // still queued at that point are not dispatched.
                     foreach (var msg in _queue.GetConsumingEnumerable(_canceller.Token))
                     {
-                        // An exception from a callback is not caught here, so it ends the loop and
-                        // no further messages are dispatched.
-                        Dispatch(msg);
+                        // An exception from a callback is logged and the loop carries on with the
+                        // next message.
+                        try
+                        {
+                            Dispatch(msg);
+                        }
+                        catch (Exception ex)
+                        {
+                            MessageAppEx.LogSev(Severity.Warning,
+                                "QueuedAsyncThreading: Callback threw {0}", ex);
+                        }
                         Interlocked.Increment(ref _numDispatched);
                     }
                 }
