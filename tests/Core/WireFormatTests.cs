@@ -91,6 +91,7 @@ namespace Program.Tests.Core
             Assert.Equal(123.45m, new Price(12345, Basecode.Cents).DecimalValue);
             Assert.Equal(1.2345m, new Price(12345, Basecode.TenThousandths).DecimalValue);
             Assert.Equal(12.345m, Price.Parse("12.345").DecimalValue);
+            Assert.Equal(101.5m, Price.Parse("101 16").DecimalValue);
             Assert.Equal(15.5m, new Price("15.50", Basecode.Cents).DecimalValue);
             Assert.Equal(1550, new Price("15.50", Basecode.Cents).IntegerValue);
             Assert.Equal("123.45", new Price(12345, Basecode.Cents).ToString());

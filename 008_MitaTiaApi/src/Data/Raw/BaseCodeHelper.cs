@@ -369,11 +369,11 @@ namespace MitaTia.Api.Data.Raw
                 if ((len == 3) || (!string.IsNullOrEmpty(p5)))
                 {
                     char extra = (len == 3) ? pstr[2] : p5[0];
-                    pstr = pstr.Substring(0, 2);
+                    pstr = pstr.Substring(0, Math.Min(2, pstr.Length));
                     p3 = Int32.Parse(pstr);
 
                     iBase = 120;
-                    // The sign is not applied on this path.
+                    // The sign is applied once the eighth has been added.
                     lVal = ((p2 * 256) + ((p3) * 8));
                     switch (extra)
                     {
@@ -393,6 +393,7 @@ namespace MitaTia.Api.Data.Raw
                             lVal += (extra - '0');
                             break;
                     }
+                    lVal *= sgn;
 
                     // When the value divides evenly by 4, ^ prices fall back to 128ths... stored
                     // as code 117 after dividing by 4. For example, 388 becomes 97.
@@ -488,9 +489,9 @@ namespace MitaTia.Api.Data.Raw
 
                 iBase = 120;
 
-                // Units are 256 per whole. Each 32nd is counted as 16 here, while the ^ path
-                // counts it as 8, so the two paths do not give the same value for the same quote.
-                lVal = sgn * ((p1 * 256) + (p2i * 16) + p3i);
+                // Units are 256 per whole. Each 32nd is counted as 8 here, as on the ^ path, so
+                // the two paths give the same value for the same quote.
+                lVal = sgn * ((p1 * 256) + (p2i * 8) + p3i);
                 return 1;
             }
 
@@ -591,7 +592,7 @@ namespace MitaTia.Api.Data.Raw
             {
                 // Code 116 stores tenths. An odd tenth is shown with an extra 5, so 3 prints as
                 // ".35" and 4 prints as ".40".
-                if (frac % 5 != 0)
+                if (frac % 2 != 0)
                 {
                     frac = frac * 10 + 5;
                 }
