@@ -449,7 +449,7 @@ namespace MitaTia.Api.Data.Raw
         {
             int buflen = 1;
             foreach (string s in val)
-                buflen += 1 + s.Length;
+                buflen += 1 + m_encoding.GetByteCount(s);
             Needs(DwordAlign(8 + buflen));
             Write(m_state.offset, (uint)val.Length);
             Write(m_state.offset + 4, (uint)buflen);
@@ -464,10 +464,10 @@ namespace MitaTia.Api.Data.Raw
 
         public void WriteString(string s)
         {
-            Needs(DwordAlign(s.Length + 5));
-            Write(m_state.offset, (uint)(s.Length + 1));
+            Needs(DwordAlign(m_encoding.GetByteCount(s) + 5));
+            Write(m_state.offset, (uint)(m_encoding.GetByteCount(s) + 1));
             Write(m_state.offset + 4, s);
-            m_state.Inc(DwordAlign(s.Length + 5), true);
+            m_state.Inc(DwordAlign(m_encoding.GetByteCount(s) + 5), true);
         }
 
         public void WriteBlob(byte[] data)
