@@ -67,7 +67,7 @@ namespace MitaTia.Api.Settings
             _default_neutral_account = _cfg.GetValue("DEFAULT_NEUTRAL_ACCOUNT", "");
             _default_volume1 = int.Parse(_cfg.GetValue("DEFAULT_VOLUME1", "1250"));
             _default_volume2 = int.Parse(_cfg.GetValue("DEFAULT_VOLUME2", "1250"));
-            _default_price = double.Parse(_cfg.GetValue("DEFAULT_PRICE", "15.50"));
+            _default_price = double.Parse(_cfg.GetValue("DEFAULT_PRICE", (15.50).ToString()));
 
             // Order sides are small codes. Values 0 to 9 are kept as read, and so is the
             // buy-to-cover code (999). Anything else is replaced below.
