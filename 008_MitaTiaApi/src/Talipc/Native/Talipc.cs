@@ -69,7 +69,9 @@ namespace MitaTia.Api.Talipc.Native
 			initData.szMachine = szMachine;
 			initData.szService = szService;
 			initData.szTopic = szTopic;
-			initData.ptndProcs = IntPtr.Zero;
+			var procs = ptndProcs as TALIPC32.TNDDEPROCS74;
+			initData.ptndProcs = procs == null ? IntPtr.Zero : Marshal.AllocHGlobal(Marshal.SizeOf(typeof(TALIPC32.TNDDEPROCS74)));
+			if (procs != null) Marshal.StructureToPtr(procs, initData.ptndProcs, false);
 			initData.szRemoteMachine = null;
 			initData.szRemoteUser = null;
 			initData.szMimedorDomain = null;
@@ -80,8 +82,15 @@ namespace MitaTia.Api.Talipc.Native
 
 			// The bitness test is written the other way round here, but it dispatches the same way
 			// as the other wrappers.
-			if (IntPtr.Size != 4) return (ushort)TALIPC64.TNInitiateEx2(tnCont, ref tnccConv, initData);
-			return (ushort)TALIPC32.TNInitiateEx2(tnCont, ref tnccConv, initData);
+			try
+			{
+				if (IntPtr.Size != 4) return (ushort)TALIPC64.TNInitiateEx2(tnCont, ref tnccConv, initData);
+				return (ushort)TALIPC32.TNInitiateEx2(tnCont, ref tnccConv, initData);
+			}
+			finally
+			{
+				if (initData.ptndProcs != IntPtr.Zero) Marshal.FreeHGlobal(initData.ptndProcs);
+			}
 		}
 		/// <summary>
 		/// dwCookieLength is passed separately from the array, so the caller has to keep it no
