@@ -10,6 +10,7 @@ namespace Beltafen.Desktop.Integration.Common
         /// </summary>
         const int MSG_SIZE = 1024;
         System.IO.Pipes.PipeStream _pipeStream;
+        Decoder _decoder = Encoding.UTF8.GetDecoder();
 
         public PipeStreamReader(System.IO.Pipes.PipeStream stream)
         {
@@ -31,7 +32,11 @@ namespace Beltafen.Desktop.Integration.Common
             if (nRead <= 0)
                 return null;
             else
-                return Encoding.UTF8.GetString(buffer, 0, nRead);
+            {
+                char[] chars = new char[_decoder.GetCharCount(buffer, 0, nRead)];
+                int nChars = _decoder.GetChars(buffer, 0, nRead, chars, 0);
+                return new string(chars, 0, nChars);
+            }
         }
     }
 }
