@@ -75,6 +75,7 @@ namespace Beltafen.Desktop.Integration.Common
         /// </summary>
         bool _notifiedSucceeded;
         readonly AutoResetEvent _writeSignal = new AutoResetEvent(false);
+        readonly CancellationTokenSource _closeCts = new CancellationTokenSource();
         /// <summary>
         /// Unbounded, so if the writer stops, queued messages accumulate with no limit.
         /// </summary>
@@ -223,9 +224,8 @@ namespace Beltafen.Desktop.Integration.Common
             {
                 try
                 {
-                    // Take blocks until a message is queued, so after the pipe closes this loop
-                    // ends only when another message is added.
-                    _streamManager.SendMessage(_MessageQueue.Take());
+                    // Take blocks until a message is queued or the connection is closed.
+                    _streamManager.SendMessage(_MessageQueue.Take(_closeCts.Token));
                     // Waits until the peer has read the bytes, which keeps at most one message in
                     // flight.
                     _streamManager.WaitForPipeDrain();
@@ -245,6 +245,7 @@ namespace Beltafen.Desktop.Integration.Common
             // Closing the stream makes the pending Read return or throw, which ends the read loop.
             _streamManager.Close();
             _writeSignal.Set();
+            _closeCts.Cancel();
         }
     }
 }
