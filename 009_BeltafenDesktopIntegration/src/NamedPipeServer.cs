@@ -58,6 +58,7 @@ namespace Beltafen.Desktop.Integration.Common
         /// Replaced on every accepted connection, so SendData targets only the latest client.
         /// </summary>
         private NamedPipeConnection _Connection;
+        private volatile bool _stopping;
         #endregion
 
         #region Interface events
@@ -111,6 +112,7 @@ namespace Beltafen.Desktop.Integration.Common
         /// </summary>
         public void Start()
         {
+            _stopping = false;
             // The listener blocks in WaitForConnection on a pool thread until a client connects.
             Task.Run(() => Listen(_pipeName));
             // Gives the listener 2000 ms to create the pipe before Start returns, so a client
@@ -220,10 +222,11 @@ namespace Beltafen.Desktop.Integration.Common
             if (Disconnected != null)
                 Disconnected();
 
-            // Restarts listening after every disconnect, and also after Stop, so the server keeps
+            // Restarts listening after every disconnect, except after Stop, so the server keeps
             // accepting new clients. The restart sleeps 2000 ms on the thread that raised the
             // disconnect.
-            this.Start();
+            if (!_stopping)
+                this.Start();
         }
 
         /// <summary>
@@ -231,6 +234,7 @@ namespace Beltafen.Desktop.Integration.Common
         /// </summary>
         public void Stop()
         {
+            _stopping = true;
             if (_Connection != null)
             {
                 _Connection.Close();
