@@ -334,6 +334,8 @@ namespace ApiProxy
                 table.OnLive += table_OnLive;
                 table.OnDead += table_OnDead;
 
+                _evtConnected.Reset();
+                _evtGotData.Reset();
                 table.Start();
 
                 // OnLive and OnDead both set the event, so a dead table also ends the wait. The
@@ -413,6 +415,8 @@ namespace ApiProxy
                 table.OnLive += table_OnLiveQuoteLive;
                 table.OnDead += table_OnLiveQuoteDead;
 
+                _evtLiveQuoteConnected.Reset();
+                _evtLiveQuoteGotData.Reset();
                 table.Start();
 
                 if (_evtLiveQuoteConnected.WaitOne(TimeSpan.FromSeconds(3)))
@@ -575,6 +579,10 @@ namespace ApiProxy
                 {
                     Error("AccountCancelAll: Invalid BuySell Value:" + buyOrSell);
                     return false;
+                }
+                if (!_userAuthenticated)
+                {
+                    throw new Exception("Not Permissioned: Missing MITATIA/ORDERENTRYSCRIPTING or MITATIAFOREXCEL/PERMIT");
                 }
                 _book.CancelAll(bank, branch, customer, deposit, symbol, buyOrSell);
                 _lastError = null;

@@ -83,6 +83,7 @@ namespace Program.Tests.ApiProxy
                 Assert.Throws<Exception>(() => oe.ChangeOrder("t1", "20401=200")).Message,
                 Assert.Throws<Exception>(() => oe.CancelOrder("t1")).Message,
                 Assert.Throws<Exception>(() => oe.CancelAll()).Message,
+                Assert.Throws<Exception>(() => oe.AccountCancelAll("1", "2", "3", "4", "IBM", "BUY")).Message,
             };
             foreach (string message in refused)
                 Assert.Contains("Not Permissioned: Missing MITATIA/ORDERENTRYSCRIPTING or MITATIAFOREXCEL/PERMIT", message);
