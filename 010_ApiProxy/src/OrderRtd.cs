@@ -264,15 +264,17 @@ namespace ApiProxy {
     }
 
     /// <summary>
-    /// Login and permissions are checked only once per start while the state is Init; Error is
-    /// never reset here.
+    /// Login and permissions are checked on each tick until the state is Ok; Error is retried
+    /// here.
     /// </summary>
     void UpdateLoginState() {
       if (_startedState != State.Ok)
         return;
 
-      if (_loginState != State.Init)
+      if (_loginState == State.Ok)
         return;
+
+      State oldLoginState = _loginState;
 
       if (!Rtd.Perms.IsLoggedIn()) {
         _loginState = State.Error;
@@ -283,6 +285,9 @@ namespace ApiProxy {
       else {
         _loginState = State.Ok;
       }
+
+      if (_loginState == oldLoginState)
+        return;
 
       _updateAll = true;
       Log.Trace("Update all topics flag set.");
@@ -500,7 +505,12 @@ namespace ApiProxy {
           foreach (Rtd.Topic tt in todo) {
             int topicId = tt.Id;
             result[0, j] = topicId;
-            result[1, j] = GetVal(tt);
+            try {
+              result[1, j] = GetVal(tt);
+            }
+            catch {
+              result[1, j] = "error";
+            }
             Log.Trace("Build topic refresh array[" + result[0, j] + "," + result[1, j] + "]...");
             j++;
           }
@@ -598,12 +608,14 @@ namespace ApiProxy {
     /// Topics that are still pending are not in _topicsRev, so they are not removed here.
     /// </summary>
     public void DisconnectData(int TopicID) {
-      Rtd.Topic t;
-      if (_topicsRev.TryGetValue(TopicID, out t)) {
-        Log.Info("DisconnectData: {0}", t);
-        Rtd.DataCache.Instance.UnregisterTopic(t);
-        _topicsRev.Remove(TopicID);
-        _topics.Remove(t);
+      lock (_lock) {
+        Rtd.Topic t;
+        if (_topicsRev.TryGetValue(TopicID, out t)) {
+          Log.Info("DisconnectData: {0}", t);
+          Rtd.DataCache.Instance.UnregisterTopic(t);
+          _topicsRev.Remove(TopicID);
+          _topics.Remove(t);
+        }
       }
     }
 
