@@ -39,18 +39,15 @@ namespace ApiProxy.Rtd
             {
                 // Only newly added records go onto the queue. Replacements and removals mark the
                 // queue stale instead.
-                if(_records.TryAdd(rec.Key, rec))
+                lock(_lock)
                 {
-                    lock(_lock)
+                    if(_records.TryAdd(rec.Key, rec))
                     {
                         _recordsInUpdateOrder.Enqueue(rec);
-                    }
-                } 
-                else
-                {
-                    _records[rec.Key] = rec;
-                    lock(_lock)
+                    } 
+                    else
                     {
+                        _records[rec.Key] = rec;
                         IndexOrderReliable = false;
                     }
                 }
