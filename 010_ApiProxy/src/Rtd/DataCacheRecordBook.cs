@@ -170,8 +170,12 @@ namespace ApiProxy.Rtd
             // ends.
             if (!_filling)
             {
-                lst.AddRange(_updatedTopics.Values);
-                _updatedTopics.Clear();
+                foreach (var id in _updatedTopics.Keys)
+                {
+                    Topic t;
+                    if (_updatedTopics.TryRemove(id, out t))
+                        lst.Add(t);
+                }
             }
         }
 
