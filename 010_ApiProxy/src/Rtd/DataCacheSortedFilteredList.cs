@@ -18,6 +18,8 @@ namespace ApiProxy.Rtd
         readonly Func<IEnumerable<DataCacheRecord>> _fnGetDataInUpdateOrder;
         long                  _lastUpdateCount = -1;
         List<DataCacheRecord> _distinctSortedData = new List<DataCacheRecord>();
+        FieldInformation      _distinctTagUsed;
+        long                  _distinctUpdateCount = -1;
         readonly object       _lock = new object();
         public bool DidSort { get; private set; }
 
@@ -60,17 +62,18 @@ namespace ApiProxy.Rtd
                         _sortedData.Sort((x, y) => DataCacheRecord.Compare(x, y, _sort));
                         DidSort = true;
                     }
+                }
 
-                    // we hope to have an efficient way of winnowing the list of distinct tags, but in the
-                    // worst case reduce to the specified record (e.g., alternative would be O(N**2) search)
-                    if (distinctTag != null)
-                    {
-                        // Distinct keeps the first record for each value, so the highest-sorted
-                        // one wins.
-                        var distinct = _sortedData.Distinct(new DataCacheRecordComparer() { DistinctTag = distinctTag });
-                        _distinctSortedData.Clear();
-                        _distinctSortedData.AddRange(distinct);
-                    }
+                // we hope to have an efficient way of winnowing the list of distinct tags, but in the
+                // worst case reduce to the specified record (e.g., alternative would be O(N**2) search)
+                if (distinctTag != null && (!Equals(distinctTag, _distinctTagUsed) || _distinctUpdateCount != _lastUpdateCount))
+                {
+                    // Distinct keeps the first record for each value, so the highest-sorted
+                    // one wins.
+                    var distinct = _sortedData.Distinct(new DataCacheRecordComparer() { DistinctTag = distinctTag });
+                    _distinctSortedData = new List<DataCacheRecord>(distinct);
+                    _distinctTagUsed = distinctTag;
+                    _distinctUpdateCount = _lastUpdateCount;
                 }
                 // only the full list of recs in data that are "distinct" by the given field
                 if (distinctTag == null)
