@@ -602,10 +602,10 @@ namespace ApiProxy.Rtd
                     foreach (var account_tmp in accounts)
                     {
                         // Neutral accounts are set with ';' separators; they become ',' to match
-                        // the cache key text, and a substring match is used.
+                        // the cache key text, and the key must start with the account followed by '-'.
                         var account1 = account_tmp.Replace(';', ',');
                         
-                        if ((account1 != "") && (kvp.Key.Contains(account1) == true))
+                        if ((account1 != "") && (kvp.Key.StartsWith(account1 + "-", StringComparison.Ordinal) == true))
                         {
                             found = true;
                         }
