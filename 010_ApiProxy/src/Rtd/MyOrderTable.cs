@@ -44,7 +44,7 @@ namespace ApiProxy.Rtd
                 sb.AppendFormat("20683={{'LIVE','PENDING', 'COMPLETED'}}");
 
             // include lots more options in TQL results (even options w/o request TQL doesn't know about)
-            sb.AppendFormat(",20481=64");
+            sb.AppendFormat((justSubmits || justLiveOrPending) ? ",20481=64" : "20481=64");
 
             return sb.ToString();
         }
