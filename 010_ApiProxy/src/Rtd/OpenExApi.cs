@@ -106,7 +106,7 @@ namespace ApiProxy.Rtd
             // an empty string.
             Fields = GetIntArray(strings, 1);
             FieldInfo = Fields.Select(x => FieldInformation.GetFieldInformation(x, true)).ToArray();
-            var indexes = GetIntArray(strings, 2);
+            var indexes = GetString(strings, 2).Length == 0 ? new int[0] : GetIntArray(strings, 2);
             if (indexes.Length == 0)
             {
                 Index = 0;
@@ -121,9 +121,8 @@ namespace ApiProxy.Rtd
             }
             else
             {
-                // Three or more numbers keep only the first. Since "".Split never returns an empty
-                // array, an empty range string yields one 0, so Index becomes -1 rather than
-                // taking the zero-length branch.
+                // Three or more numbers keep only the first. An empty range string is caught
+                // before parsing and takes the zero-length branch.
                 Index = IndexTo = indexes[0] - 1;
             }
             var sortFlds = GetString(strings, 3);
