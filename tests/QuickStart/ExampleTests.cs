@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using MitaTia.Api.ClientAdapter;
@@ -371,6 +372,13 @@ namespace Program.Tests.QuickStart
                     Until(() => OnFormThread(form, () => c("lblStatus").Text) == "Order book loaded OK.");
                     Assert.Equal(new[] { "IBM BUY 200 LIVE" }, rows());
 
+                    // Opening the order (a double click on its row header) and closing its ticket
+                    // as a window is closed leaves the order live.
+                    form.BeginInvoke(new Action(() => typeof(DataGridView).GetMethod("OnRowHeaderMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(c("m_ordersGrid"), new object[] { new DataGridViewCellMouseEventArgs(-1, 0, 0, 0, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0)) })));
+                    var view = WaitForForm<OrderForm>();
+                    OnFormThread(view, () => { view.Close(); return 0; });
+
                     // The ticket is modal: it is filled in while the form's thread shows it.
                     form.BeginInvoke(new Action(() =>
                     {
@@ -381,6 +389,7 @@ namespace Program.Tests.QuickStart
                     var ticket = WaitForForm<OrderForm>();
                     OnFormThread(ticket, () => { ticket.Symbol = "MSFT"; ticket.Side = "Sell"; ((Button)ticket.Controls["btnOK"]).PerformClick(); return 0; });
                     Until(() => rows().Contains("MSFT SELL 100 LIVE"));
+                    Assert.Contains("IBM BUY 200 LIVE", rows());
                     form.Invoke(new Action(form.Close));
                     thread.Join();
                 }

@@ -585,8 +585,8 @@ namespace MitaTiaApiQuickStart.Examples.OrderBook
             else
                 orderForm.Mode = OrderForm.OrderMode.View;
 
-            // OK submits a change and Cancel submits a cancel of the order. Any other dialog
-            // result does nothing.
+            // OK submits a change and Abort ("Cancel Order") submits a cancel of the order. Any
+            // other dialog result, such as the Cancel of a closed window, does nothing.
             var result = orderForm.ShowDialog(this);
             if (result == DialogResult.OK)
             {
@@ -599,7 +599,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderBook
                     builder.SetPriceMarket();
                 m_orderCache.SubmitChange(builder);
             }
-            else if (result == DialogResult.Cancel)
+            else if (result == DialogResult.Abort)
             {
                 //cancel
                 CancelBuilder builder = new CancelBuilder(record, false);

@@ -127,7 +127,7 @@ namespace MitaTiaApiQuickStart.Examples.OrderBook
             // 
             // btnCancelOrder
             // 
-            this.btnCancelOrder.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btnCancelOrder.DialogResult = System.Windows.Forms.DialogResult.Abort;
             this.btnCancelOrder.Location = new System.Drawing.Point(93, 130);
             this.btnCancelOrder.Name = "btnCancelOrder";
             this.btnCancelOrder.Size = new System.Drawing.Size(86, 23);

@@ -5,8 +5,8 @@ namespace MitaTiaApiQuickStart.Examples.OrderBook
 {
     /// <summary>
     /// Order ticket for OrderBookForm. OK submits (a new order, or a change); "Cancel Order"
-    /// (change mode only) returns Cancel, which cancels the order; Close returns Ignore. There is
-    /// no control box, so the caller never reads a Cancel it did not ask for.
+    /// (change mode only) returns Abort, which cancels the order; Close returns Ignore, and a
+    /// window closed otherwise returns Cancel, which does nothing.
     /// </summary>
     public partial class OrderForm : Form
     {
