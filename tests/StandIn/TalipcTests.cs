@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -79,7 +80,35 @@ namespace Program.Tests.StandIn
             using (new StandInServer("quotes.dat"))
             using (var app = new TalipcToolkitApp())
             using (AsyncQuery q = app.GetAsyncQuery("", "PEER", "QUOTES", new FreeAsyncThreading()))
+            {
                 Assert.False(q.Connect(10000));
+                // Connect has detached the query already; Disconnect, as its doc advises, has
+                // nothing left to free.
+                Assert.False(q.Disconnect());
+            }
+        }
+
+        [Fact]
+        public void AnAsyncQueryExPassesOnEveryExecuteTheServerSends()
+        {
+            TestPerms.GrantAll();
+            var protocol = new TalipcProtocol(null);
+            try
+            {
+                using (new StandInServer("quotes.dat"))
+                using (var q = new AsyncQueryEx(protocol, "", "TA_SRV", "LIVEQUOTE", new FreeAsyncThreading()))
+                {
+                    var commands = new List<string>();
+                    q.OnExecuteEx.Subscribe(e => commands.Add(e.Command));
+                    q.ExecuteCallback(new ExecuteEventArgs("[FIRST]"));
+                    q.ExecuteCallback(new ExecuteEventArgs("[SECOND]"));
+                    Assert.Equal(new[] { "[FIRST]", "[SECOND]" }, commands);
+                }
+            }
+            finally
+            {
+                protocol.Cleanup();
+            }
         }
 
         [Fact]

@@ -238,8 +238,7 @@ namespace MitaTia.Api.Communication
         /// </summary>
         public IObservable<ExecuteEventArgs> OnExecuteEx
         {
-            // Both subjects are created once and completed after their first event. After that,
-            // new subscribers receive only completion.
+            // Created once; unlike the termination subject, it is never completed.
             get { return m_execute; }
         }
         /// <summary>
@@ -418,12 +417,11 @@ namespace MitaTia.Api.Communication
         private bool OnExecuteHandler(ExecuteEventArgs arg)
         {
             // The subject is a field initialised at construction, so this branch always runs and
-            // the base OnExecute event is never raised. The subject completes after the first
-            // execute, so later executes are ignored by it.
+            // the base OnExecute event is never raised. The server may send many executes, so the
+            // subject is not completed and passes on each one.
             if (m_execute != null)
             {
                 m_execute.OnNext(arg);
-                m_execute.OnCompleted();
             }
 
             return m_execute != null;

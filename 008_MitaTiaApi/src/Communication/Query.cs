@@ -147,8 +147,9 @@ namespace MitaTia.Api.Communication
             if (m_pConnection == null)
                 throw new ToolkitException("ERROR: disposed?");
 
+            // A failed Connect has detached the query already, so there is nothing left to free.
             if (!Attached)
-                throw new ToolkitException("ERROR: Cannot call Disconnect() on query that is not attached.");
+                return false;
 
             DoDetach(true);
 
