@@ -65,7 +65,9 @@ namespace Program.Tests.ApiProxy
         {
             var oe = new PermittedOrderEntry();
             Assert.True(oe.Checked.WaitOne(5000));
-            Until(() => oe.IsReady);
+            // The check's thread sets the flag just after its last GetAppPerm.
+            FieldInfo authenticated = typeof(OrderEntry).GetField("_userAuthenticated", BindingFlags.NonPublic | BindingFlags.Instance);
+            Until(() => oe.IsReady && (bool)authenticated.GetValue(oe));
             return oe;
         }
 
