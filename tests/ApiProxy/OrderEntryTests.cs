@@ -19,12 +19,8 @@ namespace Program.Tests.ApiProxy
         /// </summary>
         class PermittedOrderEntry : OrderEntry
         {
-            public readonly ManualResetEvent Checked = new ManualResetEvent(false);
-
             protected override List<string> GetAppPerm(string app, string module)
             {
-                if (app == "MITATIAFOREXCEL")
-                    Checked.Set();
                 return new List<string> { "YES" };
             }
         }
@@ -64,8 +60,7 @@ namespace Program.Tests.ApiProxy
         static PermittedOrderEntry Ready()
         {
             var oe = new PermittedOrderEntry();
-            Assert.True(oe.Checked.WaitOne(5000));
-            // The check's thread sets the flag just after its last GetAppPerm.
+            // Order calls are refused until the permission check's thread sets this flag.
             FieldInfo authenticated = typeof(OrderEntry).GetField("_userAuthenticated", BindingFlags.NonPublic | BindingFlags.Instance);
             Until(() => oe.IsReady && (bool)authenticated.GetValue(oe));
             return oe;

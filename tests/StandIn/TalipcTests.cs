@@ -95,7 +95,6 @@ namespace Program.Tests.StandIn
             var protocol = new TalipcProtocol(null);
             try
             {
-                using (new StandInServer("quotes.dat"))
                 using (var q = new AsyncQueryEx(protocol, "", "TA_SRV", "LIVEQUOTE", new FreeAsyncThreading()))
                 {
                     var commands = new List<string>();
